@@ -1,0 +1,20 @@
+using Telrotra.Utils.Injection;
+using UnityEngine;
+
+namespace Telrotra.Utils.Actors
+{
+	public class CapsuleColliderComponentConstructor : ComponentConstructor<CapsuleCollider>
+	{
+		[SerializeField]
+		private CapsuleColliderComponentConstructorInternal.Properties properties;
+
+		/// <summary>
+		/// Adds and binds the collider first, then applies the serialized properties to it.
+		/// </summary>
+		protected override void Construct(IDependencyInjector dependencyInjector)
+		{
+			var component = AddComponent(dependencyInjector);
+			CapsuleColliderComponentConstructorInternal.PropertyApplier.SetProperties(component, properties);
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+using Telrotra.Utils.Events;
+using Telrotra.Utils.Inspector;
+using Telrotra.Utils.Locomotion;
+using Telrotra.Utils.Logic;
+using Telrotra.Utils.Services;
+using Telrotra.Utils.Singleton;
+using Telrotra.Utils.Spatial;
+using Telrotra.Utils.Serialization;
+
+namespace Telrotra.Utils.Entities
+{
+    /// <summary>
+    /// Asset holding a target provider setup, so it can be authored once and shared.
+    /// </summary>
+    public class TargetDefinition : ScriptableObject
+    {
+        [SerializeField]
+        public TargetProviderTemplate targetProvider;
+    }
+}

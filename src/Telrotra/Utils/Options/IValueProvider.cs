@@ -1,0 +1,10 @@
+namespace Telrotra.Utils.Options {
+
+	public interface IValueProvider<T> {
+		
+		/// <summary>
+		/// Setter allowed, so providers act as editable options.
+		/// </summary>
+		T Value { get; set; }
+	}
+}

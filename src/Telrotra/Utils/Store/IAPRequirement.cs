@@ -1,0 +1,10 @@
+namespace Telrotra.Utils.Store
+{
+    public class IAPRequirement : IRequirement
+    {
+        public IAPRequirement()
+        {
+            
+        }
+    }
+}

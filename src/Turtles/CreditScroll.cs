@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Turtles
+{
+	/// <summary>
+	/// Scrolls the credits upward and, after TimeBeforeClose seconds, fires the attached button as
+	/// if it had been pressed.
+	/// </summary>
+	[RequireComponent(typeof(ButtonEventWithAudioSender))]
+	public class CreditScroll : MonoBehaviour
+	{
+		[SerializeField] private float scrollSpeed;
+
+		[SerializeField] private RectTransform rect;
+
+		[SerializeField] private float TimeBeforeClose;
+
+		private float currentTime;
+
+		private float worldYvalue;
+
+		private ButtonEventWithAudioSender buttonHandler;
+
+		private void Start()
+		{
+			buttonHandler = GetComponent<ButtonEventWithAudioSender>();
+			// The starting height is captured once, so each OnEnable resets the scroll to the same
+			// point.
+			worldYvalue = transform.position.y;
+		}
+
+		private void OnEnable()
+		{
+			currentTime = 0f;
+			rect.position = new Vector3(transform.position.x, worldYvalue, transform.position.z);
+		}
+
+		private void Update()
+		{
+			currentTime += Time.deltaTime;
+			if (currentTime >= TimeBeforeClose)
+			{
+				// This keeps firing on every frame after the timeout, for as long as the object
+				// stays enabled.
+				buttonHandler.ForceActivate();
+			}
+			rect.position += Vector3.up * scrollSpeed * Time.deltaTime;
+		}
+	}
+}

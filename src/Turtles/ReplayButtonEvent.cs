@@ -1,0 +1,11 @@
+using Telrotra.Utils.Flow;
+
+namespace Turtles
+{
+    /// <summary>
+    /// Flow event raised by the replay button.
+    /// </summary>
+    public class ReplayButtonEvent : FlowEvent
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using Telrotra.Utils.Events;
+using UXF;
+using Telrotra.Utils.Graphics;
+using Telrotra.Utils.Visualization;
+
+namespace Turtles
+{
+    /// <summary>
+    /// Asks listeners to show an indicator for Target with this portrait, border insets and masking
+    /// flag.
+    /// </summary>
+    public class ShowIndicatorEvent : IEvent 
+    {
+        public Transform Target { get; }
+        public Sprite Portret { get; }
+        public NormalizedBorders Borders { get; }
+        public bool Masked { get; }
+
+        public ShowIndicatorEvent(Transform target, Sprite portret, NormalizedBorders borders, bool masked)
+        {
+            Target = target;
+            Portret = portret;
+            Borders = borders;
+            Masked = masked;
+        }
+    }
+}

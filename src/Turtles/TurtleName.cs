@@ -1,0 +1,9 @@
+namespace Turtles {
+
+	public enum TurtleName {
+		Don,
+		Leo,
+		Mike,
+		Raph
+	}
+}

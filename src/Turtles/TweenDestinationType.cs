@@ -1,0 +1,8 @@
+namespace Turtles {
+
+	public enum TweenDestinationType {
+		Surface,
+		Turtle,
+		Undefined
+	}
+}
