@@ -14,5 +14,13 @@ namespace Telrotra.Utils.Services
         {
             Priority = priority;
         }
+
+        /// <summary>
+        /// GLOBAL, the only kind, is what GlobalServiceLocator does for every IBootstrapService,
+        /// so the type changes nothing; the priority starts at 0 and is set by name.
+        /// </summary>
+        public BootstrapAttribute(Bootstrapper.BootstrapType type) : this(0)
+        {
+        }
     }
 }

@@ -1,6 +1,5 @@
 namespace Telrotra.Utils.Services {
 	using System.Linq;
-	using Core;
 	using Reflection;
 	using Extensions;
 	using UnityEngine;

@@ -1,0 +1,27 @@
+// Stand-in of the Unity player: the first scene. Scenes are engine assets and are not written, so its root
+// objects are built here, as the scene file would hold them.
+using System.Linq;
+using Telrotra.Utils.Services;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    public static class FirstScene
+    {
+        public const string Name = "Boot";
+
+        public static void Load()
+        {
+            SceneManager.LoadScene(Name, LoadSceneMode.Single);
+            // The first scene's objects reach the global service locator, which starts every bootstrap service.
+            _ = GlobalServiceLocator.Instance;
+        }
+
+        /// <summary>The services the locator holds at the end of the run.</summary>
+        public static string Report()
+        {
+            var started = GlobalServiceLocator.Instance.InstantiatedServices.Select(s => s.Key.FullName);
+            return "Services started: " + string.Join(", ", started) + "\n" + GlobalServiceLocator.Instance.Log();
+        }
+    }
+}
