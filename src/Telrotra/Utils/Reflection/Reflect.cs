@@ -16,12 +16,13 @@ namespace Telrotra.Utils.Reflection
         private static readonly object cacheLock = new object();
 
         /// <summary>
-        /// Incremented by every assembly load, so the caches below are rebuilt with the new assembly's
-        /// types the next time they are read.
+        /// Incremented by every assembly load, so the caches below take in the new assembly's types
+        /// the next time they are read.
         /// </summary>
         private static int assemblyVersion;
         private static int cachedVersion = -1;
         private static Type[] allTypes;
+        private static readonly Dictionary<Assembly, Type[]> typesByAssembly = new Dictionary<Assembly, Type[]>();
         private static readonly Dictionary<(Type, bool, bool, bool), ReadOnlyCollection<Type>> typesFromCache =
             new Dictionary<(Type, bool, bool, bool), ReadOnlyCollection<Type>>();
 
@@ -51,15 +52,15 @@ namespace Telrotra.Utils.Reflection
         {
             if (baseType == null) throw new ArgumentNullException(nameof(baseType));
 
-            if (assemblies != null)
-            {
-                // An explicit assembly list is searched as given and not cached.
-                var types = SortedTypesOf(assemblies.Distinct());
-                return Filter(types, baseType, includeInterfaces, includeAbstract, includeGenericTypeDefinitions).ToList().AsReadOnly();
-            }
-
             lock (cacheLock)
             {
+                if (assemblies != null)
+                {
+                    // The result for an explicit assembly list is not cached.
+                    var types = SortedTypesOf(assemblies.Distinct());
+                    return Filter(types, baseType, includeInterfaces, includeAbstract, includeGenericTypeDefinitions).ToList().AsReadOnly();
+                }
+
                 var all = GetAllTypes();
                 var key = (baseType, includeInterfaces, includeAbstract, includeGenericTypeDefinitions);
                 if (!typesFromCache.TryGetValue(key, out var result))
@@ -144,13 +145,22 @@ namespace Telrotra.Utils.Reflection
             return allTypes;
         }
 
+        /// <summary>
+        /// Must be called under cacheLock. An assembly's sorted types are kept, so a newly loaded
+        /// assembly only adds its own; a dynamic assembly can gain types and is read every time.
+        /// </summary>
         private static Type[] SortedTypesOf(IEnumerable<Assembly> assemblies)
         {
             var types = new List<Type>();
             var seen = new HashSet<Type>();
             foreach (Assembly assembly in assemblies.OrderBy(a => a.FullName, StringComparer.Ordinal))
             {
-                foreach (Type type in LoadableTypes(assembly).OrderBy(t => t.FullName ?? t.Name, StringComparer.Ordinal))
+                if (!typesByAssembly.TryGetValue(assembly, out Type[] assemblyTypes))
+                {
+                    assemblyTypes = LoadableTypes(assembly).OrderBy(t => t.FullName ?? t.Name, StringComparer.Ordinal).ToArray();
+                    if (!assembly.IsDynamic) typesByAssembly.Add(assembly, assemblyTypes);
+                }
+                foreach (Type type in assemblyTypes)
                 {
                     if (seen.Add(type)) types.Add(type);
                 }
