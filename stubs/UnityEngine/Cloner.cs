@@ -85,6 +85,7 @@ namespace UnityEngine
         static GameObject CopyTree(GameObject original, Dictionary<Object, Object> map)
         {
             var copy = new GameObject(original.name, true);
+            if (original.transform is RectTransform sourceRect) copy.UseRectTransform().CopyRectFrom(sourceRect);
             copy.SetActiveSilently(original.activeSelf);
             copy.tag = original.tag;
             copy.layer = original.layer;

@@ -76,6 +76,8 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal Action work;
+        /// <summary>Asked by Engine each frame: the operation completes once it answers true (null: at the next frame).</summary>
+        internal Func<bool> ready;
         internal bool done;
         bool allowActivation = true;
 

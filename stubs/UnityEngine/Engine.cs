@@ -48,6 +48,7 @@ namespace UnityEngine
                 Time.Advance(FrameStep);
                 foreach (AsyncOperation op in operations.ToArray())
                 {
+                    if (op.ready != null && !op.ready()) continue;
                     operations.Remove(op);
                     op.Complete();
                 }

@@ -84,6 +84,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             if (componentType == typeof(Transform)) return transform;
+            if (componentType == typeof(RectTransform)) return UseRectTransform();
             if (Attribute.IsDefined(componentType, typeof(DisallowMultipleComponent), false) && GetComponent(componentType) != null)
             {
                 Debug.LogWarning("Can't add component '" + componentType.Name + "' to " + name + " because such a component is already added to the game object!");
@@ -96,6 +97,20 @@ namespace UnityEngine
             AttachComponent(component);
             if (activeInHierarchy) Engine.AwakeAndEnable(component);
             return component;
+        }
+
+        /// <summary>A RectTransform takes the Transform's place, keeping its values and hierarchy, as when Unity adds one.</summary>
+        internal RectTransform UseRectTransform()
+        {
+            if (transform is RectTransform existing) return existing;
+            Transform old = transform;
+            var rt = (RectTransform)Component.Create(typeof(RectTransform));
+            rt.owner = this;
+            rt.TakePlaceOf(old);
+            components[components.IndexOf(old)] = rt;
+            old.isDestroyed = true;
+            transform = rt;
+            return rt;
         }
 
         internal void AttachComponent(Component component)

@@ -208,7 +208,11 @@ namespace UnityEngine
                         Debug.LogError("Prefab " + defaultName + ": no component type " + typeName);
                         continue;
                     }
-                    Component component = type == typeof(Transform) ? go.transform : Component.Create(type);
+                    // A RectTransform, or a UI component that requires one, puts a RectTransform in the Transform's place.
+                    if (type == typeof(RectTransform) || type.GetCustomAttributes(typeof(RequireComponent), true)
+                            .Cast<RequireComponent>().Any(r => r.m_Type0 == typeof(RectTransform) || r.m_Type1 == typeof(RectTransform) || r.m_Type2 == typeof(RectTransform)))
+                        go.UseRectTransform();
+                    Component component = typeof(Transform).IsAssignableFrom(type) ? go.transform : Component.Create(type);
                     if (!(component is Transform)) go.AttachComponent(component);
                     pending.Add((component, c));
                 }

@@ -92,6 +92,23 @@ namespace UnityEngine
             p.children.Add(this);
         }
 
+        /// <summary>Puts this transform in the place of another of the same object: a RectTransform replacing a Transform.</summary>
+        internal void TakePlaceOf(Transform old)
+        {
+            localPos = old.localPos;
+            localRot = old.localRot;
+            localScl = old.localScl;
+            parentTransform = old.parentTransform;
+            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(old)] = this;
+            foreach (Transform c in old.children)
+            {
+                c.parentTransform = this;
+                children.Add(c);
+            }
+            old.children.Clear();
+            old.parentTransform = null;
+        }
+
         internal void DetachFromParent()
         {
             parentTransform?.children.Remove(this);

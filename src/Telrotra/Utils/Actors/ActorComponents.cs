@@ -8,7 +8,6 @@ using Telrotra.Utils.Animations;
 using Telrotra.Utils.Bones;
 using Telrotra.Utils.Communications;
 using Telrotra.Utils.Events;
-using Telrotra.Utils.Inspector;
 using Telrotra.Utils.Locomotion;
 using Telrotra.Utils.Logic;
 using Telrotra.Utils.Services;

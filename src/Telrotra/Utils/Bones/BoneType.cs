@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Its.Logging.Core;
 using Its.Logging.Exceptions;
-using Telrotra.Utils.Inspector;
 
 namespace Telrotra.Utils.Bones
 {

@@ -8,7 +8,7 @@ using UnityEngine.Networking;
 using Telrotra.Utils.Extensions;
 using Telrotra.Utils.Data;
 using Telrotra.Utils.Logging;
-using Telrotra.Utils.Parsing;
+using Telrotra.Utils.Parsing.JSON;
 using Telrotra.Utils.Server;
 using Telrotra.Utils.Services;
 using System.Linq;

@@ -3,7 +3,6 @@ using Telrotra.Utils.Extensions;
 using Telrotra.Utils.Filter;
 using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.NodeRuntime;
-using Telrotra.Utils.PackageManagement;
 using Telrotra.Utils.Reflection;
 using Telrotra.Utils.Services;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using Telrotra.Utils.Communications;
 using Telrotra.Utils.Events;
-using Telrotra.Utils.Inspector;
 using Telrotra.Utils.Logic;
 using Telrotra.Utils.Services;
 using Telrotra.Utils.Singleton;

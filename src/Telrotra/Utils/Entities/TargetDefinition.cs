@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Telrotra.Utils.Events;
-using Telrotra.Utils.Inspector;
 using Telrotra.Utils.Locomotion;
 using Telrotra.Utils.Logic;
 using Telrotra.Utils.Services;

@@ -1,7 +1,6 @@
 using System;
 using Its.Logging;
 using Telrotra.Utils.Events;
-using Telrotra.Utils.Inspector;
 using Telrotra.Utils.Services;
 using Telrotra.Utils.Spatial;
 

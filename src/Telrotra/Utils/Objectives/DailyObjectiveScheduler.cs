@@ -7,7 +7,7 @@ namespace Telrotra.Utils.Objectives
     using Telrotra.Utils.Data;
     using Telrotra.Utils.Events;
     using Telrotra.Utils.Logging;
-    using Telrotra.Utils.Parsing;
+    using Telrotra.Utils.Parsing.JSON;
     using Telrotra.Utils.Services;
     using Telrotra.Utils.Store;
 

@@ -5,7 +5,7 @@ namespace Telrotra.Utils.Objectives
 
     using Telrotra.Utils.Extensions;
     using Telrotra.Utils.Misc;
-    using Telrotra.Utils.Parsing;
+    using Telrotra.Utils.Parsing.JSON;
     using Telrotra.Utils.Reflection;
 
     using UnityEngine;

@@ -23,8 +23,8 @@ namespace Telrotra.Utils.Store
 
             // The store catalog is the base, and item catalog transactions are appended after it.
             // An identifier defined in both files resolves to the store entry.
-            CatalogService storeCatalogService = Telrotra.Utils.Parsing.JSON.ToObject<CatalogService>(storeJSON);
-            CatalogService aggregateCatalogService = Telrotra.Utils.Parsing.JSON.ToObject<CatalogService>(itemJson);
+            CatalogService storeCatalogService = Telrotra.Utils.Parsing.JSON.JSON.ToObject<CatalogService>(storeJSON);
+            CatalogService aggregateCatalogService = Telrotra.Utils.Parsing.JSON.JSON.ToObject<CatalogService>(itemJson);
 
             storeCatalogService.AggregateInventory(itemCatalogFileName, aggregateCatalogService);
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Telrotra.Utils.Attributes;
-using Telrotra.Utils.Reporting;
 using Telrotra.Utils.Services;
 using Telrotra.Utils.ErrorHandling;
 
