@@ -1,5 +1,6 @@
 // Stand-in of the Unity engine (UnityEngine.Resources): reads the data files in Resources/ beside the binaries.
-// <name>.json holds an asset's serialized fields ("$type" names its type where it is not the one asked for), or a
+// <name>.json holds an asset's serialized fields ("$type" names its type where it is not the one asked for: a
+// ScriptableObject or a plain engine asset such as a RuntimeAnimatorController or AudioClip), or a
 // GameObject tree ("components", "children"), loaded as an inactive template that Instantiate copies;
 // .txt, .html and .bytes files are TextAssets. No file gives null, as in Unity.
 using System;
@@ -157,6 +158,15 @@ namespace UnityEngine
                 actual = TypeLookup.Find(named.GetString()) ?? type;
             if (!typeof(ScriptableObject).IsAssignableFrom(actual))
             {
+                // A plain engine asset (a controller, clip, material, mixer…) is made and its serialized fields read.
+                if (typeof(Object).IsAssignableFrom(actual) && !actual.IsAbstract && !typeof(Component).IsAssignableFrom(actual) && actual != typeof(GameObject) && actual != typeof(Object))
+                {
+                    var plain = (Object)Activator.CreateInstance(actual, true);
+                    plain.name = name;
+                    cache[path] = plain;
+                    Serializer.Populate(plain, root, new Serializer.ReadContext());
+                    return plain;
+                }
                 Debug.LogError("Resources.Load: " + path + " holds no " + type.Name);
                 return null;
             }

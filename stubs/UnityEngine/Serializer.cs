@@ -12,6 +12,13 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
+    /// <summary>Told before its fields are written or copied, and after they are read or copied into it.</summary>
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
+    }
+
     internal static class Serializer
     {
         const int MaxDepth = 10;
@@ -83,6 +90,7 @@ namespace UnityEngine
                 object current = f.GetValue(target);
                 f.SetValue(target, Read(value, f.FieldType, current, ctx, depth + 1));
             }
+            (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         static bool TryGetProperty(JsonElement json, FieldInfo f, out JsonElement value)
@@ -165,6 +173,7 @@ namespace UnityEngine
 
         internal static void WriteObject(Utf8JsonWriter writer, object value, int depth = 0)
         {
+            (value as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             writer.WriteStartObject();
             foreach (FieldInfo f in Fields(value.GetType()))
             {
@@ -213,8 +222,10 @@ namespace UnityEngine
         /// <summary>Copies the serialized fields, deep, with references to objects in map pointed at their copies.</summary>
         internal static void CopyFields(object source, object target, IDictionary<Object, Object> map, int depth = 0)
         {
+            (source as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             foreach (FieldInfo f in Fields(source.GetType()))
                 f.SetValue(target, CopyValue(f.GetValue(source), f.FieldType, map, depth + 1));
+            (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         static object CopyValue(object value, Type type, IDictionary<Object, Object> map, int depth)

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using NUnit.Framework;
+using Telrotra.Utils.Config;
 using Telrotra.Utils.Data;
 using Telrotra.Utils.MemoryScramble;
 using Telrotra.Utils.Services;
@@ -78,6 +80,28 @@ namespace Turtles.Tests.Data
             Assert.That(coupons, Has.Length.EqualTo(2));
             Assert.That(coupons[0].GetBoolArray("snippets", null, false), Is.EqualTo(new[] { true, false }));
             Assert.That(next.GetDataPacket("settings").GetDouble("volume", 0), Is.EqualTo(0.5));
+        }
+
+        [Test]
+        public void FetchedRules_ReadAsNumbers_AfterARestart()
+        {
+            // As RulesService saves a server response and RulesServiceFactory builds it again.
+            var manager = GlobalServiceLocator.Instance.Get<LocalDataManager>();
+            DataPacket rulesData = manager.GetDataPacket("rulesData", true);
+            DataContainer response = DataContainerJSONSerializer.Deserialize(
+                "{ \"data\": [ { \"key\": \"coinPrice\", \"value\": 2.5, \"tags\": [\"transaction\"], \"start\": null } ] }");
+            rulesData.Set("rules", response.GetDataContainerArray("data", null, false));
+            manager.Save(rulesData);
+
+            DisposeExistingLocator();
+            var next = GlobalServiceLocator.Instance.Get<LocalDataManager>();
+            var rules = new RulesService("", null, next.GetDataPacket("rulesData", true), next, null);
+
+            Rule rule = rules.GetRulesWithAnyTags("transaction").Single();
+            Assert.That(rule.Key, Is.EqualTo("coinPrice"));
+            Assert.That(rule.DoubleValue, Is.EqualTo(2.5));
+            Assert.That(rule.IntValue, Is.EqualTo(2));
+            Assert.That(rule.StartDate, Is.EqualTo(DateTime.MinValue));
         }
 
         [Test]

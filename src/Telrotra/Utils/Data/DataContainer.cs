@@ -157,7 +157,8 @@ namespace Telrotra.Utils.Data
             DataContainer[] array;
             if (TryGetArray(GetObject(key), element => element is DataContainer, element => (DataContainer)element, out array))
             {
-                // A converted array is stored back, so its containers stay the ones under key.
+                // A converted array (an empty or mixed one read from JSON) is stored back, so the
+                // array returned is the one held under key.
                 if (!ReferenceEquals(array, GetObject(key)))
                     values[key] = array;
                 return array;

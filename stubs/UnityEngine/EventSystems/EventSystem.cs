@@ -1,0 +1,421 @@
+// Stand-in of the Unity engine (UnityEngine.EventSystems): the EventSystem with its selection, the event data, and
+// the handler interfaces with ExecuteEvents sending to them. There is no pointer input, so input modules
+// process nothing and raycasters hit nothing; selection and events sent by code work as in Unity.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        protected virtual void OnRectTransformDimensionsChange() { }
+        protected virtual void OnTransformParentChanged() { }
+        protected virtual void OnCanvasGroupChanged() { }
+        protected virtual void OnValidate() { }
+        protected virtual void Reset() { }
+
+        public virtual bool IsActive() => isActiveAndEnabled;
+        public bool IsDestroyed() => this == null;
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        static readonly List<EventSystem> systems = new List<EventSystem>();
+
+        [SerializeField, Serialization.FormerlySerializedAs("firstSelectedGameObject")] GameObject m_FirstSelected;
+        [SerializeField, Serialization.FormerlySerializedAs("sendNavigationEvents")] bool m_sendNavigationEvents = true;
+        [SerializeField, Serialization.FormerlySerializedAs("pixelDragThreshold")] int m_DragThreshold = 10;
+        GameObject selected;
+        bool selecting;
+        BaseEventData dummyData;
+
+        /// <summary>The first enabled EventSystem; setting one puts it first.</summary>
+        public static EventSystem current
+        {
+            get
+            {
+                systems.RemoveAll(s => s == null);
+                return systems.Count > 0 ? systems[0] : null;
+            }
+            set
+            {
+                int index = systems.IndexOf(value);
+                if (index < 0) return;
+                systems.RemoveAt(index);
+                systems.Insert(0, value);
+            }
+        }
+
+        public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
+        public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
+        public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
+        public GameObject currentSelectedGameObject => selected;
+        public bool alreadySelecting => selecting;
+        public BaseInputModule currentInputModule => GetComponents<BaseInputModule>().FirstOrDefault(m => m.isActiveAndEnabled);
+        public bool isFocused => Application.isFocused;
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            systems.Add(this);
+        }
+
+        protected override void OnDisable()
+        {
+            systems.Remove(this);
+            base.OnDisable();
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+            if (m_FirstSelected != null && selected == null) SetSelectedGameObject(m_FirstSelected);
+        }
+
+        BaseEventData BaseEventDataCache => dummyData ??= new BaseEventData(this);
+
+        public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, BaseEventDataCache);
+
+        /// <summary>The old selection gets OnDeselect, the new one OnSelect, as in Unity.</summary>
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            if (selecting)
+            {
+                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+                return;
+            }
+            selecting = true;
+            try
+            {
+                if (selected == this.selected) return;
+                ExecuteEvents.Execute(this.selected, pointer, ExecuteEvents.deselectHandler);
+                this.selected = selected;
+                ExecuteEvents.Execute(this.selected, pointer, ExecuteEvents.selectHandler);
+            }
+            finally
+            {
+                selecting = false;
+            }
+        }
+
+        /// <summary>No pointer is over anything: nothing is rendered to be under it.</summary>
+        public bool IsPointerOverGameObject() => false;
+        public bool IsPointerOverGameObject(int pointerId) => false;
+
+        /// <summary>Asks every active raycaster, nearest first.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            foreach (BaseRaycaster module in RaycasterManager.GetRaycasters())
+                if (module != null && module.IsActive()) module.Raycast(eventData, raycastResults);
+            raycastResults.Sort((a, b) => a.distance.CompareTo(b.distance));
+        }
+
+        public void UpdateModules() { }
+
+        public override string ToString() => "EventSystem: " + (selected != null ? selected.name : "none selected");
+    }
+
+    internal static class RaycasterManager
+    {
+        static readonly List<BaseRaycaster> raycasters = new List<BaseRaycaster>();
+
+        internal static void Add(BaseRaycaster r) { if (!raycasters.Contains(r)) raycasters.Add(r); }
+        internal static void Remove(BaseRaycaster r) => raycasters.Remove(r);
+
+        internal static List<BaseRaycaster> GetRaycasters()
+        {
+            raycasters.RemoveAll(r => r == null);
+            return raycasters.ToList();
+        }
+    }
+
+    public abstract class BaseRaycaster : UIBehaviour
+    {
+        public abstract Camera eventCamera { get; }
+        public virtual int sortOrderPriority => int.MinValue;
+        public virtual int renderOrderPriority => int.MinValue;
+        public BaseRaycaster rootRaycaster => GetComponentsInParent<BaseRaycaster>().LastOrDefault() ?? this;
+
+        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            RaycasterManager.Add(this);
+        }
+
+        protected override void OnDisable()
+        {
+            RaycasterManager.Remove(this);
+            base.OnDisable();
+        }
+
+        public override string ToString() => "Name: " + gameObject + "\neventCamera: " + eventCamera;
+    }
+
+    /// <summary>Nothing is simulated: physics raycasts hit nothing.</summary>
+    public class PhysicsRaycaster : BaseRaycaster
+    {
+        public LayerMask eventMask { get; set; } = -1;
+        public override Camera eventCamera => GetComponent<Camera>() ?? Camera.main;
+        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
+    }
+
+    public abstract class BaseInputModule : UIBehaviour
+    {
+        [NonSerialized] protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
+
+        protected EventSystem eventSystem => GetComponent<EventSystem>();
+
+        public abstract void Process();
+        public virtual bool IsModuleSupported() => true;
+        public virtual bool ShouldActivateModule() => enabled && gameObject.activeInHierarchy;
+        public virtual void ActivateModule() { }
+        public virtual void DeactivateModule() { }
+        public virtual void UpdateModule() { }
+        public virtual bool IsPointerOverGameObject(int pointerId) => false;
+
+        protected static RaycastResult FindFirstRaycast(List<RaycastResult> candidates)
+        {
+            foreach (RaycastResult r in candidates)
+                if (r.gameObject != null) return r;
+            return new RaycastResult();
+        }
+    }
+
+    /// <summary>No mouse or touch input reaches the stand-in: there is nothing to process.</summary>
+    public class StandaloneInputModule : BaseInputModule
+    {
+        public string horizontalAxis { get; set; } = "Horizontal";
+        public string verticalAxis { get; set; } = "Vertical";
+        public string submitButton { get; set; } = "Submit";
+        public string cancelButton { get; set; } = "Cancel";
+        public override void Process() { }
+    }
+
+    #region Event data
+
+    public abstract class AbstractEventData
+    {
+        protected bool m_Used;
+        public virtual bool used => m_Used;
+        public virtual void Reset() => m_Used = false;
+        public virtual void Use() => m_Used = true;
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        readonly EventSystem m_EventSystem;
+
+        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+
+        public BaseInputModule currentInputModule => m_EventSystem != null ? m_EventSystem.currentInputModule : null;
+
+        public GameObject selectedObject
+        {
+            get => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
+            set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
+        }
+    }
+
+    public enum MoveDirection { Left = 0, Up = 1, Right = 2, Down = 3, None = 4 }
+
+    public class AxisEventData : BaseEventData
+    {
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 moveVector { get; set; }
+        public MoveDirection moveDir { get; set; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum FramePressState { Pressed = 0, Released = 1, PressedAndReleased = 2, NotChanged = 3 }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public GameObject pointerEnter { get; set; }
+        public GameObject lastPress { get; private set; }
+        public GameObject rawPointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public GameObject pointerClick { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public RaycastResult pointerPressRaycast { get; set; }
+        public List<GameObject> hovered = new List<GameObject>();
+        public bool eligibleForClick { get; set; }
+        public int pointerId { get; set; } = -1;
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public float clickTime { get; set; }
+        public int clickCount { get; set; }
+        public Vector2 scrollDelta { get; set; }
+        public bool useDragThreshold { get; set; }
+        public bool dragging { get; set; }
+        public InputButton button { get; set; }
+        public float pressure { get; set; } = 1f;
+
+        GameObject press;
+
+        public GameObject pointerPress
+        {
+            get => press;
+            set
+            {
+                if (press == value) return;
+                lastPress = press;
+                press = value;
+            }
+        }
+
+        public Camera enterEventCamera => pointerCurrentRaycast.module == null ? null : pointerCurrentRaycast.module.eventCamera;
+        public Camera pressEventCamera => pointerPressRaycast.module == null ? null : pointerPressRaycast.module.eventCamera;
+
+        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
+        public bool IsScrolling() => scrollDelta.sqrMagnitude > 0f;
+
+        public override string ToString() => "<b>Position</b>: " + position + "\n<b>button</b>: " + button + "\n<b>pointerEnter</b>: " + pointerEnter + "\n<b>pointerPress</b>: " + pointerPress;
+    }
+
+    public struct RaycastResult
+    {
+        GameObject m_GameObject;
+
+        public GameObject gameObject { get => m_GameObject; set => m_GameObject = value; }
+        public BaseRaycaster module;
+        public float distance;
+        public float index;
+        public int depth;
+        public int sortingLayer;
+        public int sortingOrder;
+        public Vector3 worldPosition;
+        public Vector3 worldNormal;
+        public Vector2 screenPosition;
+        public int displayIndex;
+
+        public bool isValid => module != null && gameObject != null;
+
+        public void Clear()
+        {
+            gameObject = null;
+            module = null;
+            distance = 0f;
+            index = 0f;
+            depth = 0;
+            sortingLayer = 0;
+            sortingOrder = 0;
+            worldNormal = Vector3.up;
+            worldPosition = Vector3.zero;
+            screenPosition = Vector2.zero;
+        }
+
+        public override string ToString() => gameObject == null ? "" : "Name: " + gameObject + "\nmodule: " + module + "\ndistance: " + distance;
+    }
+
+    #endregion
+
+    #region Handlers
+
+    public interface IEventSystemHandler { }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+
+    /// <summary>Sends an event to the handlers on an object: its active and enabled components that implement the interface.</summary>
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+        public static T ValidateEventData<T>(BaseEventData data) where T : class
+        {
+            if (!(data is T t)) throw new ArgumentException("Invalid type: " + data?.GetType() + " passed to event expecting " + typeof(T));
+            return t;
+        }
+
+        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IDropHandler> dropHandler { get; } = (h, d) => h.OnDrop(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);
+        public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
+        public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
+        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
+        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
+        public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
+
+        static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
+        {
+            var list = new List<T>();
+            if (go == null || !go.activeInHierarchy) return list;
+            foreach (Component c in go.GetComponents<Component>())
+                if (c is T handler && (!(c is Behaviour b) || b.isActiveAndEnabled))
+                    list.Add(handler);
+            return list;
+        }
+
+        /// <summary>True when a handler got the event; an exception in one is logged and the others still get it.</summary>
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            List<T> handlers = Handlers<T>(target);
+            foreach (T handler in handlers)
+            {
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+            return handlers.Count > 0;
+        }
+
+        /// <summary>Sends to the first object from the target up that handles the event, and returns it.</summary>
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+        {
+            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
+                if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
+            return null;
+        }
+
+        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler => Handlers<T>(go).Count > 0;
+
+        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
+                if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
+            return null;
+        }
+    }
+
+    #endregion
+}
