@@ -53,7 +53,9 @@ namespace UnityEngine
         {
             if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
                 throw new ArgumentException("AddComponent asking for invalid type " + type.FullName);
-            return (Component)Activator.CreateInstance(type, true);
+            var component = (Component)Activator.CreateInstance(type, true);
+            Serializer.FillDefaults(component);
+            return component;
         }
 
         internal virtual void DestroyNow()

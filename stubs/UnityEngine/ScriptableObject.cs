@@ -28,6 +28,7 @@ namespace UnityEngine
             if (type == null || type.IsAbstract || !typeof(ScriptableObject).IsAssignableFrom(type)) return null;
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            Serializer.FillDefaults(so);
             Engine.scriptableObjects.Add(so);
             return so;
         }

@@ -65,6 +65,27 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>
+        /// As Unity's serializer does for a new object: a null field of a serializable class, array
+        /// or List type gets an empty instance, and the classes' own fields likewise.
+        /// </summary>
+        internal static void FillDefaults(object target, int depth = 0)
+        {
+            if (depth > MaxDepth) return;
+            foreach (FieldInfo f in Fields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) continue;
+                object value = f.GetValue(target);
+                if (value == null)
+                {
+                    value = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : New(t);
+                    f.SetValue(target, value);
+                }
+                if (ElementType(t) == null) FillDefaults(value, depth + 1);
+            }
+        }
+
         internal static object New(Type type)
         {
             if (type.IsValueType) return Activator.CreateInstance(type);

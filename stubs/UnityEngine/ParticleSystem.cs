@@ -1,0 +1,94 @@
+// Stand-in of the Unity engine (UnityEngine.ParticleSystem): particles are not simulated. The system keeps its
+// settings and a playing flag, which drops once its duration has passed unless it loops; emitted particles are
+// not kept, so it always holds none.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class ParticleSystem : Component
+    {
+        sealed class Settings
+        {
+            public float duration = 5f;
+            public bool loop = true;
+            public bool playOnAwake = true;
+            public float startLifetime = 5f;
+            public float simulationSpeed = 1f;
+            public int maxParticles = 1000;
+        }
+
+        /// <summary>Writes through to its system, as Unity's module structs do.</summary>
+        public struct MainModule
+        {
+            readonly Settings settings;
+
+            internal MainModule(ParticleSystem system) { settings = system.settings; }
+
+            public float duration { get => settings.duration; set => settings.duration = value; }
+            public bool loop { get => settings.loop; set => settings.loop = value; }
+            public bool playOnAwake { get => settings.playOnAwake; set => settings.playOnAwake = value; }
+            public MinMaxCurve startLifetime { get => settings.startLifetime; set => settings.startLifetime = value.constant; }
+            public float simulationSpeed { get => settings.simulationSpeed; set => settings.simulationSpeed = value; }
+            public int maxParticles { get => settings.maxParticles; set => settings.maxParticles = value; }
+        }
+
+        public struct MinMaxCurve
+        {
+            public MinMaxCurve(float constant) { this.constant = constant; }
+            public float constant { get; set; }
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+        }
+
+        public struct Particle
+        {
+            public Vector3 position { get; set; }
+            public Vector3 velocity { get; set; }
+            public float remainingLifetime { get; set; }
+            public float startLifetime { get; set; }
+            public uint randomSeed { get; set; }
+            public Color32 startColor { get; set; }
+            public float startSize { get; set; }
+            public Vector3 rotation3D { get; set; }
+        }
+
+        readonly Settings settings = new Settings();
+        bool playing;
+        bool paused;
+        float startTime;
+
+        public MainModule main => new MainModule(this);
+        public int particleCount => 0;
+        public bool isPlaying => playing && !paused && (settings.loop || Time.time - startTime < settings.duration);
+        public bool isPaused => paused;
+        public bool isStopped => !isPlaying && !paused;
+        public bool isEmitting => isPlaying;
+        public float time => playing ? Time.time - startTime : 0f;
+
+        public void Play() => Play(true);
+        public void Play(bool withChildren)
+        {
+            if (!paused) startTime = Time.time;
+            playing = true;
+            paused = false;
+            if (withChildren) foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>()) if (child != this) child.Play(false);
+        }
+
+        public void Stop() => Stop(true);
+        public void Stop(bool withChildren)
+        {
+            playing = false;
+            paused = false;
+            if (withChildren) foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>()) if (child != this) child.Stop(false);
+        }
+
+        public void Pause() => paused = playing;
+        public void Clear() { }
+        public void Clear(bool withChildren) { }
+        public void Emit(int count) { }
+        public int GetParticles(Particle[] particles) => 0;
+        public void SetParticles(Particle[] particles, int size) { }
+        public void SetParticles(Particle[] particles) { }
+        public void Simulate(float t) { }
+        public bool IsAlive() => isPlaying;
+    }
+}
