@@ -1,6 +1,5 @@
 using UnityEngine;
 using Telrotra.Utils.Events;
-using UXF;
 using Telrotra.Utils.Graphics;
 using Telrotra.Utils.Visualization;
 

@@ -86,28 +86,18 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         [SerializeField, FormerlySerializedAs("length")] float m_Length;
-        [SerializeField, FormerlySerializedAs("frameRate")] float m_FrameRate = 60f;
 
         public float length => m_Length;
-        public float frameRate { get => m_FrameRate; set => m_FrameRate = value; }
         public WrapMode wrapMode { get; set; }
-        public bool isLooping => wrapMode == WrapMode.Loop;
         public AnimationEvent[] events { get; set; } = Array.Empty<AnimationEvent>();
     }
-
-    public enum AnimationEventSource { NoSource = 0, Legacy = 1, Animator = 2 }
 
     public sealed class AnimationEvent
     {
         public string stringParameter { get; set; } = "";
         public float floatParameter { get; set; }
         public int intParameter { get; set; }
-        public Object objectReferenceParameter { get; set; }
-        public string functionName { get; set; } = "";
         public float time { get; set; }
-        public AnimatorStateInfo animatorStateInfo { get; set; }
-        public AnimatorClipInfo animatorClipInfo { get; set; }
-        public bool isFiredByAnimator => true;
     }
 
     public struct AnimatorClipInfo
@@ -128,8 +118,6 @@ namespace UnityEngine
         public float normalizedTime => 1f;
         public float length => 0f;
         public float speed => 1f;
-        public float speedMultiplier => 1f;
-        public int tagHash => 0;
         public bool loop => false;
 
         public bool IsName(string name)
@@ -138,11 +126,7 @@ namespace UnityEngine
             return hash == m_FullPath || hash == m_Name;
         }
 
-        public bool IsTag(string tag) => false;
     }
-
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 
     public class Animator : Behaviour
     {
@@ -173,19 +157,11 @@ namespace UnityEngine
         public Vector3 deltaPosition => Vector3.zero;
         public Quaternion deltaRotation => Quaternion.identity;
         public float speed { get; set; } = 1f;
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public bool isInitialized => m_Controller != null;
-        public bool hasBoundPlayables => m_Controller != null;
-        public Avatar avatar { get; set; }
 
         AnimatorLayerData[] Layers => m_Controller != null && m_Controller.m_Layers.Length > 0 ? m_Controller.m_Layers : new[] { new AnimatorLayerData() };
         bool Declared => m_Controller != null && m_Controller.m_Parameters.Length > 0;
 
         public int layerCount => Layers.Length;
-        public string GetLayerName(int layerIndex) => Layers[layerIndex].name;
-        public int GetLayerIndex(string layerName) => Array.FindIndex(Layers, l => l.name == layerName);
 
         public float GetLayerWeight(int layerIndex)
         {
@@ -263,7 +239,6 @@ namespace UnityEngine
             }
         }
 
-        public int parameterCount => parameters.Length;
 
         /// <summary>With a controller that declares its parameters an unknown one is warned of and ignored, as Unity does.</summary>
         void Set(int id, string name, AnimatorControllerParameterType type, float value)
@@ -328,7 +303,6 @@ namespace UnityEngine
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => Array.Empty<AnimatorClipInfo>();
-        public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) => Array.Empty<AnimatorClipInfo>();
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
         public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
@@ -347,24 +321,8 @@ namespace UnityEngine
             states[layer < 0 ? 0 : layer] = (stateNameHash, stateNameHash);
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => Play(stateName, layer);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer) => Play(stateHashName, layer);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) => Play(stateName);
-
-        public bool HasState(int layerIndex, int stateID)
-        {
-            Init();
-            return states.TryGetValue(layerIndex, out var s) && (s.fullPath == stateID || s.shortName == stateID);
-        }
 
         #endregion
-    }
-
-    public class Avatar : Object
-    {
-        public bool isValid => true;
-        public bool isHuman => false;
     }
 
     [Serializable]
@@ -407,8 +365,6 @@ namespace UnityEngine
 
         public int length => m_Curve.Length;
         public Keyframe this[int index] => m_Curve[index];
-        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 
         public float Evaluate(float time)
         {
@@ -427,31 +383,7 @@ namespace UnityEngine
             return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
         }
 
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
 
-        public int AddKey(Keyframe key)
-        {
-            if (m_Curve.Any(k => k.time == key.time)) return -1;
-            keys = m_Curve.Append(key).ToArray();
-            return Array.FindIndex(m_Curve, k => k.time == key.time);
-        }
-
-        public void RemoveKey(int index) => keys = m_Curve.Where((k, i) => i != index).ToArray();
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
     }
 
     [Serializable]
@@ -480,15 +412,7 @@ namespace UnityEngine
         [SerializeField, FormerlySerializedAs("alphaKeys")] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
         [SerializeField, FormerlySerializedAs("mode")] GradientMode m_Mode;
 
-        public GradientColorKey[] colorKeys { get => (GradientColorKey[])m_ColorKeys.Clone(); set => m_ColorKeys = value.OrderBy(k => k.time).ToArray(); }
-        public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])m_AlphaKeys.Clone(); set => m_AlphaKeys = value.OrderBy(k => k.time).ToArray(); }
         public GradientMode mode { get => m_Mode; set => m_Mode = value; }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
 
         public Color Evaluate(float time)
         {

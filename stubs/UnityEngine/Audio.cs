@@ -5,38 +5,17 @@ using UnityEngine.Serialization;
 
 namespace UnityEngine
 {
-    public enum AudioClipLoadType { DecompressOnLoad = 0, CompressedInMemory = 1, Streaming = 2 }
-    public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
-
     /// <summary>Sound data is not kept: a clip is its name, length and format.</summary>
     public class AudioClip : Object
     {
         [SerializeField, FormerlySerializedAs("length")] float m_Length;
         [SerializeField, FormerlySerializedAs("frequency")] int m_Frequency = 44100;
         [SerializeField, FormerlySerializedAs("channels")] int m_Channels = 2;
-        [SerializeField, FormerlySerializedAs("loadType")] AudioClipLoadType m_LoadType;
-        AudioDataLoadState state = AudioDataLoadState.Unloaded;
 
         public float length => m_Length;
         public int frequency => m_Frequency;
         public int channels => m_Channels;
         public int samples => (int)(m_Length * m_Frequency);
-        public AudioClipLoadType loadType => m_LoadType;
-        public bool preloadAudioData => true;
-        public AudioDataLoadState loadState => state;
-
-        public bool LoadAudioData()
-        {
-            state = AudioDataLoadState.Loaded;
-            return true;
-        }
-
-        public bool UnloadAudioData()
-        {
-            state = AudioDataLoadState.Unloaded;
-            return true;
-        }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
             => new AudioClip { name = name, m_Length = (float)lengthSamples / frequency, m_Channels = channels, m_Frequency = frequency };
@@ -48,28 +27,17 @@ namespace UnityEngine
         [SerializeField, FormerlySerializedAs("volume")] float m_Volume = 1f;
         [SerializeField, FormerlySerializedAs("pitch")] float m_Pitch = 1f;
         [SerializeField, FormerlySerializedAs("loop")] bool m_Loop;
-        [SerializeField, FormerlySerializedAs("playOnAwake")] bool m_PlayOnAwake = true;
         bool playing;
         bool paused;
         float startTime;
-        float pausedAt;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public bool mute { get; set; }
-        public float spatialBlend { get; set; }
         public int priority { get; set; } = 128;
-        public float dopplerLevel { get; set; } = 1f;
         public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public float panStereo { get; set; }
-        public AudioRolloffMode rolloffMode { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool bypassEffects { get; set; }
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         /// <summary>Playing from Play until a non-looping clip's length has passed (scaled by pitch), or Stop.</summary>
         public bool isPlaying
@@ -102,32 +70,15 @@ namespace UnityEngine
         }
 
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay)
-        {
-            Play();
-            startTime += delay;
-        }
-
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { playing = false; paused = false; }
 
         public void Pause()
         {
             if (!playing || paused) return;
             paused = true;
-            pausedAt = Time.time;
         }
 
-        public void UnPause()
-        {
-            if (!paused) return;
-            paused = false;
-            startTime += Time.time - pausedAt;
-        }
 
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 
     public class AudioListener : Behaviour
@@ -139,6 +90,5 @@ namespace UnityEngine
     public static class AudioSettings
     {
         public static int outputSampleRate => 48000;
-        public static double dspTime => Time.unscaledTime;
     }
 }

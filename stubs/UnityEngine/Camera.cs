@@ -13,15 +13,11 @@ namespace UnityEngine
 
         public delegate void CameraCallback(Camera cam);
 
-        /// <summary>Nothing is rendered, so these are never raised.</summary>
-        public static CameraCallback onPreCull;
-        public static CameraCallback onPreRender;
+        /// <summary>Nothing is rendered, so it is never raised.</summary>
         public static CameraCallback onPostRender;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
-        public static Camera current => null;
         public static Camera[] allCameras => Object.FindObjectsOfType<Camera>();
-        public static int allCamerasCount => allCameras.Length;
 
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
@@ -34,9 +30,6 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
-        public DepthTextureMode depthTextureMode { get; set; }
 
         public int pixelWidth => targetTexture != null ? targetTexture.width : (int)(Screen.width * rect.width);
         public int pixelHeight => targetTexture != null ? targetTexture.height : (int)(Screen.height * rect.height);
@@ -44,26 +37,6 @@ namespace UnityEngine
 
         float? aspectOverride;
         public float aspect { get => aspectOverride ?? (pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight); set => aspectOverride = value; }
-        public void ResetAspect() => aspectOverride = null;
-
-        public void Render() { }
-
-        public void CopyFrom(Camera other)
-        {
-            fieldOfView = other.fieldOfView;
-            orthographic = other.orthographic;
-            orthographicSize = other.orthographicSize;
-            nearClipPlane = other.nearClipPlane;
-            farClipPlane = other.farClipPlane;
-            depth = other.depth;
-            cullingMask = other.cullingMask;
-            clearFlags = other.clearFlags;
-            backgroundColor = other.backgroundColor;
-            targetTexture = other.targetTexture;
-            rect = other.rect;
-            transform.position = other.transform.position;
-            transform.rotation = other.transform.rotation;
-        }
 
         /// <summary>Half the view's height at distance z in front of the camera.</summary>
         float HalfHeight(float z) => orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
@@ -105,7 +78,4 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
         public Ray ScreenPointToRay(Vector3 position, MonoOrStereoscopicEye eye) => ScreenPointToRay(position);
     }
-
-    [Flags]
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
 }

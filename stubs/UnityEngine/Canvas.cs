@@ -126,7 +126,6 @@ namespace UnityEngine
             fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
         }
 
-        public void ForceUpdateRectTransforms() { }
 
         Vector2 ParentSize() => parent is RectTransform p ? p.rect.size : Vector2.zero;
 
@@ -155,43 +154,18 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public float referencePixelsPerUnit { get; set; } = 100f;
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (Transform t = transform.parent; t != null; t = t.parent)
-                {
-                    Canvas c = t.GetComponent<Canvas>();
-                    if (c != null) root = c;
-                }
-                return root;
-            }
-        }
-
-        public static void ForceUpdateCanvases() { }
     }
 
-    /// <summary>Its alpha, interactable and blocksRaycasts are read by Selectables and raycasters below it.</summary>
+    /// <summary>Its interactable flag is read by the Selectables below it, up to a group that ignores its parents.</summary>
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField, FormerlySerializedAs("alpha")] float m_Alpha = 1f;
         [SerializeField, FormerlySerializedAs("interactable")] bool m_Interactable = true;
-        [SerializeField, FormerlySerializedAs("blocksRaycasts")] bool m_BlocksRaycasts = true;
         [SerializeField, FormerlySerializedAs("ignoreParentGroups")] bool m_IgnoreParentGroups;
 
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
-        public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
 
         /// <summary>Whether the groups from this object up allow interaction, as Selectable asks.</summary>
         internal static bool AllowsInteraction(Transform from)
@@ -201,34 +175,10 @@ namespace UnityEngine
                 {
                     if (!g.isActiveAndEnabled) continue;
                     if (!g.interactable) return false;
-                    if (g.ignoreParentGroups) return true;
+                    if (g.m_IgnoreParentGroups) return true;
                 }
             return true;
         }
-
-        internal static float Alpha(Transform from)
-        {
-            float a = 1f;
-            for (Transform t = from; t != null; t = t.parent)
-                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-                {
-                    if (!g.isActiveAndEnabled) continue;
-                    a *= g.alpha;
-                    if (g.ignoreParentGroups) return a;
-                }
-            return a;
-        }
-    }
-
-    public sealed class CanvasRenderer : Component
-    {
-        public float GetAlpha() => alpha;
-        public void SetAlpha(float value) => alpha = value;
-        public Color GetColor() => color;
-        public void SetColor(Color value) => color = value;
-        public bool cull { get; set; }
-        float alpha = 1f;
-        Color color = Color.white;
     }
 
     public static class RectTransformUtility
@@ -257,7 +207,5 @@ namespace UnityEngine
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
             => ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local) && rect.rect.Contains(local);
-
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
     }
 }

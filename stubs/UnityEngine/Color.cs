@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine (UnityEngine.Color, Color32).
+// Stand-in of the Unity engine (UnityEngine.Color, Color32, ColorUtility).
 using System;
 using System.Globalization;
 
@@ -65,5 +65,12 @@ namespace UnityEngine
             (byte)Math.Round(Mathf.Clamp01(c.b) * 255f), (byte)Math.Round(Mathf.Clamp01(c.a) * 255f));
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
+    }
+
+    public static class ColorUtility
+    {
+        static byte Channel(float v) => (byte)Mathf.Clamp(Mathf.RoundToInt(v * 255f), 0, 255);
+
+        public static string ToHtmlStringRGBA(Color color) => $"{Channel(color.r):X2}{Channel(color.g):X2}{Channel(color.b):X2}{Channel(color.a):X2}";
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine (UnityEngine.Debug): writes to standard output with the log type in front.
+// Stand-in of the Unity engine (UnityEngine.Debug, StackTraceUtility): writes to standard output with the log type in front.
 using System;
 
 namespace UnityEngine
@@ -44,5 +44,10 @@ namespace UnityEngine
                 Console.Out.WriteLine("[" + type + "] " + text);
             Application.RaiseLog(text, message is Exception ex ? ex.StackTrace : "", type);
         }
+    }
+
+    public static class StackTraceUtility
+    {
+        public static string ExtractStackTrace() => Environment.StackTrace;
     }
 }

@@ -101,6 +101,20 @@ namespace UnityEngine
             Resources.ClearCache();
             PlayerPrefs.Reload();
             SceneManager.Reset();
+            ResetStandInState();
+        }
+
+        /// <summary>What the other stand-ins keep between frames: the social platform, notifications, listener, shader globals, settings.</summary>
+        static void ResetStandInState()
+        {
+            Social.Active = null;
+            Unity.Notifications.Android.AndroidNotificationCenter.Reset();
+            AudioListener.volume = 1f;
+            AudioListener.pause = false;
+            Shader.ResetGlobals();
+            QualitySettings.SetQualityLevel(QualitySettings.DefaultLevel);
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
+            Camera.onPostRender = null;
         }
 
         /// <summary>The host's focus and pause notifications (a phone app going to the background and back).</summary>

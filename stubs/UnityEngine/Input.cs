@@ -5,20 +5,14 @@ using System;
 namespace UnityEngine
 {
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-    public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public TouchType type { get; set; }
-        public float pressure { get; set; }
-        public float radius { get; set; }
     }
 
     public enum KeyCode
@@ -51,10 +45,6 @@ namespace UnityEngine
 
         public static Gyroscope gyro => gyroscope;
         public static Vector3 acceleration => new Vector3(0f, 0f, -1f);
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => 0;
         public static Touch[] touches => Array.Empty<Touch>();
         public static Vector3 mousePosition => Vector3.zero;
@@ -66,14 +56,9 @@ namespace UnityEngine
         public static bool GetKey(string name) => false;
         public static bool GetKeyDown(KeyCode key) => false;
         public static bool GetKeyDown(string name) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
         public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
         public static string[] GetJoystickNames() => Array.Empty<string>();
     }
 
@@ -83,8 +68,6 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
     /// <summary>A fixed portrait phone screen.</summary>
     public static class Screen
     {
@@ -93,7 +76,5 @@ namespace UnityEngine
         public static float dpi => 440f;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool fullScreen { get; set; } = true;
     }
 }

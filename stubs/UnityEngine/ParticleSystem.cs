@@ -11,10 +11,7 @@ namespace UnityEngine
         {
             public float duration = 5f;
             public bool loop = true;
-            public bool playOnAwake = true;
             public float startLifetime = 5f;
-            public float simulationSpeed = 1f;
-            public int maxParticles = 1000;
         }
 
         /// <summary>Writes through to its system, as Unity's module structs do.</summary>
@@ -26,10 +23,7 @@ namespace UnityEngine
 
             public float duration { get => settings.duration; set => settings.duration = value; }
             public bool loop { get => settings.loop; set => settings.loop = value; }
-            public bool playOnAwake { get => settings.playOnAwake; set => settings.playOnAwake = value; }
             public MinMaxCurve startLifetime { get => settings.startLifetime; set => settings.startLifetime = value.constant; }
-            public float simulationSpeed { get => settings.simulationSpeed; set => settings.simulationSpeed = value; }
-            public int maxParticles { get => settings.maxParticles; set => settings.maxParticles = value; }
         }
 
         public struct MinMaxCurve
@@ -46,9 +40,6 @@ namespace UnityEngine
             public float remainingLifetime { get; set; }
             public float startLifetime { get; set; }
             public uint randomSeed { get; set; }
-            public Color32 startColor { get; set; }
-            public float startSize { get; set; }
-            public Vector3 rotation3D { get; set; }
         }
 
         readonly Settings settings = new Settings();
@@ -60,8 +51,6 @@ namespace UnityEngine
         public int particleCount => 0;
         public bool isPlaying => playing && !paused && (settings.loop || Time.time - startTime < settings.duration);
         public bool isPaused => paused;
-        public bool isStopped => !isPlaying && !paused;
-        public bool isEmitting => isPlaying;
         public float time => playing ? Time.time - startTime : 0f;
 
         public void Play() => Play(true);
@@ -88,7 +77,5 @@ namespace UnityEngine
         public int GetParticles(Particle[] particles) => 0;
         public void SetParticles(Particle[] particles, int size) { }
         public void SetParticles(Particle[] particles) { }
-        public void Simulate(float t) { }
-        public bool IsAlive() => isPlaying;
     }
 }

@@ -8,16 +8,14 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14, ETC2_RGBA8 = 47 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
     }
 
     /// <summary>Keeps its size and pixels; an image given to LoadImage is read for its size only (PNG, JPEG).</summary>
@@ -43,10 +41,12 @@ namespace UnityEngine
             return true;
         }
 
-        public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] colors) { if (colors != null && colors.Length == pixels.Length) Array.Copy(colors, pixels, colors.Length); }
+        public void SetPixels32(Color32[] colors)
+        {
+            if (colors != null && colors.Length == pixels.Length)
+                for (int i = 0; i < colors.Length; i++) pixels[i] = colors[i];
+        }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -98,6 +98,7 @@ namespace UnityEngine
 
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
 
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
@@ -105,7 +106,6 @@ namespace UnityEngine
 
         public bool Create() => true;
         public void Release() { }
-        public bool IsCreated() => true;
 
         public static RenderTexture GetTemporary(int width, int height) => GetTemporary(width, height, 0);
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
@@ -127,17 +127,20 @@ namespace UnityEngine
         }
     }
 
-    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
+    /// <summary>The cube texture: it keeps its size and format.</summary>
+    public class Cubemap : Texture
+    {
+        public Cubemap(int width, TextureFormat format, bool mipChain) { this.width = width; height = width; this.format = format; }
+        public TextureFormat format { get; }
+    }
 
     /// <summary>A region of a texture; nothing is drawn.</summary>
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-        public Vector4 border { get; private set; }
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
@@ -147,16 +150,6 @@ namespace UnityEngine
             if (texture == null) throw new ArgumentNullException(nameof(texture));
             return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
         }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
-            => Create(texture, rect, pivot, pixelsPerUnit);
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
-        {
-            Sprite s = Create(texture, rect, pivot, pixelsPerUnit);
-            s.border = border;
-            return s;
-        }
     }
 
     /// <summary>Shaders are known by name only.</summary>
@@ -164,6 +157,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, int> propertyIds = new Dictionary<string, int>();
         static readonly Dictionary<int, object> globals = new Dictionary<int, object>();
+
+        internal static void ResetGlobals() => globals.Clear();
 
         public static Shader Find(string name) => new Shader { name = name };
 
@@ -180,33 +175,24 @@ namespace UnityEngine
         public static void SetGlobalFloat(int nameID, float value) => globals[nameID] = value;
         public static void SetGlobalVector(string name, Vector4 value) => globals[PropertyToID(name)] = value;
         public static void SetGlobalVector(int nameID, Vector4 value) => globals[nameID] = value;
-        public static void SetGlobalColor(string name, Color value) => globals[PropertyToID(name)] = value;
-        public static float GetGlobalFloat(string name) => globals.TryGetValue(PropertyToID(name), out object v) && v is float f ? f : 0f;
-        public static Vector4 GetGlobalVector(string name) => globals.TryGetValue(PropertyToID(name), out object v) && v is Vector4 f ? f : Vector4.zero;
     }
 
     /// <summary>Keeps the values set on it by property name.</summary>
     public class Material : Object
     {
         readonly Dictionary<int, object> properties = new Dictionary<int, object>();
-        readonly HashSet<string> keywords = new HashSet<string>();
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             shader = source.shader;
             foreach (var p in source.properties) properties[p.Key] = p.Value;
-            keywords.UnionWith(source.keywords);
-            renderQueue = source.renderQueue;
             name = source.name;
         }
         Material() { }
 
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = -1;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public string[] shaderKeywords { get => keywords.ToArray(); set { keywords.Clear(); if (value != null) keywords.UnionWith(value); } }
 
         T Get<T>(int id, T fallback) => properties.TryGetValue(id, out object v) && v is T t ? t : fallback;
 
@@ -222,21 +208,10 @@ namespace UnityEngine
         public void SetColor(int nameID, Color value) => properties[nameID] = value;
         public Color GetColor(string name) => Get(Shader.PropertyToID(name), Color.white);
         public Color GetColor(int nameID) => Get(nameID, Color.white);
-        public void SetVector(string name, Vector4 value) => properties[Shader.PropertyToID(name)] = value;
-        public void SetVector(int nameID, Vector4 value) => properties[nameID] = value;
-        public Vector4 GetVector(string name) => Get(Shader.PropertyToID(name), Vector4.zero);
-        public Vector4 GetVector(int nameID) => Get(nameID, Vector4.zero);
-        public void SetTexture(string name, Texture value) => properties[Shader.PropertyToID(name)] = value;
-        public void SetTexture(int nameID, Texture value) => properties[nameID] = value;
         public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name), null);
         public Texture GetTexture(int nameID) => Get<Texture>(nameID, null);
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            foreach (var p in mat.properties) properties[p.Key] = p.Value;
-        }
+        /// <summary>Nothing is drawn: the pass is reported as set.</summary>
+        public bool SetPass(int pass) => true;
     }
 
     /// <summary>Keeps its vertices and triangles; nothing is drawn.</summary>
@@ -247,13 +222,13 @@ namespace UnityEngine
         public Vector3[] vertices { get => (Vector3[])verts.Clone(); set { verts = value ?? Array.Empty<Vector3>(); RecalculateBounds(); } }
         public int[] triangles { get; set; } = Array.Empty<int>();
         public Vector3[] normals { get; set; } = Array.Empty<Vector3>();
+        public Vector4[] tangents { get; set; } = Array.Empty<Vector4>();
         public Vector2[] uv { get; set; } = Array.Empty<Vector2>();
         public Color[] colors { get; set; } = Array.Empty<Color>();
         public int vertexCount => verts.Length;
-        public int subMeshCount { get; set; } = 1;
         public Bounds bounds { get; set; }
 
-        public void Clear() { verts = Array.Empty<Vector3>(); triangles = Array.Empty<int>(); normals = Array.Empty<Vector3>(); uv = Array.Empty<Vector2>(); colors = Array.Empty<Color>(); }
+        public void Clear() { verts = Array.Empty<Vector3>(); triangles = Array.Empty<int>(); normals = Array.Empty<Vector3>(); tangents = Array.Empty<Vector4>(); uv = Array.Empty<Vector2>(); colors = Array.Empty<Color>(); }
         public void RecalculateNormals() { }
         public void RecalculateBounds()
         {
@@ -280,6 +255,7 @@ namespace UnityEngine
         public bool enabled { get => enabledFlag; set => enabledFlag = value; }
         public bool isVisible => enabledFlag && gameObject.activeInHierarchy;
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public Bounds localBounds { get; set; }
 
         public Material sharedMaterial
         {
@@ -319,33 +295,25 @@ namespace UnityEngine
     }
 
     public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
 
     public class Light : Behaviour
     {
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1f;
         public int cullingMask { get; set; } = -1;
     }
 
     /// <summary>Nothing is drawn: these calls do nothing.</summary>
     public static class GL
     {
-        public const int TRIANGLES = 4;
         public const int QUADS = 7;
         public const int LINES = 1;
 
         public static void Begin(int mode) { }
         public static void End() { }
         public static void Vertex3(float x, float y, float z) { }
-        public static void Vertex(Vector3 v) { }
         public static void Color(Color c) { }
-        public static void TexCoord2(float x, float y) { }
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
         public static void PushMatrix() { }
@@ -374,48 +342,23 @@ namespace UnityEngine
         public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawRay(Ray r) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawIcon(Vector3 center, string name) { }
     }
 
     public static class QualitySettings
     {
         static readonly string[] levels = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
-        static int level = 3;
+        internal const int DefaultLevel = 3;
+        static int level = DefaultLevel;
 
         public static string[] names => (string[])levels.Clone();
         public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Mathf.Clamp(index, 0, levels.Length - 1);
-        public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
-        public static float lodBias { get; set; } = 1f;
-        public static int pixelLightCount { get; set; } = 4;
-        public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
     }
-
-    public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
-
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
 
     /// <summary>A fixed description of the host.</summary>
     public static class SystemInfo
     {
         public static int systemMemorySize => 4096;
-        public static int graphicsMemorySize => 1024;
-        public static int processorCount => Environment.ProcessorCount;
-        public static string deviceModel => "Stand-in";
-        public static string deviceName => Environment.MachineName;
-        public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
-        public static DeviceType deviceType => DeviceType.Desktop;
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static string graphicsDeviceName => "Stand-in";
-        public static bool supportsGyroscope => false;
-        public static bool supportsAccelerometer => false;
-        public static bool supportsVibration => false;
-        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => true;
-        public static bool SupportsTextureFormat(TextureFormat format) => true;
     }
 }

@@ -13,18 +13,10 @@ namespace UnityEngine.AI
 
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
         public Vector3[] corners => (Vector3[])points.Clone();
-
-        public void ClearCorners()
-        {
-            points = Array.Empty<Vector3>();
-            status = NavMeshPathStatus.PathInvalid;
-        }
     }
 
     public static class NavMesh
     {
-        public const int AllAreas = -1;
-
         /// <summary>The open floor: the straight line from source to target.</summary>
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
@@ -49,13 +41,9 @@ namespace UnityEngine.AI
         public int avoidancePriority { get; set; } = 50;
         public bool autoTraverseOffMeshLink { get; set; } = true;
         public bool autoRepath { get; set; } = true;
-        public int areaMask { get; set; } = NavMesh.AllAreas;
-        public bool updatePosition { get; set; } = true;
-        public bool updateRotation { get; set; } = true;
-        public bool isStopped { get; set; }
+        public int areaMask { get; set; } = -1;
+        /// <summary>The agent does not steer itself here, so it has no velocity of its own unless one is set.</summary>
         public Vector3 velocity { get; set; }
-        public Vector3 nextPosition { get => transform.position; set => transform.position = value; }
-        public bool isOnNavMesh => isActiveAndEnabled;
 
         /// <summary>Only an enabled agent finds a path, as in Unity.</summary>
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
@@ -76,12 +64,6 @@ namespace UnityEngine.AI
                 return;
             }
             transform.position += offset;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            return true;
         }
     }
 }

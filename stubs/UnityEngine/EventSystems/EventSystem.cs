@@ -28,12 +28,10 @@ namespace UnityEngine.EventSystems
     {
         static readonly List<EventSystem> systems = new List<EventSystem>();
 
-        [SerializeField, Serialization.FormerlySerializedAs("firstSelectedGameObject")] GameObject m_FirstSelected;
-        [SerializeField, Serialization.FormerlySerializedAs("sendNavigationEvents")] bool m_sendNavigationEvents = true;
-        [SerializeField, Serialization.FormerlySerializedAs("pixelDragThreshold")] int m_DragThreshold = 10;
         GameObject selected;
         bool selecting;
         BaseEventData dummyData;
+        BaseInputModule activeModule;
 
         /// <summary>The first enabled EventSystem; setting one puts it first.</summary>
         public static EventSystem current
@@ -52,13 +50,9 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
-        public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
-        public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
         public GameObject currentSelectedGameObject => selected;
         public bool alreadySelecting => selecting;
-        public BaseInputModule currentInputModule => GetComponents<BaseInputModule>().FirstOrDefault(m => m.isActiveAndEnabled);
-        public bool isFocused => Application.isFocused;
+        public BaseInputModule currentInputModule => activeModule;
 
         protected override void OnEnable()
         {
@@ -72,10 +66,20 @@ namespace UnityEngine.EventSystems
             base.OnDisable();
         }
 
-        protected override void Start()
+        /// <summary>As Unity: the current EventSystem updates its modules, switches to the first that wants to be active, and lets it process.</summary>
+        protected virtual void Update()
         {
-            base.Start();
-            if (m_FirstSelected != null && selected == null) SetSelectedGameObject(m_FirstSelected);
+            if (current != this) return;
+            BaseInputModule[] modules = GetComponents<BaseInputModule>().Where(m => m.isActiveAndEnabled).ToArray();
+            foreach (BaseInputModule m in modules) m.UpdateModule();
+            BaseInputModule next = modules.FirstOrDefault(m => m.IsModuleSupported() && m.ShouldActivateModule());
+            if (next != activeModule)
+            {
+                if (activeModule != null) activeModule.DeactivateModule();
+                activeModule = next;
+                if (activeModule != null) activeModule.ActivateModule();
+            }
+            if (activeModule != null) activeModule.Process();
         }
 
         BaseEventData BaseEventDataCache => dummyData ??= new BaseEventData(this);
@@ -117,7 +121,6 @@ namespace UnityEngine.EventSystems
             raycastResults.Sort((a, b) => a.distance.CompareTo(b.distance));
         }
 
-        public void UpdateModules() { }
 
         public override string ToString() => "EventSystem: " + (selected != null ? selected.name : "none selected");
     }
@@ -140,8 +143,6 @@ namespace UnityEngine.EventSystems
     {
         public abstract Camera eventCamera { get; }
         public virtual int sortOrderPriority => int.MinValue;
-        public virtual int renderOrderPriority => int.MinValue;
-        public BaseRaycaster rootRaycaster => GetComponentsInParent<BaseRaycaster>().LastOrDefault() ?? this;
 
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
 
@@ -163,7 +164,6 @@ namespace UnityEngine.EventSystems
     /// <summary>Nothing is simulated: physics raycasts hit nothing.</summary>
     public class PhysicsRaycaster : BaseRaycaster
     {
-        public LayerMask eventMask { get; set; } = -1;
         public override Camera eventCamera => GetComponent<Camera>() ?? Camera.main;
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
     }
@@ -193,10 +193,6 @@ namespace UnityEngine.EventSystems
     /// <summary>No mouse or touch input reaches the stand-in: there is nothing to process.</summary>
     public class StandaloneInputModule : BaseInputModule
     {
-        public string horizontalAxis { get; set; } = "Horizontal";
-        public string verticalAxis { get; set; } = "Vertical";
-        public string submitButton { get; set; } = "Submit";
-        public string cancelButton { get; set; } = "Cancel";
         public override void Process() { }
     }
 
@@ -212,40 +208,17 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData : AbstractEventData
     {
-        readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-        public BaseInputModule currentInputModule => m_EventSystem != null ? m_EventSystem.currentInputModule : null;
-
-        public GameObject selectedObject
-        {
-            get => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
-            set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
-        }
-    }
-
-    public enum MoveDirection { Left = 0, Up = 1, Right = 2, Down = 3, None = 4 }
-
-    public class AxisEventData : BaseEventData
-    {
-        public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 moveVector { get; set; }
-        public MoveDirection moveDir { get; set; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public enum FramePressState { Pressed = 0, Released = 1, PressedAndReleased = 2, NotChanged = 3 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public GameObject pointerEnter { get; set; }
-        public GameObject lastPress { get; private set; }
         public GameObject rawPointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public GameObject pointerClick { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public List<GameObject> hovered = new List<GameObject>();
@@ -256,30 +229,11 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public float pressure { get; set; } = 1f;
 
-        GameObject press;
+        public GameObject pointerPress { get; set; }
 
-        public GameObject pointerPress
-        {
-            get => press;
-            set
-            {
-                if (press == value) return;
-                lastPress = press;
-                press = value;
-            }
-        }
-
-        public Camera enterEventCamera => pointerCurrentRaycast.module == null ? null : pointerCurrentRaycast.module.eventCamera;
-        public Camera pressEventCamera => pointerPressRaycast.module == null ? null : pointerPressRaycast.module.eventCamera;
-
-        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
-        public bool IsScrolling() => scrollDelta.sqrMagnitude > 0f;
 
         public override string ToString() => "<b>Position</b>: " + position + "\n<b>button</b>: " + button + "\n<b>pointerEnter</b>: " + pointerEnter + "\n<b>pointerPress</b>: " + pointerPress;
     }
@@ -293,12 +247,9 @@ namespace UnityEngine.EventSystems
         public float distance;
         public float index;
         public int depth;
-        public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
         public Vector3 worldNormal;
-        public Vector2 screenPosition;
-        public int displayIndex;
 
         public bool isValid => module != null && gameObject != null;
 
@@ -309,11 +260,9 @@ namespace UnityEngine.EventSystems
             distance = 0f;
             index = 0f;
             depth = 0;
-            sortingLayer = 0;
             sortingOrder = 0;
             worldNormal = Vector3.up;
             worldPosition = Vector3.zero;
-            screenPosition = Vector2.zero;
         }
 
         public override string ToString() => gameObject == null ? "" : "Name: " + gameObject + "\nmodule: " + module + "\ndistance: " + distance;
@@ -329,47 +278,21 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
 
     /// <summary>Sends an event to the handlers on an object: its active and enabled components that implement the interface.</summary>
     public static class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static T ValidateEventData<T>(BaseEventData data) where T : class
-        {
-            if (!(data is T t)) throw new ArgumentException("Invalid type: " + data?.GetType() + " passed to event expecting " + typeof(T));
-            return t;
-        }
-
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IDropHandler> dropHandler { get; } = (h, d) => h.OnDrop(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);
+        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter((PointerEventData)d);
+        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit((PointerEventData)d);
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown((PointerEventData)d);
+        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp((PointerEventData)d);
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick((PointerEventData)d);
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
-        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
-        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
-        public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
 
         static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
         {
@@ -407,12 +330,10 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
-        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler => Handlers<T>(go).Count > 0;
-
         public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
         {
             for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
-                if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
+                if (Handlers<T>(t.gameObject).Count > 0) return t.gameObject;
             return null;
         }
     }

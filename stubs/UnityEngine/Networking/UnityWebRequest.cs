@@ -21,11 +21,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
-        public const string kHttpVerbDELETE = "DELETE";
 
         public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
 
@@ -36,7 +32,6 @@ namespace UnityEngine.Networking
         UnityWebRequestAsyncOperation operation;
         Task<Response> pending;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
-        bool aborted;
 
         /// <summary>What the worker task brings back; applied on the main thread.</summary>
         sealed class Response
@@ -66,30 +61,15 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public int timeout { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public bool useHttpContinue { get; set; } = true;
-        public int redirectLimit { get; set; } = 32;
-        public bool chunkedTransfer { get; set; }
 
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public bool isDone { get; private set; }
-        public bool isModifiable => operation == null;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1f : (operation == null ? -1f : 0f);
-        public float uploadProgress => isDone ? 1f : (operation == null ? -1f : 0f);
-        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.LongLength ?? 0);
-        public ulong uploadedBytes => isDone ? (ulong)(uploadHandler?.data?.LongLength ?? 0) : 0;
 
         #region Factories
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Get(Uri uri) => Get(uri.OriginalString);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
 
         /// <summary>The whole string is escaped and sent as a form body, as Unity does.</summary>
         public static UnityWebRequest Post(string uri, string postData)
@@ -127,12 +107,7 @@ namespace UnityEngine.Networking
             return Post(uri, form);
         }
 
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
-        public static UnityWebRequest Put(string uri, byte[] bodyData)
-            => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-
         public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace("+", " "));
 
         #endregion
 
@@ -145,11 +120,8 @@ namespace UnityEngine.Networking
             requestHeaders[name] = value;
         }
 
-        public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out string v) ? v : null;
-
         public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out string v) ? v : null;
 
-        public Dictionary<string, string> GetResponseHeaders() => responseHeaders == null ? null : new Dictionary<string, string>(responseHeaders);
 
         #endregion
 
@@ -239,7 +211,6 @@ namespace UnityEngine.Networking
         void Finish()
         {
             Response response = pending.Result;
-            if (aborted) response = new Response { error = "Request aborted", result = Result.ConnectionError };
             responseCode = response.code;
             responseHeaders = response.headers;
             error = response.error;
@@ -253,19 +224,12 @@ namespace UnityEngine.Networking
             isDone = true;
         }
 
-        public void Abort()
-        {
-            if (operation == null || isDone) return;
-            aborted = true;
-            cancel.Cancel();
-        }
-
         #endregion
 
         public void Dispose()
         {
-            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
-            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
+            downloadHandler?.Dispose();
+            uploadHandler?.Dispose();
             if (!isDone && operation != null) cancel.Cancel();
         }
     }
@@ -303,18 +267,14 @@ namespace UnityEngine.Networking
         public virtual void Dispose() { }
     }
 
-    public sealed class DownloadHandlerBuffer : DownloadHandler
-    {
-        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
-    }
+    public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
     public sealed class DownloadHandlerTexture : DownloadHandler
     {
         Texture2D loaded;
-        readonly bool readable;
 
-        public DownloadHandlerTexture() : this(true) { }
-        public DownloadHandlerTexture(bool readable) { this.readable = readable; }
+        public DownloadHandlerTexture() { }
+        public DownloadHandlerTexture(bool readable) { }
 
         public Texture2D texture => loaded;
 
@@ -324,16 +284,13 @@ namespace UnityEngine.Networking
             if (!t.LoadImage(body)) throw new InvalidDataException("Failed to decode the downloaded image");
             loaded = t;
         }
-
-        public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
     }
 
-    /// <summary>No asset bundles are built for the stand-in: the bundle reads as null.</summary>
+    /// <summary>No asset bundles are built for the stand-in: the file is read and nothing is made of it.</summary>
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
         public DownloadHandlerAssetBundle(string url, uint crc) { }
         public DownloadHandlerAssetBundle(string url, uint version, uint crc) { }
-        public AssetBundle assetBundle => null;
     }
 
     public class UploadHandler : IDisposable
@@ -351,9 +308,8 @@ namespace UnityEngine.Networking
 
     public static class UnityWebRequestTexture
     {
-        public static UnityWebRequest GetTexture(string uri) => GetTexture(uri, false);
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable)
-            => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(!nonReadable), null);
+        public static UnityWebRequest GetTexture(string uri)
+            => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null);
     }
 }
 
@@ -371,13 +327,5 @@ namespace UnityEngine
 
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f =>
             Networking.UnityWebRequest.EscapeURL(f.Key) + "=" + Networking.UnityWebRequest.EscapeURL(f.Value))));
-    }
-
-    /// <summary>No asset bundles are built for the stand-in.</summary>
-    public class AssetBundle : Object
-    {
-        public Object LoadAsset(string name) => null;
-        public T LoadAsset<T>(string name) where T : Object => null;
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 }

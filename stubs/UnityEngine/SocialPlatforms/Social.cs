@@ -6,34 +6,19 @@ using System.Linq;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum UserState { Online = 0, OnlineAndAway = 1, OnlineAndBusy = 2, Offline = 3, Playing = 4 }
-    public enum UserScope { Global = 0, FriendsOnly = 1 }
-    public enum TimeScope { Today = 0, Week = 1, AllTime = 2 }
-
-    public struct Range
-    {
-        public int from;
-        public int count;
-        public Range(int fromValue, int valueCount) { from = fromValue; count = valueCount; }
-    }
-
     public interface IUserProfile
     {
         string userName { get; }
         string id { get; }
         bool isFriend { get; }
-        UserState state { get; }
         Texture2D image { get; }
     }
 
     public interface ILocalUser : IUserProfile
     {
         void Authenticate(Action<bool> callback);
-        void Authenticate(Action<bool, string> callback);
-        void LoadFriends(Action<bool> callback);
         IUserProfile[] friends { get; }
         bool authenticated { get; }
-        bool underage { get; }
     }
 
     public interface IAchievement
@@ -42,19 +27,12 @@ namespace UnityEngine.SocialPlatforms
         string id { get; set; }
         double percentCompleted { get; set; }
         bool completed { get; }
-        bool hidden { get; }
-        DateTime lastReportedDate { get; }
     }
 
     public interface IAchievementDescription
     {
         string id { get; set; }
         string title { get; }
-        Texture2D image { get; }
-        string achievedDescription { get; }
-        string unachievedDescription { get; }
-        bool hidden { get; }
-        int points { get; }
     }
 
     public interface IScore
@@ -62,25 +40,15 @@ namespace UnityEngine.SocialPlatforms
         void ReportScore(Action<bool> callback);
         string leaderboardID { get; set; }
         long value { get; set; }
-        DateTime date { get; }
-        string formattedValue { get; }
         string userID { get; }
         int rank { get; }
     }
 
     public interface ILeaderboard
     {
-        void SetUserFilter(string[] userIDs);
         void LoadScores(Action<bool> callback);
-        bool loading { get; }
         string id { get; set; }
-        UserScope userScope { get; set; }
-        Range range { get; set; }
-        TimeScope timeScope { get; set; }
-        IScore localUserScore { get; }
-        uint maxRange { get; }
         IScore[] scores { get; }
-        string title { get; }
     }
 
     public interface ISocialPlatform
@@ -97,10 +65,7 @@ namespace UnityEngine.SocialPlatforms
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
         void Authenticate(ILocalUser user, Action<bool> callback);
-        void Authenticate(ILocalUser user, Action<bool, string> callback);
-        void LoadFriends(ILocalUser user, Action<bool> callback);
         void LoadScores(ILeaderboard board, Action<bool> callback);
-        bool GetLoading(ILeaderboard board);
     }
 }
 
@@ -109,10 +74,9 @@ namespace UnityEngine.SocialPlatforms.Impl
     public class UserProfile : IUserProfile
     {
         public UserProfile(string name, string id, bool friend) { userName = name; this.id = id; isFriend = friend; }
-        public string userName { get; internal set; }
-        public string id { get; internal set; }
+        public string userName { get; }
+        public string id { get; }
         public bool isFriend { get; }
-        public UserState state => UserState.Online;
         public Texture2D image => null;
     }
 
@@ -120,11 +84,8 @@ namespace UnityEngine.SocialPlatforms.Impl
     {
         internal LocalUser() : base("LocalUser", "0", false) { }
         public void Authenticate(Action<bool> callback) => Social.Active.Authenticate(this, callback);
-        public void Authenticate(Action<bool, string> callback) => Social.Active.Authenticate(this, callback);
-        public void LoadFriends(Action<bool> callback) => Social.Active.LoadFriends(this, callback);
         public IUserProfile[] friends => Array.Empty<IUserProfile>();
         public bool authenticated { get; internal set; }
-        public bool underage => false;
     }
 
     public class Achievement : IAchievement
@@ -135,37 +96,24 @@ namespace UnityEngine.SocialPlatforms.Impl
         public string id { get; set; }
         public double percentCompleted { get; set; }
         public bool completed => percentCompleted >= 100.0;
-        public bool hidden => false;
-        public DateTime lastReportedDate { get; internal set; }
     }
 
     public class Score : IScore
     {
-        public Score() : this("unkown", -1) { }
-        public Score(string leaderboardID, long value) { this.leaderboardID = leaderboardID; this.value = value; userID = "0"; date = DateTime.Now; }
+        public Score(string leaderboardID, long value) { this.leaderboardID = leaderboardID; this.value = value; userID = Social.localUser.id; }
         public void ReportScore(Action<bool> callback) => Social.ReportScore(value, leaderboardID, callback);
         public string leaderboardID { get; set; }
         public long value { get; set; }
-        public DateTime date { get; internal set; }
-        public string formattedValue => value.ToString();
-        public string userID { get; internal set; }
+        public string userID { get; }
         public int rank { get; internal set; }
     }
 
     public class Leaderboard : ILeaderboard
     {
         internal IScore[] loaded = Array.Empty<IScore>();
-        public void SetUserFilter(string[] userIDs) { }
         public void LoadScores(Action<bool> callback) => Social.Active.LoadScores(this, callback);
-        public bool loading => false;
         public string id { get; set; } = "";
-        public UserScope userScope { get; set; }
-        public Range range { get; set; } = new Range(1, 10);
-        public TimeScope timeScope { get; set; } = TimeScope.AllTime;
-        public IScore localUserScore => loaded.FirstOrDefault(s => s.userID == Social.localUser.id);
-        public uint maxRange => (uint)loaded.Length;
         public IScore[] scores => (IScore[])loaded.Clone();
-        public string title => id;
     }
 }
 
@@ -173,7 +121,7 @@ namespace UnityEngine.SocialPlatforms.Local
 {
     using Impl;
 
-    /// <summary>The platform Unity falls back to: everything is kept in memory for the session.</summary>
+    /// <summary>The platform Unity falls back to: everything is kept in memory for the session; reports need the user authenticated.</summary>
     public class LocalPlatform : ISocialPlatform
     {
         readonly LocalUser user = new LocalUser();
@@ -188,14 +136,6 @@ namespace UnityEngine.SocialPlatforms.Local
             callback?.Invoke(true);
         }
 
-        public void Authenticate(ILocalUser user, Action<bool, string> callback)
-        {
-            this.user.authenticated = true;
-            callback?.Invoke(true, null);
-        }
-
-        public void LoadFriends(ILocalUser user, Action<bool> callback) => callback?.Invoke(this.user.authenticated);
-
         public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
             => callback?.Invoke(userIDs.Where(id => id == user.id).Select(id => (IUserProfile)user).ToArray());
 
@@ -205,7 +145,6 @@ namespace UnityEngine.SocialPlatforms.Local
             Achievement a = achievements.FirstOrDefault(x => x.id == achievementID);
             if (a == null) achievements.Add(a = new Achievement(achievementID, 0.0));
             a.percentCompleted = Math.Max(a.percentCompleted, progress);
-            a.lastReportedDate = DateTime.Now;
             callback?.Invoke(true);
         }
 
@@ -236,7 +175,6 @@ namespace UnityEngine.SocialPlatforms.Local
         }
 
         public ILeaderboard CreateLeaderboard() => new Leaderboard();
-        public bool GetLoading(ILeaderboard board) => false;
         public void ShowAchievementsUI() { }
         public void ShowLeaderboardUI() { }
     }

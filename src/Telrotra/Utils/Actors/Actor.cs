@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Its.Logging;
 using Telrotra.Utils.Animations;
 using Telrotra.Utils.Entities;
 using Telrotra.Utils.Services;

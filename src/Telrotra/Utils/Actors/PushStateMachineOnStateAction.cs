@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Its.Logging.Core;
 using Telrotra.Utils.Attributes;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.Locomotion;

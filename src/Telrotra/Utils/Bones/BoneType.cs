@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Its.Logging.Core;
-using Its.Logging.Exceptions;
 
 namespace Telrotra.Utils.Bones
 {

@@ -185,6 +185,7 @@ namespace Telrotra.Utils.Config
 		IEnumerator PerformRetrieveRules(string url, object context)
 		{
 			var www = new UnityWebRequest();
+			www.downloadHandler = new DownloadHandlerBuffer();
 
 			www.url = url;
 

@@ -3,7 +3,6 @@ using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.Extensions;
 using Telrotra.Utils.NodeRuntime;
 using Telrotra.Utils.Filter;
-using Telrotra.Utils.Input;
 using Telrotra.Utils.Injection;
 using Telrotra.Utils.Events;
 using System;

@@ -1,4 +1,3 @@
-using Telrotra.Utils.Validation;
 using Telrotra.Utils.Logging;
 using UnityEngine;
 using Telrotra.Utils.Events;

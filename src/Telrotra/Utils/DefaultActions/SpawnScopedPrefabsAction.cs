@@ -1,5 +1,4 @@
 using Telrotra.Utils.Logging;
-using Telrotra.Utils.Validation;
 using System;
 using UnityEngine;
 using Telrotra.Utils.AssetHandling;
@@ -306,7 +305,7 @@ namespace Telrotra.Utils.DefaultActions
 			// parent.
 			if (toSpawn.transform.parent == null)
 			{
-				DontDestroyOnLoad(toSpawn);
+				GameObject.DontDestroyOnLoad(toSpawn);
 			}
 
 			this.injector.InjectForContext(this.scope, toSpawn);

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using Telrotra.Utils.Communications;
 using Telrotra.Utils.Events;
-using Telrotra.Utils.Logic;
 using Telrotra.Utils.Services;
-using Telrotra.Utils.Singleton;
-using Telrotra.Utils.Spatial;
-using Telrotra.Utils.Context;
 
 namespace Telrotra.Utils.Entities
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Its.Logging.Core;
 using Telrotra.Utils.Attributes;
 using Telrotra.Utils.Services;
 using UnityEngine;

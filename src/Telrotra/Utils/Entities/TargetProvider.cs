@@ -1,5 +1,4 @@
 using System;
-using Its.Logging;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.Services;
 using Telrotra.Utils.Spatial;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Its.Logging;
 using UnityEngine;
 
 namespace Telrotra.Utils.Entities

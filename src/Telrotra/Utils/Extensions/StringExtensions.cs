@@ -1,5 +1,7 @@
 using System;
 using System.Reflection;
+using Telrotra.Utils.AssetHandling;
+using Telrotra.Utils.Logging;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -46,6 +48,29 @@ namespace Telrotra.Utils.Extensions
         public static T Load<T>(this string resourcePath) where T : Object
         {
             return Resources.Load<T>(resourcePath);
+        }
+
+        /// <summary>
+        /// Loads the asset that a [GuidResource] GUID names, through the GUID database, each time
+        /// it is called. Logs an error and gives null when the GUID does not resolve to a T.
+        /// </summary>
+        public static T LoadGUID<T>(this string guid) where T : Object
+        {
+            T asset = GuidDatabaseManager.Instance.Load<T>(guid);
+            if (asset == null)
+            {
+                LogUtil.Error(LogTags.DATA, null, "GUID '" + guid + "' does not resolve to a " + typeof(T).Name + ".");
+            }
+            return asset;
+        }
+
+        /// <summary>
+        /// As LoadGUID, for optional references: null, without an error, when the GUID does not
+        /// resolve to a T.
+        /// </summary>
+        public static T LoadGUIDIfAvailable<T>(this string guid) where T : Object
+        {
+            return GuidDatabaseManager.Instance.Load<T>(guid);
         }
 
         private static Type TryGetType(string typeName)

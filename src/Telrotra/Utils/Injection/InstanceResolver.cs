@@ -88,6 +88,11 @@ namespace Telrotra.Utils.Injection {
 			IsResolving = true;
 			try {
 				value = provider(injector);
+			} catch (Exception e) {
+				// A provider that fails resolves to null, as an unbound type does; the failure is
+				// logged and kept, so it is not tried again on every request.
+				UnityEngine.Debug.LogException(e);
+				value = null;
 			} finally {
 				IsResolving = false;
 			}

@@ -80,11 +80,11 @@ namespace Telrotra.Utils.Misc
 				// Must be released in the same repaint, below.
 				RenderTexture tmpTex = RenderTexture.GetTemporary(Mathf.FloorToInt(effectSize.x), Mathf.FloorToInt(effectSize.y), 0);
 
-				Graphics.SetRenderTarget(tmpTex);
+				UnityEngine.Graphics.SetRenderTarget(tmpTex);
 				GL.Clear(true, true, Color.yellow);
-				Graphics.Blit(overlayTexture, tmpTex, blitMat, 0);
+				UnityEngine.Graphics.Blit(overlayTexture, tmpTex, blitMat, 0);
 				// Returns to the screen before clearing it.
-				Graphics.SetRenderTarget(null);
+				UnityEngine.Graphics.SetRenderTarget(null);
 				GL.Clear(true, true, Color.clear);
 
 				Imaging.SetColor(overlayMat, overlayColor);

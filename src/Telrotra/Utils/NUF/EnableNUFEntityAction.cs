@@ -48,7 +48,7 @@ namespace Telrotra.Utils.NUF
             }
 
             bool shouldEnable = false;
-            foreach (string tag in entity.Tags)
+            foreach (string tag in entity.GetTags())
             {
                 if (enabledNUFEntityTags.Contains(tag))
                 {

@@ -34,7 +34,7 @@ namespace Telrotra.Utils.NodeCore
             for (var a = 0; a < Data.Actions.Count; a++)
             {
                 // Used only to name the failing entry's type and identifier in the log.
-                var actionOverride = SerializedClassHelper.FindOverride(overrides, Data.Actions[a]);
+                var actionOverride = SerializedClassHelper.FindOverride(overrides == null ? null : new List<StateActionTemplate>(overrides), Data.Actions[a]);
 
                 StateAction action = Data.Actions[a].Instantiate();
 

@@ -47,7 +47,7 @@ namespace Telrotra.Utils.NodeRuntime
                 // Becomes false as soon as deactivation is requested, even while a transition is
                 // still running.
                 return !shouldDeactivate && 
-                    State != LayerActivatorState.INIT && 
+                    State != LayerActivatorState.NOT_ACTIVATED && 
                     State != LayerActivatorState.DEACTIVATED &&
                     State != LayerActivatorState.DEACTIVATING;
             }
@@ -165,7 +165,6 @@ namespace Telrotra.Utils.NodeRuntime
                 if (CurrentState != null)
                 {
                     CurrentState = null;
-                    StateStoppedEvent(this, CurrentState);
                 }
 
                 // When children exist, finishing waits for the last child to report that it has

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Telrotra.Core.Bootstrap;
 using Telrotra.Utils.Flow;
 using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.Services;

@@ -18,49 +18,69 @@ namespace Telrotra.Utils.Services
         {
             public UnityCallbackService Service;
 
+            /// <summary>
+            /// Each handler is called on its own, as Unity calls each behaviour's message: one that
+            /// throws is logged and the others still run.
+            /// </summary>
+            private static void Raise(Delegate handlers, params object[] args)
+            {
+                if (handlers == null) return;
+                foreach (Delegate handler in handlers.GetInvocationList())
+                {
+                    try
+                    {
+                        handler.DynamicInvoke(args);
+                    }
+                    catch (System.Reflection.TargetInvocationException e)
+                    {
+                        Debug.LogException(e.InnerException ?? e);
+                    }
+                }
+            }
+
             private void Update()
             {
-                Service?.UpdateEvent?.Invoke();
+                Raise(Service?.UpdateEvent);
             }
 
             private void LateUpdate()
             {
-                Service?.LateUpdateEvent?.Invoke();
+                Raise(Service?.LateUpdateEvent);
             }
 
             private void FixedUpdate()
             {
-                Service?.FixedUpdateEvent?.Invoke();
+                Raise(Service?.FixedUpdateEvent);
             }
 
             private void OnGUI()
             {
-                Service?.GUIEvent?.Invoke();
+                Raise(Service?.GUIEvent);
             }
 
             private void OnApplicationFocus(bool hasFocus)
             {
-                Service?.ApplicationFocusEvent?.Invoke(hasFocus);
+                Raise(Service?.ApplicationFocusEvent, hasFocus);
             }
 
             private void OnApplicationPause(bool pauseStatus)
             {
-                Service?.ApplicationPauseEvent?.Invoke(pauseStatus);
+                Raise(Service?.ApplicationPauseEvent, pauseStatus);
             }
 
             private void OnApplicationQuit()
             {
-                Service?.ApplicationQuitEvent?.Invoke();
+                Raise(Service?.ApplicationQuitEvent);
             }
 
             private void OnRenderObject()
             {
-                Service?.RenderObjectEvent?.Invoke();
+                Raise(Service?.RenderObjectEvent);
             }
 
             private void OnDrawGizmos()
             {
-                Service?.DrawGizmosEvent?.Invoke();
+                Raise(Service?.DrawGizmosEvent);
             }
         }
 
