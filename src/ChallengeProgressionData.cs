@@ -6,6 +6,7 @@ using Telrotra.Utils.Data;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.NUF;
 using Telrotra.Utils.Services;
+using Turtles;
 
 using UnityEngine;
 

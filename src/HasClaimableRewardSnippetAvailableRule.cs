@@ -1,5 +1,6 @@
 using Telrotra.Utils.Flow;
 using Telrotra.Utils.NodeCore;
+using Turtles;
 using UnityEngine;
 
 /// <summary>

@@ -137,7 +137,7 @@ namespace Turtles
             float newCameraFOV = Mathf.Max(fovHeight, fovWidth) * 2.0f * Mathf.Rad2Deg;
             rotationLock.RunTargetLockLerp(duration, focusedRotation, newCameraFOV);
 
-            globalEvents.Invoke(new AudioEvent(AudioEvent.PLAY, hangoutConfiguration.ZoomInAudio, rootTrans.gameObject));
+            globalEvents.Invoke(new AudioEvent(AudioCommands.PLAY, hangoutConfiguration.ZoomInAudio, rootTrans.gameObject));
         }
 
         public void InitiateLock(Quaternion lockRotation)
@@ -151,7 +151,7 @@ namespace Turtles
         {
             // A null target lerps the lock strength to 0, after which ApplyFocus returns false.
             rotationLock.RunTargetLockLerp(duration, null, originalFOV);
-            globalEvents.Invoke(new AudioEvent(AudioEvent.PLAY, hangoutConfiguration.ZoomOutAudio, rootTrans.gameObject));
+            globalEvents.Invoke(new AudioEvent(AudioCommands.PLAY, hangoutConfiguration.ZoomOutAudio, rootTrans.gameObject));
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using Telrotra.Utils.AssetHandling.AddressableAssets;
 using Telrotra.Utils.Data;
 using UnityEngine;
 

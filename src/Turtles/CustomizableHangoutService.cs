@@ -26,7 +26,7 @@ namespace Turtles
         public int LoadeCustomizablesCount { get { return customizables.Count; } }
 
         private LocalDataManager localDataManager;
-        private UnityCallbackComponent unityCallbackComponent;
+        private UnityCallbackService unityCallbackComponent;
         private DataPacket dataPacket;
         private HangoutSaveData saveData;
         private GlobalEvents globalEvents;
@@ -41,7 +41,7 @@ namespace Turtles
         public event Action StoppedCustomizing;
         public event Action<HangoutCustomizable, HangoutMemorabilia> SwappedMemorabilia;
 
-        public CustomizableHangoutService(GlobalEvents globalEvents, HangoutConfiguration hangoutConfiguration, LocalDataManager localDataManager, UnityCallbackComponent unityCallbackComponent)
+        public CustomizableHangoutService(GlobalEvents globalEvents, HangoutConfiguration hangoutConfiguration, LocalDataManager localDataManager, UnityCallbackService unityCallbackComponent)
         {
             this.globalEvents = globalEvents;
             this.Configuration = hangoutConfiguration;

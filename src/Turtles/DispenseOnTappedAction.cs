@@ -1,5 +1,4 @@
 using Telrotra.Utils.NodeCore;
-using Telrotra.Utils.BB;
 using Telrotra.Utils.Services;
 using UnityEngine;
 

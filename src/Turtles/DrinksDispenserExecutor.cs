@@ -287,7 +287,7 @@ namespace Turtles
 
                 foreach (ConsumableItemSlot slot in beverageBatchData.Slots)
                 {
-                    IConsumable slotItem = slot.GetItem(true);
+                    IConsumableItem slotItem = slot.GetItem(true);
                     slotItem?.Destroy();
                 }
             }

@@ -1,7 +1,6 @@
 using Telrotra.Utils.Services;
 using UnityEngine;
 using UnityEngine.UI;
-using Telrotra.UGF.Actors;
 
 namespace Turtles
 {

@@ -1,9 +1,7 @@
 using Telrotra.Utils.NodeCore;
-using Telrotra.Utils.BB;
 using Telrotra.Utils.Services;
 using UnityEngine;
 using Telrotra.Utils.Actors;
-using Telrotra.Utils.Utilities;
 using Telrotra.Utils.Events;
 
 namespace Turtles

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.Graphics;
-using Telrotra.Utils.Visualization;
 
 namespace Turtles
 {

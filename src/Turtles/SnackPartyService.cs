@@ -4,7 +4,6 @@ using Telrotra.Utils.Actors;
 using Telrotra.Utils.Entities;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.Services;
-using Telrotra.Utils.Narrative;
 
 namespace Turtles
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Premium;
 using Telrotra.Utils.Data;
 using Telrotra.Utils.Services;
 using UnityEngine;

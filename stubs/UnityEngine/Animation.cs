@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine: Animator, its controller and parameters, AnimationCurve and Gradient.
 // Animation is not played: an Animator keeps its parameters and reports them back, its state is the one last
-// played (else the controller's default state), and every state reads as finished (normalizedTime 1) so waits end.
+// played (else the controller's default state, else any), and every state reads as finished (normalizedTime 1) so
+// waits end.
 // A RuntimeAnimatorController loaded from Resources may declare its parameters, layers and default states.
 using System;
 using System.Collections.Generic;
@@ -106,11 +107,16 @@ namespace UnityEngine
         public float weight { get; internal set; }
     }
 
-    /// <summary>A state reads as finished: normalizedTime 1.</summary>
+    /// <summary>
+    /// A state reads as finished: normalizedTime 1. Where the animator knows no state (nothing played, and no default
+    /// state in its controller's data) there is no state machine to disagree, so the state answers to any name and
+    /// waits on it end.
+    /// </summary>
     public struct AnimatorStateInfo
     {
         internal int m_FullPath;
         internal int m_Name;
+        internal bool m_Known;
 
         public int fullPathHash => m_FullPath;
         public int shortNameHash => m_Name;
@@ -122,10 +128,10 @@ namespace UnityEngine
 
         public bool IsName(string name)
         {
+            if (!m_Known) return true;
             int hash = Animator.StringToHash(name);
             return hash == m_FullPath || hash == m_Name;
         }
-
     }
 
     public class Animator : Behaviour
@@ -296,8 +302,8 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Init();
-            states.TryGetValue(layerIndex, out var s);
-            return new AnimatorStateInfo { m_FullPath = s.fullPath, m_Name = s.shortName };
+            bool known = states.TryGetValue(layerIndex, out var s);
+            return new AnimatorStateInfo { m_FullPath = s.fullPath, m_Name = s.shortName, m_Known = known };
         }
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;

@@ -104,7 +104,7 @@ namespace UnityEngine
             ResetStandInState();
         }
 
-        /// <summary>What the other stand-ins keep between frames: the social platform, notifications, listener, shader globals, settings.</summary>
+        /// <summary>What the other stand-ins keep between frames: the social platform, notifications, listener, shader globals, settings, layers.</summary>
         static void ResetStandInState()
         {
             Social.Active = null;
@@ -114,6 +114,7 @@ namespace UnityEngine
             Shader.ResetGlobals();
             QualitySettings.SetQualityLevel(QualitySettings.DefaultLevel);
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
+            LayerMask.ResetUserLayers();
             Camera.onPostRender = null;
         }
 

@@ -86,7 +86,11 @@ namespace UnityEngine
 
         public static GUISkin skin
         {
-            get => skinInUse ??= ScriptableObject.CreateInstance<GUISkin>();
+            get
+            {
+                if (skinInUse == null) skinInUse = ScriptableObject.CreateInstance<GUISkin>();
+                return skinInUse;
+            }
             set => skinInUse = value;
         }
 

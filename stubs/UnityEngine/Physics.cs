@@ -20,6 +20,13 @@ namespace UnityEngine
             layerNames[5] = "UI";
         }
 
+        /// <summary>Forgets the layers given out on demand, for the next test.</summary>
+        internal static void ResetUserLayers()
+        {
+            lock (layerNames)
+                for (int i = 8; i < 32; i++) layerNames[i] = null;
+        }
+
         [SerializeField, Serialization.FormerlySerializedAs("value")] int m_Mask;
 
         public int value { get => m_Mask; set => m_Mask = value; }

@@ -23,6 +23,8 @@ namespace UnityEngine
     {
         Color[] pixels;
 
+        /// <summary>A blank placeholder, as Resources makes one from a data file.</summary>
+        Texture2D() : this(2, 2) { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
@@ -127,12 +129,8 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The cube texture: it keeps its size and format.</summary>
-    public class Cubemap : Texture
-    {
-        public Cubemap(int width, TextureFormat format, bool mipChain) { this.width = width; height = width; this.format = format; }
-        public TextureFormat format { get; }
-    }
+    /// <summary>The cube texture: a blank placeholder.</summary>
+    public class Cubemap : Texture { }
 
     /// <summary>A region of a texture; nothing is drawn.</summary>
     public class Sprite : Object

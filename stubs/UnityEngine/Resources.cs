@@ -162,6 +162,7 @@ namespace UnityEngine
                 if (typeof(Object).IsAssignableFrom(actual) && !actual.IsAbstract && !typeof(Component).IsAssignableFrom(actual) && actual != typeof(GameObject) && actual != typeof(Object))
                 {
                     var plain = (Object)Activator.CreateInstance(actual, true);
+                    Serializer.FillDefaults(plain);
                     plain.name = name;
                     cache[path] = plain;
                     Serializer.Populate(plain, root, new Serializer.ReadContext());

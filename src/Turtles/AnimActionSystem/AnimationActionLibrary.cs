@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Telrotra.Utils.Bones;
 using Telrotra.Utils.Services;
-using Telrotra.Utils.SoundSystem;
 
 namespace Turtles.AnimActionSystem {
     /// <summary>

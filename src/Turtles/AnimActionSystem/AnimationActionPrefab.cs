@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Telrotra.Utils.Services;
 using Telrotra.Utils.Attributes;
-using Telrotra.Utils.SoundSystem;
 using Telrotra.Utils.Events;
 
 namespace Turtles.AnimActionSystem {

@@ -1,6 +1,6 @@
-// Stand-in of the Unity engine (UnityEngine.EventSystems): the EventSystem with its selection, the event data, and
-// the handler interfaces with ExecuteEvents sending to them. There is no pointer input, so input modules
-// process nothing and raycasters hit nothing; selection and events sent by code work as in Unity.
+// Stand-in of the Unity engine (UnityEngine.EventSystems): the EventSystem with its selection and its input module run
+// each frame, the event data, and the handler interfaces with ExecuteEvents sending to them, as in Unity. Input has
+// no pointer and nothing is rendered, so the built-in raycasters hit nothing; events sent by code reach their handlers.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -46,9 +46,12 @@ namespace Turtles.Tests.Flow
             return stack;
         }
 
-        private static StateAction.StateActionState ActionState(LayerActivator layer, int index = 0)
+        /// <summary>
+        /// The first action of the layer's current state.
+        /// </summary>
+        private static StateAction FirstAction(LayerActivator layer)
         {
-            return new List<StateAction>(((RunTimeState)layer.CurrentState).GetOrCreateActions(null))[index].State;
+            return new List<StateAction>(((RunTimeState)layer.CurrentState).GetOrCreateActions(null))[0];
         }
 
         [Test]
@@ -66,14 +69,14 @@ namespace Turtles.Tests.Flow
             Engine.Step();
             LayerActivator layer = stack.Activator;
             Assert.That(layer.CurrentState.Name, Is.EqualTo("A"));
-            StateAction a = new List<StateAction>(((RunTimeState)layer.CurrentState).GetOrCreateActions(null))[0];
+            StateAction a = FirstAction(layer);
             Assert.That(entered, Is.EqualTo(new[] { "A" }));
 
             Engine.Step(3);
             Assert.That(layer.CurrentState.Name, Is.EqualTo("B"), "the first link whose rules hold is followed");
             Assert.That(a.State, Is.EqualTo(StateAction.StateActionState.STOPPED));
             Engine.Step();
-            Assert.That(ActionState(layer), Is.EqualTo(StateAction.StateActionState.RUNNING), "updated each frame once started");
+            Assert.That(FirstAction(layer).State, Is.EqualTo(StateAction.StateActionState.RUNNING), "updated each frame once started");
             Assert.That(entered, Is.EqualTo(new[] { "A", "B" }));
             Assert.That(exited, Is.EqualTo(new[] { "A" }));
 
@@ -98,7 +101,7 @@ namespace Turtles.Tests.Flow
 
             LayerActivator layer = stack.Activator;
             Assert.That(layer.CurrentState.Name, Is.EqualTo("A"), "B waits for A's action to stop");
-            Assert.That(ActionState(layer), Is.EqualTo(StateAction.StateActionState.STOPPING));
+            Assert.That(FirstAction(layer).State, Is.EqualTo(StateAction.StateActionState.STOPPING));
             Assert.That(layer.State, Is.EqualTo(LayerActivatorState.TRANSITIONING_STATE_OUT));
             Assert.That(exited, Is.Empty);
 
@@ -113,7 +116,7 @@ namespace Turtles.Tests.Flow
             Engine.Step(3);
 
             Assert.That(stack.Activator.CurrentState.Name, Is.EqualTo("B"), "a link is not followed while B starts");
-            Assert.That(ActionState(stack.Activator), Is.EqualTo(StateAction.StateActionState.STARTING));
+            Assert.That(FirstAction(stack.Activator).State, Is.EqualTo(StateAction.StateActionState.STARTING));
             Assert.That(entered, Is.Empty, "B is not entered until its actions have started");
         }
     }

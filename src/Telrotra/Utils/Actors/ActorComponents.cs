@@ -6,12 +6,8 @@ using UnityEngine.AI;
 using Telrotra.Utils.AI;
 using Telrotra.Utils.Animations;
 using Telrotra.Utils.Bones;
-using Telrotra.Utils.Communications;
 using Telrotra.Utils.Events;
-using Telrotra.Utils.Locomotion;
-using Telrotra.Utils.Logic;
 using Telrotra.Utils.Services;
-using Telrotra.Utils.Singleton;
 
 namespace Telrotra.Utils.Actors
 {

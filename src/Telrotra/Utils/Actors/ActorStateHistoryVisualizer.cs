@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Telrotra.Core.Environments;
-using Telrotra.UserInterface.Simulation;
 using Telrotra.Utils.Animations;
 using Telrotra.Utils.AI;
-using Telrotra.Utils.AI.BiomechanicEvents;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.NodeRuntime;

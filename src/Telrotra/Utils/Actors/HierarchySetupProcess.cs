@@ -14,7 +14,7 @@ namespace Telrotra.Utils.Actors
         /// </summary>
         public HierarchySetupProcess(IDependencyInjector injector)
         {
-            GameObjectConstructor[] gameObjectConstructors = injector.GetAll<GameObjectConstructor>();
+            GameObjectConstructor[] gameObjectConstructors = injector.GetAll<GameObjectConstructor>().ToArray();
         }
     }
 }

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using Telrotra.Utils.Attributes;
 using Telrotra.Utils.Events;
-using Telrotra.Utils.Locomotion;
 using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.NodeRuntime;
-using Telrotra.Utils.Events.Nodes;
 using Telrotra.Utils.Extensions;
 using Telrotra.Utils.AssetHandling;
 using Telrotra.Utils.Services;
-using Telrotra.Utils.StateMachine;
 using UnityEngine;
 
 namespace Telrotra.Utils.Actors

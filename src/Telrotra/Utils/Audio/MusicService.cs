@@ -119,7 +119,7 @@ namespace Telrotra.Utils.Audio
         private void StartStinger()
         {
             // The callback hands back the player so the routine can wait for the stinger to end.
-            globalEvents.Invoke(new AudioEvent("PLAY", current.Stinger, null, this, callback: StartWaitForStinger));
+            globalEvents.Invoke(new AudioEvent("PLAY", current.Stinger, null, this, audioInfoCallback: StartWaitForStinger));
         }
 
         private void StartWaitForStinger(AudioPlayerInformation obj)

@@ -1,5 +1,4 @@
 using System;
-using Telrotra.Utils.Configs;
 
 namespace Telrotra.Utils.Dailies
 {

@@ -1,11 +1,7 @@
 using UnityEngine;
 
 using Telrotra.Utils.Events;
-using Telrotra.Utils.Locomotion;
-using Telrotra.Utils.Logic;
 using Telrotra.Utils.Services;
-using Telrotra.Utils.Singleton;
-using Telrotra.Utils.Spatial;
 using Telrotra.Utils.Serialization;
 
 namespace Telrotra.Utils.Entities

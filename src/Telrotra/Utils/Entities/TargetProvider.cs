@@ -1,7 +1,6 @@
 using System;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.Services;
-using Telrotra.Utils.Spatial;
 
 namespace Telrotra.Utils.Entities
 {

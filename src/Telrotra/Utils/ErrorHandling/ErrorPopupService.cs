@@ -92,7 +92,7 @@ namespace Telrotra.Utils.ErrorHandling
             // Look for error configuration in error configuration libraries
             foreach (var configurationLibrary in errorPopupConfigurationLibraries)
             {
-                foreach (var configuration in configurationLibrary.Configuration)
+                foreach (ErrorPopupConfiguration configuration in configurationLibrary.Configuration)
                 {
                     // Every matching configuration across all libraries is visited, so when
                     // several match, the last one that instantiates successfully sets the

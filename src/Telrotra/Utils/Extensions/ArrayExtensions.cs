@@ -11,5 +11,13 @@ namespace Telrotra.Utils.Extensions
         {
             return Array.IndexOf(array, item) >= 0;
         }
+
+        /// <summary>
+        /// The index of the first element that equals the item, or -1 when none does.
+        /// </summary>
+        public static int IndexOf<T>(this T[] array, T item)
+        {
+            return Array.IndexOf(array, item);
+        }
     }
 }

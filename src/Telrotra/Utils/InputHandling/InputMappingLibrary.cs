@@ -79,7 +79,7 @@ namespace Telrotra.Utils.InputHandling
             /// filter limits choices to IInputInteraction types.
             /// </summary>
             [SerializeField]
-            [TypeFilter(typeof(IInputInteraction), null)]
+            [TypeFilter(typeof(IInputInteraction))]
             public string interactionType;
 
             [SerializeField] public string Identifier;

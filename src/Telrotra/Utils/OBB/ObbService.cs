@@ -12,7 +12,7 @@ namespace Telrotra.Utils.OBB
     /// <summary>
     /// Valid only once the OBB loader has reached the end of LoadLevel.
     /// </summary>
-    public class ObbWasLoadedRule : Rule
+    public class ObbWasLoadedRule : NodeCore.Rule
     {
         private ObbLoaderService loaderService;
 

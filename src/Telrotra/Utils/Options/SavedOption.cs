@@ -35,4 +35,11 @@ namespace Telrotra.Utils.Options
 			localDataManager.Save();
 		}
 	}
+
+	/// <summary>
+	/// Marks the options that OptionService creates with an (IDataContainer, LocalDataManager) constructor.
+	/// </summary>
+	public interface SavedOption
+	{
+	}
 }

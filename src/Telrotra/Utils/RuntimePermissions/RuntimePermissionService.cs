@@ -11,7 +11,7 @@ namespace Telrotra.Utils.RuntimePermissions
   public enum MultiPlatformPermissions
   {
     // Strings of enums do not matter here, only index. 
-    NONE,
+    NONE = -1,
     /// <summary>
     /// Values are cast to AndroidPermissions by number, so each entry's position decides the
     /// Android permission.

@@ -4,7 +4,6 @@ using UnityEngine;
 using Telrotra.Utils.Data;
 using Telrotra.Utils.Injection;
 using Telrotra.Utils.Logging;
-using Telrotra.Utils.Messages;
 using Telrotra.Utils.Services;
 using Telrotra.Utils.Users;
 using Telrotra.Utils.ErrorHandling;

@@ -1,5 +1,4 @@
 using Telrotra.Utils.Logging;
-using Telrotra.Utils.Messages;
 using Telrotra.Utils.Data;
 using Telrotra.Utils.Injection;
 using Telrotra.Utils.Services;

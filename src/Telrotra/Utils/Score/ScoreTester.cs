@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Telrotra.Utils.Audio;
 using Telrotra.Utils.ErrorHandling;
 using Telrotra.Utils.Logging;
-using Telrotra.Utils.Messages;
 using Telrotra.Utils.Services;
 using Telrotra.Utils.Users;
 

@@ -1,10 +1,7 @@
 using Telrotra.Utils.Config;
-using Telrotra.Utils.IO;
 using Telrotra.Utils.Logging;
 using Telrotra.Utils.Parsing;
-using Telrotra.Utils.ResourceLoading;
 using UnityEngine;
-using Telrotra.Utils.Extentions;
 using Telrotra.Utils.Injection;
 using Telrotra.Utils.Services;
 

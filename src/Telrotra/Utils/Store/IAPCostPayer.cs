@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Telrotra.Utils.Services;
+using Telrotra.Utils.Store.Errors;
 using Telrotra.Utils.Store.IAP;
 using UnityEngine;
 
@@ -28,7 +29,9 @@ namespace Telrotra.Utils.Store
 
             Action<bool> iapCallback = (success) =>
             {
-                callback(new TransactionResult());
+                var result = new TransactionResult();
+                if (!success) result.AddErrorObject(new IAPUnavailableError());
+                callback(result);
                 ready = true;
             };
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Telrotra.Utils.Errors;
 using UnityEngine;
 using Telrotra.Utils.Config;
 using Telrotra.Utils.Data;

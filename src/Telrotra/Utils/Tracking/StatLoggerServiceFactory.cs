@@ -1,6 +1,4 @@
-using Telrotra.Utils.AuReporting;
 using Telrotra.Utils.Data;
-using Telrotra.Utils.Time;
 using UnityEngine;
 
 namespace Telrotra.Utils.Tracking

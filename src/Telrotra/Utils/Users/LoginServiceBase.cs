@@ -3,7 +3,6 @@ using UnityEngine;
 using Telrotra.Utils.Data;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.ErrorHandling;
-using Telrotra.Utils.Object;
 using Telrotra.Utils.Server;
 using Telrotra.Utils.Services;
 

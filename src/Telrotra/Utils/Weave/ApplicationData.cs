@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using I2.Loc;
-using Telrotra.Utils.AssetHandling.AnimationFrames;
 
 namespace Telrotra.Utils.Weave
 {

@@ -69,9 +69,10 @@ namespace Telrotra.Utils.Store.IAP
 
         public void RestorePurchases(Action<bool> callback = null)
         {
-            // This returns synchronously, and a null callback skips the result.
+            // This returns synchronously, and a null callback skips the result. No store is
+            // behind it, so nothing was ever bought and nothing is restored.
             if (callback != null)
-                callback(GetRandomResult());
+                callback(false);
         }
 
         private bool GetRandomResult()
@@ -82,7 +83,8 @@ namespace Telrotra.Utils.Store.IAP
 
         public void PurchaseProduct(IAPStoreProduct product, Action<bool> callback)
         {
-            // The product is ignored; only a random delayed result is returned.
+            // The product is ignored. No store is behind it, so after a random delay the
+            // purchase is always refused: nothing is paid.
             coroutineService.StartCoroutine(FakeCallback(callback), this);
         }
 
@@ -90,7 +92,7 @@ namespace Telrotra.Utils.Store.IAP
         {
             yield return new WaitForSeconds(UnityEngine.Random.Range(0, 3f));
 
-            callback(GetRandomResult());
+            callback(false);
         }
     }
 }

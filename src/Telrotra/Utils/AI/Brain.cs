@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using Telrotra.Utils.Injection;
+using Telrotra.Utils.Logging;
+using Telrotra.Utils.NodeRuntime;
+using UnityEngine;
+
+namespace Telrotra.Utils.AI
+{
+	/// <summary>
+	/// An actor's behaviour: a state machine that lives on a prefab and runs as a layer over the
+	/// actor's own injector. Initialize builds its layer over the actor's module list, so the
+	/// modules the actor shares, its injector included, take part in the brain's injection;
+	/// Activate starts it, and from then on its links are checked every frame.
+	/// </summary>
+	public class Brain : StateMachineMonoBehaviour
+	{
+		[SerializeField]
+		private StateMachine stateMachine = new StateMachine();
+
+		public override StateMachine StateMachine
+		{
+			get { return stateMachine; }
+		}
+
+		/// <summary>
+		/// Builds the layer once; a brain without state machine data gets none and logs why.
+		/// </summary>
+		public void Initialize(List<IInjectorModule> modules, IDependencyInjector injector)
+		{
+			if (Activator != null)
+			{
+				LogUtil.Error("[AI]", this, "Brain " + name + " is already initialized.");
+				return;
+			}
+
+			// An actor's brain takes no input, so its layer gets no input toggler.
+			Activator = stateMachine.Create(injector, false, injector, modules);
+
+			if (Activator == null)
+			{
+				LogUtil.Error("[AI]", this, "Brain " + name + " has no state machine to run.");
+			}
+		}
+
+		public void Activate()
+		{
+			if (Activator == null)
+			{
+				LogUtil.Error("[AI]", this, "Brain " + name + " was activated before it was initialized.");
+				return;
+			}
+
+			stateMachine.Activate();
+		}
+	}
+}

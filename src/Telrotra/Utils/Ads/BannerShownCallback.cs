@@ -1,0 +1,4 @@
+namespace Telrotra.Utils.Ads
+{
+	public delegate void BannerShownCallback(bool shown);
+}

@@ -1,0 +1,39 @@
+using Telrotra.Utils.Logging;
+using UnityEngine;
+
+namespace Telrotra.Utils.Bones
+{
+	/// <summary>
+	/// Keeps this object at the position and rotation of a bone, after the bone has moved each
+	/// frame. When the bone is gone the object stays where it was last put.
+	/// </summary>
+	public class FollowBoneType : MonoBehaviour
+	{
+		private Transform bone;
+
+		public void Initialize(BoneTypeLookup lookup, string boneTypeDescriptor)
+		{
+			bone = lookup.GetBone(boneTypeDescriptor);
+			if (bone == null)
+			{
+				LogUtil.Error("[Bones]", this, "No bone " + boneTypeDescriptor + " to follow.");
+				return;
+			}
+
+			Follow();
+		}
+
+		protected void LateUpdate()
+		{
+			Follow();
+		}
+
+		private void Follow()
+		{
+			if (bone != null)
+			{
+				transform.SetPositionAndRotation(bone.position, bone.rotation);
+			}
+		}
+	}
+}

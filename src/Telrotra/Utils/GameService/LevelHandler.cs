@@ -1,0 +1,4 @@
+namespace Telrotra.Utils.GameService
+{
+    public delegate void LevelHandler(ILevelData level);
+}

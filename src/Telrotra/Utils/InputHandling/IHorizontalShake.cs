@@ -1,0 +1,7 @@
+namespace Telrotra.Utils.InputHandling {
+	/// <summary>
+	/// A shake measured sideways only.
+	/// </summary>
+	public interface IHorizontalShake : IShake {
+	}
+}

@@ -1,0 +1,7 @@
+namespace Telrotra.Utils.InputHandling {
+	/// <summary>
+	/// Press interaction that also reports touch changes.
+	/// </summary>
+	public interface ITouchButtonInteraction : IButtonInteraction, ITouchInteraction {
+	}
+}
