@@ -20,7 +20,7 @@ namespace Telrotra.Utils.Options
 		private string LoadLevel()
 		{
 			// With nothing saved, the current level is used, and no switch happens.
-			var loadedValue = Exists ? data.GetInt(Identifier, -1) : QualitySettings.GetQualityLevel();
+			var loadedValue = Exists ? names.IndexOf(data.GetString(Identifier)) : QualitySettings.GetQualityLevel();
 			if (loadedValue != QualitySettings.GetQualityLevel())
 			{
 				// The true flag applies the expensive changes during load.

@@ -19,7 +19,7 @@ namespace Telrotra.Utils.Options
 		{
 			this.localDataManager = localDataManager;
 			// Each option reads and writes its own nested container under its key.
-			this.data = data.GetDataContainer(Identifier, new DataContainer(), false);
+			this.data = data.GetDataContainer(Identifier, new DataContainer(), true);
 			ValueChangedEvent += Save;
 			// This runs inside the base constructor. Subclass field initializers have run, but
 			// subclass constructor bodies have not. The field is set directly, so loading neither

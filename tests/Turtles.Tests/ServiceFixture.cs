@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Reflection;
+using NUnit.Framework;
+using Telrotra.Utils.Config;
+using Telrotra.Utils.Server;
+using Telrotra.Utils.Services;
+using UnityEngine;
+
+namespace Turtles.Tests
+{
+    /// <summary>
+    /// Play mode on, a fresh service locator and an empty TURTLES_DATA folder per test. The config,
+    /// rules and ping settings point at a local server of the test's own that answers nothing, so
+    /// the services run offline on the bundled files.
+    /// </summary>
+    internal abstract class ServiceFixture
+    {
+        private string dataFolder;
+        private LocalHttpServer server;
+
+        /// <summary>
+        /// Answers 404 to everything until a test serves a path.
+        /// </summary>
+        protected LocalHttpServer Server => server;
+
+        [SetUp]
+        public void SetUpServices()
+        {
+            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataFolder);
+            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
+
+            Engine.Reset();
+            DisposeLocator();
+            Engine.Start();
+            server = new LocalHttpServer();
+            PointSettingsAtLocalServer();
+        }
+
+        [TearDown]
+        public void TearDownServices()
+        {
+            server.Dispose();
+            Engine.Reset();
+            DisposeLocator();
+            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
+            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+        }
+
+        /// <summary>
+        /// As a new start of the app: new services, which read what the old ones saved.
+        /// </summary>
+        protected void Restart()
+        {
+            DisposeLocator();
+            PointSettingsAtLocalServer();
+        }
+
+        protected static void StepUntil(Func<bool> condition)
+        {
+            LocalHttpServer.StepUntil(condition);
+        }
+
+        private void PointSettingsAtLocalServer()
+        {
+            var configuration = GlobalServiceLocator.Instance.Get<Configuration>();
+            JsonUtility.FromJsonOverwrite("{ \"jsonURL\": \"" + server.Url + "config/\", \"rulesURL\": \"" + server.Url + "rules\" }",
+                configuration.GetConfigurationData<ConfigDataJSON>());
+            JsonUtility.FromJsonOverwrite("{ \"pingURL\": \"" + server.Url + "ping\" }",
+                configuration.GetConfigurationData<ConfigDataPingServer>());
+        }
+
+        private static void DisposeLocator()
+        {
+            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
+        }
+    }
+}
