@@ -30,7 +30,7 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data?.loaded ?? false;
         public bool isDirty => false;
-        public bool IsValid() => Data != null;
+        public bool IsValid() => Data != null && Data.loaded;
         public int rootCount => GetRootGameObjects().Length;
 
         public GameObject[] GetRootGameObjects()
@@ -76,12 +76,16 @@ namespace UnityEngine.SceneManagement
 
         internal static Scene DontDestroyOnLoadScene => new Scene(dontDestroyOnLoad.id);
 
-        internal static SceneData Lookup(int id) => id == dontDestroyOnLoad.id ? dontDestroyOnLoad : scenes.FirstOrDefault(s => s.id == id);
+        /// <summary>An unloaded scene keeps its name and path for the handlers of sceneUnloaded, as in Unity.</summary>
+        static readonly List<SceneData> unloaded = new List<SceneData>();
+
+        internal static SceneData Lookup(int id) => id == dontDestroyOnLoad.id ? dontDestroyOnLoad : scenes.FirstOrDefault(s => s.id == id) ?? unloaded.FirstOrDefault(s => s.id == id);
 
         /// <summary>One untitled scene, as Unity has before any load.</summary>
         internal static void Reset()
         {
             scenes.Clear();
+            unloaded.Clear();
             sceneLoaded = null;
             sceneUnloaded = null;
             activeSceneChanged = null;
@@ -190,6 +194,7 @@ namespace UnityEngine.SceneManagement
                 Object.DestroyImmediate(go);
             data.loaded = false;
             scenes.Remove(data);
+            unloaded.Add(data);
             if (activeId == data.id)
                 activeId = scenes.Count > 0 ? scenes[0].id : 0;
             sceneUnloaded?.Invoke(scene);

@@ -36,7 +36,7 @@ namespace Telrotra.Utils.Audio
             MainMixer = mainMixer;
             if (mainMixer == null)
             {
-                LogUtil.Error("[Audio]", this, "No main audio mixer found at Resources/" + AudioMixerServiceFactory.MAIN_MIXER_PATH);
+                LogUtil.Error("[Audio]", this, "No main audio mixer was given; volumes and snapshots cannot be set.");
             }
         }
 
