@@ -45,8 +45,14 @@ namespace UnityEngine.Playables
         internal int id;
         internal PlayableGraph graph;
 
+        internal double time;
+        internal double duration;
+
         public static Playable Null => new Playable();
         public bool IsValid() => id != 0;
+        /// <summary>Timelines are not evaluated here, so a playable keeps the time and duration it was given.</summary>
+        public double GetTime() => time;
+        public double GetDuration() => duration;
         public PlayableGraph GetGraph() => graph;
     }
 
