@@ -50,11 +50,11 @@ namespace Turtles
                 return;
             switch (destinationType)
             {
-                case TweenDestinationType.PlayerInventory:
+                case TweenDestinationType.Surface:
                     animator.SetTrigger(ANIM_PARA_LANDOTHER);
                     break;
-                case TweenDestinationType.PowerUpSpot:
-                case TweenDestinationType.Recycle:
+                case TweenDestinationType.Turtle:
+                case TweenDestinationType.Undefined:
                     animator.SetTrigger(ANIM_PARA_LANDHAND);
                     break;
             }

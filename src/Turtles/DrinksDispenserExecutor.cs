@@ -180,7 +180,7 @@ namespace Turtles
             float spacing = batchData.Spacing;
             float spacingDepth = batchData.SpacingDepth;
             
-            float x = batchData.BeverageAllignment == DrinksDispenserInfo.BeverageAllignments.Left ? -spacing * width : spacing * width;
+            float x = batchData.BeverageAllignment == DrinksDispenserInfo.BeverageBatchData.Allignment.Left ? -spacing * width : spacing * width;
 
             Vector3 localPosition = new Vector3(x, 0, -spacingDepth * depth);
             // The offset is rotated by the tappable, so slots follow the fridge orientation.
@@ -227,7 +227,7 @@ namespace Turtles
                 }
 
                 // Instantiate a tray holder for this row
-                float xTray = (beverageBatchData.BeverageAllignment == DrinksDispenserInfo.BeverageAllignments.Left ? -1 : 1) * (beverageBatchData.Spacing * z);
+                float xTray = (beverageBatchData.BeverageAllignment == DrinksDispenserInfo.BeverageBatchData.Allignment.Left ? -1 : 1) * (beverageBatchData.Spacing * z);
                 GameObject tray = GameObject.Instantiate(info.GetBeverageBatchData(consumable).Tray, tappable.transform.position + (tappable.transform.right * xTray), Quaternion.identity);
                 
                 // Parent to the tappable

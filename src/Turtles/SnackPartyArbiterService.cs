@@ -150,7 +150,7 @@ namespace Turtles
 
         public void RequestChilling(IEntity turtleEntity)
         {
-            AddRequest(turtleEntity, RequestType.Chilling, isForced: false, ProcessRequest);
+            AddRequest(turtleEntity, RequestType.Chilling, isHighPrio: false, ProcessRequest);
         }
 
         #endregion

@@ -228,7 +228,7 @@ namespace Turtles
 
             // The held item object is removed right away; from here the optional effect stands in
             // for it.
-            receivingItem.Dispose(deleteGameobject: true);
+            receivingItem.Dispose(playAudio: true);
 
             while (!biomechanicStateInfo.IsInAnyOfStates("ConsumingLooped", "ConsumingLoopedHoldingItem"))
             {

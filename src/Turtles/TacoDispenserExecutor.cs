@@ -182,7 +182,7 @@ namespace Turtles
                     {
                         // The stuffing object is only a visual; the shell item already on the slot
                         // becomes the finished item.
-                        Destroy(stuffing);
+                        UnityEngine.Object.Destroy(stuffing);
                         globalEvents.Invoke(new AudioEvent("PLAY", "SNACKPARTY/INTERACTIONS/TACO_FILLING", graphic));
                         // No tween here because the shell already sits on the slot.
                         slot.SetItem(slot.PartialItem.GetComponent<IConsumableItem>(), false);
@@ -299,7 +299,7 @@ namespace Turtles
 
             foreach (KeyValuePair<Transform, int> slotInfo in spawnIdentifiers)
             {
-                TacoItemSlot newSlot = new TacoItemSlot(slotInfo.Key.GetChild(0), slotInfo.Value, animatorWrapper);
+                TacoItemSlot newSlot = new TacoItemSlot(slotInfo.Key.GetChild(0), slotInfo.Value, animatorWrapper, null);
                 info.Slots.Add(newSlot);
                 newSlot.TappedEvent += OnGrabbedTaco;
             }

@@ -36,6 +36,8 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
             using JsonDocument doc = JsonDocument.Parse(json);
             Serializer.Populate(objectToOverwrite, doc.RootElement, new Serializer.ReadContext());
+            // As Unity's serializer, no serializable class, array or List field is left null.
+            Serializer.FillDefaults(objectToOverwrite);
         }
     }
 }

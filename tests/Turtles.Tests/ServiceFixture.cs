@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.Config;
 using Telrotra.Utils.Server;
@@ -10,13 +8,11 @@ using UnityEngine;
 namespace Turtles.Tests
 {
     /// <summary>
-    /// Play mode on, a fresh service locator and an empty TURTLES_DATA folder per test. The config,
-    /// rules and ping settings point at a local server of the test's own that answers nothing, so
-    /// the services run offline on the bundled files.
+    /// An engine fixture in play mode whose config, rules and ping settings point at a local server
+    /// of the test's own that answers nothing, so the services run offline on the bundled files.
     /// </summary>
-    internal abstract class ServiceFixture
+    internal abstract class ServiceFixture : EngineFixture
     {
-        private string dataFolder;
         private LocalHttpServer server;
 
         /// <summary>
@@ -27,13 +23,6 @@ namespace Turtles.Tests
         [SetUp]
         public void SetUpServices()
         {
-            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-
-            Engine.Reset();
-            DisposeLocator();
-            Engine.Start();
             server = new LocalHttpServer();
             PointSettingsAtLocalServer();
         }
@@ -42,10 +31,6 @@ namespace Turtles.Tests
         public void TearDownServices()
         {
             server.Dispose();
-            Engine.Reset();
-            DisposeLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
         }
 
         /// <summary>
@@ -69,12 +54,6 @@ namespace Turtles.Tests
                 configuration.GetConfigurationData<ConfigDataJSON>());
             JsonUtility.FromJsonOverwrite("{ \"pingURL\": \"" + server.Url + "ping\" }",
                 configuration.GetConfigurationData<ConfigDataPingServer>());
-        }
-
-        private static void DisposeLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Turtles.ResultScreen
         public void Display(int coins)
         {
             DisplaySilent(coins);
-            globalEvents.Invoke(new AudioEvent(AudioActions.PLAY, audioOnChange));
+            globalEvents.Invoke(new AudioEvent(AudioCommands.PLAY, audioOnChange));
             Animator.SetTrigger(ANIM_NEWVALUE);
         }
 

@@ -1,47 +1,17 @@
-using System;
-using System.IO;
-using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.AssetHandling;
 using Telrotra.Utils.Config;
 using Telrotra.Utils.Extensions;
-using Telrotra.Utils.Services;
 using UnityEngine;
 
 namespace Turtles.Tests.AssetHandling
 {
-    public class GuidDatabaseTests
+    public class GuidDatabaseTests : EngineFixture
     {
         private const string ASSET_GUID = "5a3c0e9d1b7f4e2a8c6d0f1e2b3a4c5d";
         private const string SCRIPT_GUID = "9e8d7c6b5a4f3e2d1c0b9a8f7e6d5c4b";
 
-        private string dataFolder;
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-
-            Engine.Reset();
-            DisposeExistingLocator();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            Engine.Reset();
-            DisposeExistingLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
-        }
-
-        private static void DisposeExistingLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
-        }
+        protected override bool StartsInPlayMode => false;
 
         [Test]
         public void AGuid_ResolvesThroughTheShippedDatabase_AndAnUnknownOneGivesNull()

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.Audio;
@@ -8,36 +6,8 @@ using UnityEngine;
 
 namespace Turtles.Tests.Audio
 {
-    public class AudioTests
+    public class AudioTests : EngineFixture
     {
-        private string dataFolder;
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-            Engine.Reset();
-            DisposeExistingLocator();
-            Engine.Start();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            Engine.Reset();
-            DisposeExistingLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
-        }
-
-        private static void DisposeExistingLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
-        }
-
         /// <summary>An asset of one clip lasting the given seconds.</summary>
         private static AudioAsset Asset(string clipName, float seconds)
         {

@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.CameraControl;
 using Telrotra.Utils.Services;
@@ -9,10 +6,8 @@ using UnityEngine;
 
 namespace Turtles.Tests.CameraControl
 {
-    public class CameraFaderTests
+    public class CameraFaderTests : EngineFixture
     {
-        private string dataFolder;
-
         /// <summary>Records what the fader asks to draw.</summary>
         private class RecordingRenderer : ICameraColorRenderer
         {
@@ -21,32 +16,6 @@ namespace Turtles.Tests.CameraControl
             public void SetColor(Color color) { Colors.Add(color); Cleared = false; }
             public void Clear() { Cleared = true; }
             public void Dispose() { }
-        }
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-            Engine.Reset();
-            DisposeExistingLocator();
-            Engine.Start();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            Engine.Reset();
-            DisposeExistingLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
-        }
-
-        private static void DisposeExistingLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
         }
 
         [Test]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.Config;
 using Telrotra.Utils.Data;
@@ -11,35 +10,9 @@ using UnityEngine;
 
 namespace Turtles.Tests.Data
 {
-    public class LocalDataManagerTests
+    public class LocalDataManagerTests : EngineFixture
     {
-        private string dataFolder;
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-
-            Engine.Reset();
-            DisposeExistingLocator();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            Engine.Reset();
-            DisposeExistingLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
-        }
-
-        private static void DisposeExistingLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
-        }
+        protected override bool StartsInPlayMode => false;
 
         [Test]
         public void SavedPackets_AreReadBackByANewManager_AfterTheLocatorIsDisposed()
@@ -61,9 +34,9 @@ namespace Turtles.Tests.Data
             manager.GetDataPacket("settings").Set("volume", 0.5);
             manager.Save();
 
-            Assert.That(Directory.GetFiles(Path.Combine(dataFolder, "Data")), Has.Length.EqualTo(2));
+            Assert.That(Directory.GetFiles(Path.Combine(DataFolder, "Data")), Has.Length.EqualTo(2));
 
-            DisposeExistingLocator();
+            DisposeLocator();
             var next = GlobalServiceLocator.Instance.Get<LocalDataManager>();
             Assert.That(next, Is.Not.SameAs(manager));
             DataPacket read = next.GetDataPacket("slot 1/progress");
@@ -93,7 +66,7 @@ namespace Turtles.Tests.Data
             rulesData.Set("rules", response.GetDataContainerArray("data", null, false));
             manager.Save(rulesData);
 
-            DisposeExistingLocator();
+            DisposeLocator();
             var next = GlobalServiceLocator.Instance.Get<LocalDataManager>();
             var rules = new RulesService("", null, next.GetDataPacket("rulesData", true), next, null);
 

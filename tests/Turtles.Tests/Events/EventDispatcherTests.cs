@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.Services;
@@ -9,41 +7,13 @@ using UnityEngine;
 
 namespace Turtles.Tests.Events
 {
-    public class EventDispatcherTests
+    public class EventDispatcherTests : EngineFixture
     {
         public abstract class BaseTestEvent : IEvent { }
         public class StartedEvent : BaseTestEvent { }
         public class FinishedEvent : BaseTestEvent { }
         public class RenamedEvent : IEvent { }
         public class LocalOnlyEvent : IEvent { }
-
-        private string dataFolder;
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-            Engine.Reset();
-            DisposeExistingLocator();
-            Engine.Start();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            Engine.Reset();
-            DisposeExistingLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
-        }
-
-        private static void DisposeExistingLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
-        }
 
         [Test]
         public void GlobalEvents_ReachOnlyTheListenersOfTheEventsRuntimeType()

@@ -16,21 +16,9 @@ namespace Turtles.Tests.Flow
     /// screen sends a FlowEvent that a FlowEventRule waits for, and CloseLayerAction closes the
     /// layer and gives the input back.
     /// </summary>
-    public class ButtonsAndLayersTests
+    public class ButtonsAndLayersTests : EngineFixture
     {
-        private string dataFolder;
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = FlowTestData.SetUp();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            FlowTestData.TearDown(dataFolder);
-        }
+        protected override bool StartsInPlayMode => false;
 
         private static void Click(Button button)
         {

@@ -14,24 +14,18 @@ namespace Turtles.Tests.Flow
     /// Job 1: a FlowLayerStack runs its flow from the entry point, state by state, and reports
     /// every state entered and left on GlobalEvents.
     /// </summary>
-    public class FlowLayerStackTests
+    public class FlowLayerStackTests : EngineFixture
     {
-        private string dataFolder;
         private readonly List<string> entered = new List<string>();
         private readonly List<string> exited = new List<string>();
+
+        protected override bool StartsInPlayMode => false;
 
         [SetUp]
         public void SetUp()
         {
-            dataFolder = FlowTestData.SetUp();
             entered.Clear();
             exited.Clear();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            FlowTestData.TearDown(dataFolder);
         }
 
         private FlowLayerStack StartStack(StateMachineData flow)

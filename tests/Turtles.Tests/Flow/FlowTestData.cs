@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using Telrotra.Utils.DefaultActions;
 using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.Serialization;
-using Telrotra.Utils.Services;
 using UnityEngine;
 
 namespace Turtles.Tests.Flow
@@ -13,7 +10,7 @@ namespace Turtles.Tests.Flow
     /// <summary>
     /// Flow graphs are engine assets and are not written: a test builds the StateMachineData its
     /// job runs in as the asset holds it (serialized nodes, links and entry points, read back with
-    /// JsonUtility), with actions and rules as templates. Also the setup every flow test shares.
+    /// JsonUtility), with actions and rules as templates.
     /// </summary>
     internal static class FlowTestData
     {
@@ -172,39 +169,6 @@ namespace Turtles.Tests.Flow
             public string type;
             public string identifier;
             public string data;
-        }
-
-        /// <summary>
-        /// A fresh engine, no service locator and an empty data folder; returns the folder.
-        /// </summary>
-        public static string SetUp()
-        {
-            string dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-            Engine.Reset();
-            DisposeLocator();
-            return dataFolder;
-        }
-
-        public static void TearDown(string dataFolder)
-        {
-            Engine.Reset();
-            DisposeLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder))
-            {
-                Directory.Delete(dataFolder, true);
-            }
-        }
-
-        /// <summary>
-        /// The existing locator is read from its field: reaching Instance could build a new one.
-        /// </summary>
-        private static void DisposeLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
         }
     }
 }

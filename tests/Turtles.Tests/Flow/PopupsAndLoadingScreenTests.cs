@@ -15,7 +15,7 @@ namespace Turtles.Tests.Flow
     /// Job 6: PopupService pushes the popup layer configured for a popup id onto the main stack,
     /// and LoadingScreenManager shows the loading screen while a state's loading work runs.
     /// </summary>
-    public class PopupsAndLoadingScreenTests
+    public class PopupsAndLoadingScreenTests : EngineFixture
     {
         // A popup entry whose flow layer the test built (PopupConfiguration loads its layer by
         // GUID, and flow graphs are not shipped).
@@ -26,19 +26,7 @@ namespace Turtles.Tests.Flow
             public StateMachineData FlowLayer { get; set; }
         }
 
-        private string dataFolder;
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = FlowTestData.SetUp();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            FlowTestData.TearDown(dataFolder);
-        }
+        protected override bool StartsInPlayMode => false;
 
         /// <summary>
         /// The main stack from its shipped prefab (with the loading screen), as

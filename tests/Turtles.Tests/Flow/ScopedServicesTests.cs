@@ -27,21 +27,9 @@ namespace Turtles.Tests.Flow
     /// <summary>
     /// Job 3: scoped services run while the flow states asking for them run.
     /// </summary>
-    public class ScopedServicesTests
+    public class ScopedServicesTests : EngineFixture
     {
-        private string dataFolder;
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = FlowTestData.SetUp();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            FlowTestData.TearDown(dataFolder);
-        }
+        protected override bool StartsInPlayMode => false;
 
         private static StateAction ScopedServices(params string[] services)
         {

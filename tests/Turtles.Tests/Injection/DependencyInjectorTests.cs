@@ -4,7 +4,7 @@ namespace Turtles.Tests.Injection {
 	using Telrotra.Utils.Injection;
 	using Telrotra.UtilsTests.Injection;
 
-	public class DependencyInjectorTests {
+	public class DependencyInjectorTests : EngineFixture {
 
 		public class Consumer {
 			public readonly string Text;
@@ -31,8 +31,6 @@ namespace Turtles.Tests.Injection {
 
 		[SetUp]
 		public void SetUp() {
-			Engine.Reset();
-			Engine.Start();
 			injector = new DependencyInjector();
 		}
 

@@ -1,8 +1,5 @@
 namespace Turtles.Tests.Injection {
-	using System;
 	using System.Collections.Generic;
-	using System.IO;
-	using System.Reflection;
 	using NUnit.Framework;
 	using Telrotra.Utils.Injection;
 	using Telrotra.Utils.Services;
@@ -12,7 +9,7 @@ namespace Turtles.Tests.Injection {
 	/// The interface injector of a flow layer as StateMachine.Create assembles it: a dependency
 	/// injector, a CallbackModule on the global UnityCallbackService and an InputTogglerModule.
 	/// </summary>
-	public class InterfaceInjectorTests {
+	public class InterfaceInjectorTests : EngineFixture {
 
 		// The first commit's IUpdatables, IInputTogglers and IInjectorInteractors (StateActions,
 		// UI components) are not in the build yet, so tiny ones stand in for them.
@@ -44,19 +41,11 @@ namespace Turtles.Tests.Injection {
 			}
 		}
 
-		private string dataFolder;
 		private InputTogglerModule inputModule;
 		private InterfaceInjector interfaceInjector;
 
 		[SetUp]
 		public void SetUp() {
-			dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dataFolder);
-			Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-			Engine.Reset();
-			DisposeExistingLocator();
-			Engine.Start();
-
 			DependencyInjector injector = new DependencyInjector();
 			injector.Aggregate(GlobalServiceLocator.Instance);
 			inputModule = new InputTogglerModule(new InputTogglerManager(), true, name: "Layer");
@@ -65,21 +54,6 @@ namespace Turtles.Tests.Injection {
 				new CallbackModule(GlobalServiceLocator.Instance.Get<UnityCallbackService>()),
 				inputModule
 			});
-		}
-
-		[TearDown]
-		public void TearDown() {
-			Engine.Reset();
-			DisposeExistingLocator();
-			Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-			if (Directory.Exists(dataFolder)) {
-				Directory.Delete(dataFolder, true);
-			}
-		}
-
-		private static void DisposeExistingLocator() {
-			FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-			(field.GetValue(null) as GlobalServiceLocator)?.Dispose();
 		}
 
 		[Test]

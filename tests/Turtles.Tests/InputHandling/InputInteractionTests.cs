@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.InputHandling;
@@ -9,10 +8,8 @@ using UnityEngine;
 
 namespace Turtles.Tests.InputHandling
 {
-    public class InputInteractionTests
+    public class InputInteractionTests : EngineFixture
     {
-        private string dataFolder;
-
         /// <summary>A device whose one button-with-axis reads what the test sets.</summary>
         private class VirtualController : BaseController
         {
@@ -29,32 +26,6 @@ namespace Turtles.Tests.InputHandling
             {
                 RegisterInteractable(new ButtonAxis1D(GetConfigurationForID(TRIGGER), () => Pressed, () => Value));
             }
-        }
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-            Engine.Reset();
-            DisposeExistingLocator();
-            Engine.Start();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            Engine.Reset();
-            DisposeExistingLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
-        }
-
-        private static void DisposeExistingLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
         }
 
         [Test]

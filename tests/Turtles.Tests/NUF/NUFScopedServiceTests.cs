@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.Data;
 using Telrotra.Utils.NUF;
@@ -55,22 +54,16 @@ namespace Turtles.Tests.NUF
     /// <summary>
     /// Job 4: the new-user flow starts its startable states and keeps their completion.
     /// </summary>
-    public class NUFScopedServiceTests
+    public class NUFScopedServiceTests : EngineFixture
     {
         internal static readonly List<string> Started = new List<string>();
-        private string dataFolder;
+
+        protected override bool StartsInPlayMode => false;
 
         [SetUp]
         public void SetUp()
         {
-            dataFolder = FlowTestData.SetUp();
             Started.Clear();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            FlowTestData.TearDown(dataFolder);
         }
 
         private static List<string> ProbesStarted()
@@ -94,8 +87,7 @@ namespace Turtles.Tests.NUF
             Engine.Step(2);
             Assert.That(ProbesStarted(), Has.Count.EqualTo(3), "running states are not started again");
 
-            FieldInfo locator = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            ((GlobalServiceLocator)locator.GetValue(null)).Dispose();
+            DisposeLocator();
             Started.Clear();
             var next = GlobalServiceLocator.Instance.Get<NUFScopedService>();
             Engine.Step();

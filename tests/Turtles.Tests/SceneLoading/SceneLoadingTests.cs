@@ -15,21 +15,9 @@ namespace Turtles.Tests.SceneLoading
     /// Job 5: the flow loads and unloads named scenes through SceneLoadService, and its rules see
     /// them loading, loaded and unloaded.
     /// </summary>
-    public class SceneLoadingTests
+    public class SceneLoadingTests : EngineFixture
     {
-        private string dataFolder;
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = FlowTestData.SetUp();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            FlowTestData.TearDown(dataFolder);
-        }
+        protected override bool StartsInPlayMode => false;
 
         private static RuleTemplate Loaded(string scene, bool invert = false)
         {

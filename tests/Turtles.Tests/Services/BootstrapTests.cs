@@ -1,8 +1,5 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.Services;
 using UnityEngine;
@@ -35,42 +32,16 @@ namespace Turtles.Tests.Services
         public BootstrapProbeC() { BootstrapTests.StartOrder.Add(nameof(BootstrapProbeC)); }
     }
 
-    public class BootstrapTests
+    public class BootstrapTests : EngineFixture
     {
         internal static readonly List<string> StartOrder = new List<string>();
 
-        private string dataFolder;
+        protected override bool StartsInPlayMode => false;
 
         [SetUp]
         public void SetUp()
         {
-            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-
-            Engine.Reset();
-            DisposeExistingLocator();
             StartOrder.Clear();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            Engine.Reset();
-            DisposeExistingLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
-        }
-
-        /// <summary>
-        /// Reaching GlobalServiceLocator.Instance here would build a new locator whenever the play
-        /// mode differs from the existing one's, leaving that one undisposed; the existing one is
-        /// read from its field instead.
-        /// </summary>
-        private static void DisposeExistingLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
         }
 
         [Test]

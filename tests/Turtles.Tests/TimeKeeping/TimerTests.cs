@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Reflection;
 using NUnit.Framework;
 using Telrotra.Utils.Services;
 using Telrotra.Utils.TimeKeeping;
@@ -9,36 +6,8 @@ using Timer = Telrotra.Utils.TimeKeeping.Timer;
 
 namespace Turtles.Tests.TimeKeeping
 {
-    public class TimerTests
+    public class TimerTests : EngineFixture
     {
-        private string dataFolder;
-
-        [SetUp]
-        public void SetUp()
-        {
-            dataFolder = Path.Combine(Path.GetTempPath(), "turtles-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("TURTLES_DATA", dataFolder);
-            Engine.Reset();
-            DisposeExistingLocator();
-            Engine.Start();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            Engine.Reset();
-            DisposeExistingLocator();
-            Environment.SetEnvironmentVariable("TURTLES_DATA", null);
-            if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
-        }
-
-        private static void DisposeExistingLocator()
-        {
-            FieldInfo field = typeof(GlobalServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            (field.GetValue(null) as GlobalServiceLocator)?.Dispose();
-        }
-
         [Test]
         public void Timer_RunsUntilItsDuration_ThenExpires_WhileTimeGoesOn()
         {
