@@ -36,7 +36,7 @@ namespace Turtles
                 bool unlocked = DataContainer.GetBool(UnlockedCustomizableKey(CustomizableIdentifiers[i]));
                 string defaultMemorabilia = DataContainer.GetString(DefaultMemorabiliaKey(CustomizableIdentifiers[i]));
                 string equipedMemorabilia = DataContainer.GetString(EquipedMemorabiliaKey(CustomizableIdentifiers[i]));
-                string[] purchasedMemorabilias = DataContainer.GetStringArray(PurchasedMemorabiliasKey(CustomizableIdentifiers[i]));
+                string[] purchasedMemorabilias = DataContainer.GetStringArray(PurchasedMemorabiliasKey(CustomizableIdentifiers[i]), new string[0]);
                 Customizables.Add(CustomizableIdentifiers[i], new CustomizableSaveData(unlocked, defaultMemorabilia, equipedMemorabilia, purchasedMemorabilias));
             }
         }

@@ -60,12 +60,12 @@ namespace Turtles
             this.coroutineService = coroutineService;
             this.playerCameraService = playerCameraService;
             this.resolutionService = resolutionService;
+            this.obbLoaderService = obbLoaderService;
 
             // The web view is created only after the OBB loader finishes; until then
             // IsServiceReady stays false.
             this.coroutineService.StartCoroutine(DelayedStartRoutine(), this);
             
-            this.obbLoaderService = obbLoaderService;
         }
 
         IEnumerator DelayedStartRoutine()

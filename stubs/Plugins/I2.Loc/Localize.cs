@@ -10,7 +10,7 @@ namespace I2.Loc
     {
         [SerializeField] private string term;
 
-        public string Term => term;
+        public string Term { get => term; set => SetTerm(value); }
 
         /// <summary>Shows the translation of the term at once.</summary>
         public void SetTerm(string term)
