@@ -1,5 +1,5 @@
-// Stand-in of the Unity player: the first scene. Scenes are engine assets and are not written, so its root
-// objects are built here, as the scene file would hold them.
+// Stand-in of the Unity player: the first scene. Scenes are engine assets and are not written, so it is loaded
+// empty, and what its objects would do at start, reaching the global service locator, is done here.
 using System.Linq;
 using Telrotra.Utils.Services;
 using UnityEngine.SceneManagement;

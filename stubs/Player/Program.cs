@@ -1,5 +1,5 @@
-// Stand-in of the Unity player: the start of the program. It turns play mode on, loads the first scene (building
-// its root objects, since scenes are not written), runs frames and quits.
+// Stand-in of the Unity player: the start of the program. It turns play mode on, loads the first scene (see
+// FirstScene, since scenes are not written), runs frames and quits.
 using System;
 using System.Globalization;
 using UnityEngine;

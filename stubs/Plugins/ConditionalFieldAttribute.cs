@@ -4,11 +4,8 @@ using UnityEngine;
 
 public class ConditionalFieldAttribute : PropertyAttribute
 {
-    /// <summary>The name of the bool field that the marked field depends on.</summary>
-    public readonly string FieldToCheck;
-
+    /// <param name="fieldToCheck">The name of the bool field that the marked field depends on.</param>
     public ConditionalFieldAttribute(string fieldToCheck)
     {
-        FieldToCheck = fieldToCheck;
     }
 }

@@ -9,15 +9,9 @@ using UnityEngine;
 
 public static class GooglePlayDownloader
 {
-    /// <summary>The public key the licence check is made with; null until Initialize.</summary>
-    public static string PublicKey { get; private set; }
-
-    /// <summary>How many fetches were asked for (and refused).</summary>
-    public static int FetchRequests { get; private set; }
-
+    /// <summary>Sets the public key the licence check is made with; the check refuses whatever the key.</summary>
     public static void Initialize(string publicKey)
     {
-        PublicKey = publicKey;
     }
 
     public static bool RunningOnAndroid()
@@ -52,7 +46,6 @@ public static class GooglePlayDownloader
     /// <summary>Asks the store for the expansion files; the licence check refuses, so nothing is downloaded.</summary>
     public static void FetchOBB()
     {
-        FetchRequests++;
         Debug.LogWarning("[GooglePlayDownloader] Licence check refused: the expansion files are not downloaded.");
     }
 }

@@ -1,7 +1,7 @@
-// Stand-in of the mobile web-view plug-in (WebViewObject): no page is drawn or run. The component keeps what it is
-// told (the page, margins, visibility, a back/forward history) and, as a web view does, reports each load a frame
-// later: the started callback with the URL, then the loaded callback, or the error callback for a missing local file.
-// Scripts are not run: EvaluateJS only keeps the script.
+// Stand-in of the mobile web-view plug-in (WebViewObject): no page is drawn or run, so margins, visibility and
+// scripts have nothing to act on, and no page calls back or answers with an HTTP error. The component keeps a
+// back/forward history and, as a web view does, reports each load a frame later: the started callback with the URL,
+// then the loaded callback, or the error callback for a missing local file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,40 +9,22 @@ using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
-    private Action<string> onCall;
     private Action<string> onError;
-    private Action<string> onHttpError;
     private Action<string> onLoaded;
     private Action<string> onStarted;
 
     private readonly List<string> history = new List<string>();
     private int current = -1;
     private readonly Queue<string> pendingLoads = new Queue<string>();
-    private readonly List<string> evaluatedScripts = new List<string>();
-
-    public bool Initialized { get; private set; }
-    public bool EnableWKWebView { get; private set; }
-
-    /// <summary>The page shown, or being loaded; null before the first load.</summary>
-    public string Url => current < 0 ? null : history[current];
-
-    public bool Visibility { get; private set; }
-
-    /// <summary>Left, top, right and bottom margins in pixels.</summary>
-    public (int left, int top, int right, int bottom) Margins { get; private set; }
-
-    public IReadOnlyList<string> EvaluatedScripts => evaluatedScripts;
+    private bool initialized;
 
     public void Init(Action<string> cb = null, Action<string> err = null, Action<string> httpErr = null,
         Action<string> ld = null, bool enableWKWebView = false, Action<string> started = null)
     {
-        onCall = cb;
         onError = err;
-        onHttpError = httpErr;
         onLoaded = ld;
         onStarted = started;
-        EnableWKWebView = enableWKWebView;
-        Initialized = true;
+        initialized = true;
     }
 
     public void LoadURL(string url)
@@ -86,24 +68,21 @@ public class WebViewObject : MonoBehaviour
 
     public void EvaluateJS(string js)
     {
-        evaluatedScripts.Add(js);
     }
 
     public void SetMargins(int left, int top, int right, int bottom)
     {
-        Margins = (left, top, right, bottom);
     }
 
     public void SetVisibility(bool visibility)
     {
-        Visibility = visibility;
     }
 
     private void Update()
     {
         // Loads asked for during this frame are reported from the next one on.
         int count = pendingLoads.Count;
-        for (int i = 0; i < count && Initialized; i++)
+        for (int i = 0; i < count && initialized; i++)
         {
             Report(pendingLoads.Dequeue());
         }

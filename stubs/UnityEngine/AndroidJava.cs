@@ -12,8 +12,6 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
-        public FieldType Get<FieldType>(string fieldName) => default;
-        public void Set<FieldType>(string fieldName, FieldType val) { }
         public FieldType GetStatic<FieldType>(string fieldName) => default;
         public void Dispose() { }
     }

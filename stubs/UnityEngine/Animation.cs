@@ -55,7 +55,6 @@ namespace UnityEngine
         readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
 
         public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -74,23 +73,11 @@ namespace UnityEngine
             get => overrides.TryGetValue(name, out AnimationClip clip) ? clip : m_Clips.FirstOrDefault(c => c != null && c.name == name);
             set => overrides[name] = value;
         }
-
-        public AnimationClip this[AnimationClip clip]
-        {
-            get => this[clip.name];
-            set => this[clip.name] = value;
-        }
     }
-
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 
     public class AnimationClip : Object
     {
         [SerializeField, FormerlySerializedAs("length")] float m_Length;
-
-        public float length => m_Length;
-        public WrapMode wrapMode { get; set; }
-        public AnimationEvent[] events { get; set; } = Array.Empty<AnimationEvent>();
     }
 
     public sealed class AnimationEvent
@@ -98,13 +85,11 @@ namespace UnityEngine
         public string stringParameter { get; set; } = "";
         public float floatParameter { get; set; }
         public int intParameter { get; set; }
-        public float time { get; set; }
     }
 
     public struct AnimatorClipInfo
     {
         public AnimationClip clip { get; internal set; }
-        public float weight { get; internal set; }
     }
 
     /// <summary>
@@ -119,12 +104,8 @@ namespace UnityEngine
         internal bool m_Known;
 
         public int fullPathHash => m_FullPath;
-        public int shortNameHash => m_Name;
-        public int nameHash => m_FullPath;
         public float normalizedTime => 1f;
         public float length => 0f;
-        public float speed => 1f;
-        public bool loop => false;
 
         public bool IsName(string name)
         {
@@ -162,7 +143,6 @@ namespace UnityEngine
         public bool hasRootMotion => false;
         public Vector3 deltaPosition => Vector3.zero;
         public Quaternion deltaRotation => Quaternion.identity;
-        public float speed { get; set; } = 1f;
 
         AnimatorLayerData[] Layers => m_Controller != null && m_Controller.m_Layers.Length > 0 ? m_Controller.m_Layers : new[] { new AnimatorLayerData() };
         bool Declared => m_Controller != null && m_Controller.m_Parameters.Length > 0;
@@ -245,7 +225,6 @@ namespace UnityEngine
             }
         }
 
-
         /// <summary>With a controller that declares its parameters an unknown one is warned of and ignored, as Unity does.</summary>
         void Set(int id, string name, AnimatorControllerParameterType type, float value)
         {
@@ -278,21 +257,15 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => Set(StringToHash(name), name, AnimatorControllerParameterType.Bool, value ? 1f : 0f);
         public void SetBool(int id, bool value) => Set(id, null, AnimatorControllerParameterType.Bool, value ? 1f : 0f);
-        public bool GetBool(string name) => Get(StringToHash(name)) != 0f;
         public bool GetBool(int id) => Get(id) != 0f;
         public void SetTrigger(string name) => Set(StringToHash(name), name, AnimatorControllerParameterType.Trigger, 1f);
         public void SetTrigger(int id) => Set(id, null, AnimatorControllerParameterType.Trigger, 1f);
-        public void ResetTrigger(string name) => Set(StringToHash(name), name, AnimatorControllerParameterType.Trigger, 0f);
         public void ResetTrigger(int id) => Set(id, null, AnimatorControllerParameterType.Trigger, 0f);
         public void SetFloat(string name, float value) => Set(StringToHash(name), name, AnimatorControllerParameterType.Float, value);
         public void SetFloat(int id, float value) => Set(id, null, AnimatorControllerParameterType.Float, value);
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
-        public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
-        public float GetFloat(string name) => Get(StringToHash(name));
         public float GetFloat(int id) => Get(id);
         public void SetInteger(string name, int value) => Set(StringToHash(name), name, AnimatorControllerParameterType.Int, value);
         public void SetInteger(int id, int value) => Set(id, null, AnimatorControllerParameterType.Int, value);
-        public int GetInteger(string name) => (int)Get(StringToHash(name));
         public int GetInteger(int id) => (int)Get(id);
 
         #endregion
@@ -310,23 +283,11 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => Array.Empty<AnimatorClipInfo>();
 
-        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            Init();
-            int index = layer < 0 ? 0 : layer;
-            states[index] = StateHashes(Layers.ElementAtOrDefault(index)?.name ?? "Base Layer", stateName);
-        }
-
-        public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
-        public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             Init();
             states[layer < 0 ? 0 : layer] = (stateNameHash, stateNameHash);
         }
-
 
         #endregion
     }
@@ -369,9 +330,6 @@ namespace UnityEngine
             set => m_Curve = (value ?? Array.Empty<Keyframe>()).OrderBy(k => k.time).ToArray();
         }
 
-        public int length => m_Curve.Length;
-        public Keyframe this[int index] => m_Curve[index];
-
         public float Evaluate(float time)
         {
             Keyframe[] k = m_Curve;
@@ -388,8 +346,6 @@ namespace UnityEngine
             float h00 = 2f * t3 - 3f * t2 + 1f, h10 = t3 - 2f * t2 + t, h01 = -2f * t3 + 3f * t2, h11 = t3 - t2;
             return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
         }
-
-
     }
 
     [Serializable]
@@ -408,7 +364,7 @@ namespace UnityEngine
         public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
     }
 
-    public enum GradientMode { Blend = 0, Fixed = 1 }
+    public enum GradientMode { Fixed = 1 }
 
     /// <summary>Colour and alpha keys blended linearly (or held, in Fixed mode).</summary>
     [Serializable]
@@ -417,8 +373,6 @@ namespace UnityEngine
         [SerializeField, FormerlySerializedAs("colorKeys")] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         [SerializeField, FormerlySerializedAs("alphaKeys")] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
         [SerializeField, FormerlySerializedAs("mode")] GradientMode m_Mode;
-
-        public GradientMode mode { get => m_Mode; set => m_Mode = value; }
 
         public Color Evaluate(float time)
         {

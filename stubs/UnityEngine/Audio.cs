@@ -13,9 +13,6 @@ namespace UnityEngine
         [SerializeField, FormerlySerializedAs("channels")] int m_Channels = 2;
 
         public float length => m_Length;
-        public int frequency => m_Frequency;
-        public int channels => m_Channels;
-        public int samples => (int)(m_Length * m_Frequency);
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
             => new AudioClip { name = name, m_Length = (float)lengthSamples / frequency, m_Channels = channels, m_Frequency = frequency };
@@ -35,9 +32,6 @@ namespace UnityEngine
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get; set; }
-        public int priority { get; set; } = 128;
-        public float minDistance { get; set; } = 1f;
 
         /// <summary>Playing from Play until a non-looping clip's length has passed (scaled by pitch), or Stop.</summary>
         public bool isPlaying
@@ -69,7 +63,6 @@ namespace UnityEngine
             startTime = Time.time;
         }
 
-        public void Play(ulong delay) => Play();
         public void Stop() { playing = false; paused = false; }
 
         public void Pause()
@@ -77,8 +70,6 @@ namespace UnityEngine
             if (!playing || paused) return;
             paused = true;
         }
-
-
     }
 
     public class AudioListener : Behaviour

@@ -11,9 +11,6 @@ namespace UnityEngine
     /// </summary>
     public sealed class RectTransform : Transform
     {
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-
         [SerializeField, FormerlySerializedAs("anchorMin")] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         [SerializeField, FormerlySerializedAs("anchorMax")] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         [SerializeField, FormerlySerializedAs("sizeDelta")] Vector2 m_SizeDelta = new Vector2(100f, 100f);
@@ -39,12 +36,6 @@ namespace UnityEngine
                 Vector2 reference = AnchorReference();
                 localPosition = new Vector3(value.x + reference.x, value.y + reference.y, localPosition.z);
             }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
         }
 
         /// <summary>The rectangle in local space, relative to the pivot.</summary>
@@ -80,31 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 parentSize = ParentSize();
-            Vector2 delta = m_SizeDelta;
-            delta[i] = size - parentSize[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
-            m_SizeDelta = delta;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchorValue = end ? 1f : 0f;
-            Vector2 min = m_AnchorMin, max = m_AnchorMax, delta = m_SizeDelta, pos = anchoredPosition;
-            min[axis] = anchorValue;
-            max[axis] = anchorValue;
-            m_AnchorMin = min;
-            m_AnchorMax = max;
-            delta[axis] = size;
-            m_SizeDelta = delta;
-            pos[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
-            anchoredPosition = pos;
-        }
-
         /// <summary>Bottom left, top left, top right, bottom right, in world space.</summary>
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
@@ -126,7 +92,6 @@ namespace UnityEngine
             fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
         }
 
-
         Vector2 ParentSize() => parent is RectTransform p ? p.rect.size : Vector2.zero;
 
         /// <summary>Where the anchors put the pivot, in the parent's local space, when anchoredPosition is zero.</summary>
@@ -147,7 +112,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
@@ -202,8 +167,6 @@ namespace UnityEngine
             worldPoint = ray.GetPoint(enter);
             return true;
         }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
             => ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local) && rect.rect.Contains(local);

@@ -29,8 +29,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     /// <summary>Yielded like a nested enumerator: MoveNext is asked each frame and waits while keepWaiting.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -43,7 +41,7 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         float waitUntil = -1f;
-        public float waitTime { get; set; }
+        readonly float waitTime;
 
         public WaitForSecondsRealtime(float time) { waitTime = time; }
 
@@ -79,25 +77,14 @@ namespace UnityEngine
         /// <summary>Asked by Engine each frame: the operation completes once it answers true (null: at the next frame).</summary>
         internal Func<bool> ready;
         internal bool done;
-        bool allowActivation = true;
-
-        public event Action<AsyncOperation> completed;
-
         public bool isDone => done;
-        public float progress => done ? 1f : (allowActivation ? 0f : 0.9f);
-        public int priority { get; set; }
-        public bool allowSceneActivation
-        {
-            get => allowActivation;
-            set => allowActivation = value;
-        }
+        public float progress => done ? 1f : 0f;
 
         internal void Complete()
         {
             if (done) return;
             work?.Invoke();
             done = true;
-            completed?.Invoke(this);
         }
     }
 }

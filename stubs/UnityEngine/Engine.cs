@@ -17,18 +17,8 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<ScriptableObject> scriptableObjects = new List<ScriptableObject>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
-        static readonly List<(Object target, float time)> timedDestroy = new List<(Object, float)>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
-        static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
-
-        class InvokeEntry
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float time;
-            public float repeatRate;
-        }
 
         /// <summary>Play mode on: objects made in edit mode wake now, as when Unity enters play mode.</summary>
         public static void Start()
@@ -39,7 +29,7 @@ namespace UnityEngine
                 if (go.activeInHierarchy) Activate(go);
         }
 
-        /// <summary>Runs frames: time, finished loads, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, destruction.</summary>
+        /// <summary>Runs frames: time, finished loads, Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame, destruction.</summary>
         public static void Step(int frames = 1)
         {
             if (!Application.isPlaying) Start();
@@ -52,16 +42,9 @@ namespace UnityEngine
                     operations.Remove(op);
                     op.Complete();
                 }
-                foreach (var entry in timedDestroy.ToArray())
-                    if (Time.time >= entry.time)
-                    {
-                        timedDestroy.Remove(entry);
-                        Object.Destroy(entry.target);
-                    }
                 CallStarts();
                 Broadcast("FixedUpdate");
                 Broadcast("Update");
-                RunInvokes();
                 RunCoroutines(false);
                 Broadcast("LateUpdate");
                 RunCoroutines(true);
@@ -93,10 +76,8 @@ namespace UnityEngine
             behaviours.Clear();
             scriptableObjects.Clear();
             pendingDestroy.Clear();
-            timedDestroy.Clear();
             coroutines.Clear();
             operations.Clear();
-            invokes.Clear();
             Time.Reset();
             Resources.ClearCache();
             PlayerPrefs.Reload();
@@ -146,8 +127,6 @@ namespace UnityEngine
 
         internal static int RootIndex(GameObject go)
             => sceneObjects.Where(g => g.transform.parent == null && g.scene == go.scene).ToList().IndexOf(go);
-
-        internal static void ScheduleDestroy(Object target, float time) => timedDestroy.Add((target, time));
 
         /// <summary>Awake, then OnEnable, for each component of each object now active, parents first.</summary>
         internal static void Activate(GameObject root)
@@ -302,31 +281,6 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray())
                 if (!c.finished && IsReady(c, endOfFrame))
                     Advance(c);
-        }
-
-        #endregion
-
-        #region Invoke
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeatRate)
-            => invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeatRate = repeatRate });
-
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
-            => invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-            => invokes.Any(e => e.owner == (object)owner && (method == null || e.method == method));
-
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry e in invokes.ToArray())
-            {
-                if (e.owner.isDestroyed) { invokes.Remove(e); continue; }
-                if (Time.time < e.time || !invokes.Contains(e)) continue;
-                if (e.repeatRate > 0f) e.time += e.repeatRate;
-                else invokes.Remove(e);
-                Messages.Invoke(e.owner, e.method, null, out _);
-            }
         }
 
         #endregion

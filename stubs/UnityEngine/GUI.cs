@@ -7,8 +7,7 @@ namespace UnityEngine
 {
     public enum EventType
     {
-        MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8,
-        DragUpdated = 9, DragPerform = 10, Ignore = 11, Used = 12, ValidateCommand = 13, ExecuteCommand = 14, DragExited = 15
+        Repaint = 7, Used = 12, ValidateCommand = 13, ExecuteCommand = 14
     }
 
     /// <summary>The GUI event being processed. OnGUI is never sent here, so there is no current event: null, as outside OnGUI in Unity.</summary>
@@ -17,7 +16,6 @@ namespace UnityEngine
         public static Event current => null;
         public EventType type { get; set; }
         public string commandName { get; set; } = "";
-        public Vector2 mousePosition { get; set; }
         public void Use() => type = EventType.Used;
     }
 
@@ -64,19 +62,12 @@ namespace UnityEngine
     public class GUIContent
     {
         public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
-        public GUIContent(Texture image) { this.image = image; }
-        public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-
-        public string text { get; set; } = "";
-        public Texture image { get; set; }
     }
 
     public sealed class GUISkin : ScriptableObject
     {
         public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
         public GUIStyle label { get; set; } = new GUIStyle { name = "label", wordWrap = true };
-        public GUIStyle button { get; set; } = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
     }
 
     /// <summary>Nothing is drawn and there is no pointer: controls report no click.</summary>
@@ -97,13 +88,8 @@ namespace UnityEngine
         public static int depth { get; set; }
         public static Color color { get; set; } = Color.white;
 
-        public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
-        public static void Box(Rect position, GUIContent content) { }
         public static bool Button(Rect position, string text) => false;
-        public static bool Button(Rect position, string text, GUIStyle style) => false;
-        public static bool Button(Rect position, GUIContent content) => false;
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) => false;
     }
 
     /// <summary>The legacy screen-space texture: it keeps its texture, colour and inset.</summary>

@@ -29,8 +29,6 @@ namespace UnityEngine
             }
         }
 
-        internal static bool Has(object target, string name) => Find(target.GetType(), name, 0) != null;
-
         /// <summary>Sends a message; an exception is logged and the frame goes on, as in Unity.</summary>
         internal static void Call(object target, string name, params object[] args)
         {
@@ -39,15 +37,6 @@ namespace UnityEngine
             object result = InvokeLogged(method, target, args);
             if (result is IEnumerator routine && target is MonoBehaviour mb && name == "Start" && mb.gameObject.activeInHierarchy)
                 mb.StartCoroutine(routine);
-        }
-
-        /// <summary>SendMessage: a method with no parameter or one; false when there is none.</summary>
-        internal static bool Send(MonoBehaviour target, string name, object value)
-        {
-            MethodInfo method = Find(target.GetType(), name, 1) ?? Find(target.GetType(), name, 0);
-            if (method == null) return false;
-            InvokeLogged(method, target, method.GetParameters().Length == 1 ? new[] { value } : Array.Empty<object>());
-            return true;
         }
 
         internal static object Invoke(object target, string name, object value, out bool found)

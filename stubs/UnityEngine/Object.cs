@@ -8,11 +8,8 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
+        HideInHierarchy = 1, HideAndDontSave = 61
     }
-
-    public enum FindObjectsSortMode { None = 0, InstanceID = 1 }
 
     [Serializable]
     public class Object
@@ -26,8 +23,6 @@ namespace UnityEngine
 
         public virtual string name { get => objectName; set => objectName = value ?? ""; }
         public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID() => instanceId;
 
         /// <summary>A destroyed object reads as null, as Unity's overloaded comparison does.</summary>
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.isDestroyed;
@@ -56,19 +51,12 @@ namespace UnityEngine
         #region Destruction
 
         /// <summary>Takes effect at the end of the current frame in play mode, at once otherwise.</summary>
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
             if (!Application.isPlaying)
             {
                 DestroyImmediate(obj);
-                return;
-            }
-            if (t > 0f)
-            {
-                Engine.ScheduleDestroy(obj, Time.time + t);
                 return;
             }
             if (!obj.destroyPending)
@@ -78,9 +66,7 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        public static void DestroyImmediate(Object obj)
         {
             if (IsNull(obj)) return;
             switch (obj)
@@ -93,22 +79,14 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyObject(Object obj) => Destroy(obj);
-
         #endregion
 
         #region Instantiate
 
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true, position, rotation);
 
         #endregion
 
@@ -126,26 +104,18 @@ namespace UnityEngine
 
         #region Find
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static T FindAnyObjectByType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindFirstObjectByType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => FindAll(typeof(T), false).Cast<T>().ToArray();
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindAll(typeof(T), includeInactive).Cast<T>().ToArray();
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindAll(typeof(T), false).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => FindAll(type, false).ToArray();
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).ToArray();
+        public static T FindObjectOfType<T>() where T : Object => (T)FindAll(typeof(T)).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => FindAll(typeof(T)).Cast<T>().ToArray();
 
-        static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        /// <summary>Active objects and enabled components of the scenes, then the live ScriptableObjects.</summary>
+        static IEnumerable<Object> FindAll(Type type)
         {
             foreach (GameObject go in Engine.sceneObjects.ToArray())
             {
-                if (IsNull(go) || (!includeInactive && !go.activeInHierarchy)) continue;
+                if (IsNull(go) || !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) yield return go;
                 foreach (Component c in go.components)
-                    if (type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b.enabled))
+                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled))
                         yield return c;
             }
             foreach (ScriptableObject so in Engine.scriptableObjects.ToArray())

@@ -22,15 +22,6 @@ namespace UnityEngine
             internal MainModule(ParticleSystem system) { settings = system.settings; }
 
             public float duration { get => settings.duration; set => settings.duration = value; }
-            public bool loop { get => settings.loop; set => settings.loop = value; }
-            public MinMaxCurve startLifetime { get => settings.startLifetime; set => settings.startLifetime = value.constant; }
-        }
-
-        public struct MinMaxCurve
-        {
-            public MinMaxCurve(float constant) { this.constant = constant; }
-            public float constant { get; set; }
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct Particle
@@ -49,9 +40,6 @@ namespace UnityEngine
 
         public MainModule main => new MainModule(this);
         public int particleCount => 0;
-        public bool isPlaying => playing && !paused && (settings.loop || Time.time - startTime < settings.duration);
-        public bool isPaused => paused;
-        public float time => playing ? Time.time - startTime : 0f;
 
         public void Play() => Play(true);
         public void Play(bool withChildren)
@@ -70,12 +58,9 @@ namespace UnityEngine
             if (withChildren) foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>()) if (child != this) child.Stop(false);
         }
 
-        public void Pause() => paused = playing;
         public void Clear() { }
-        public void Clear(bool withChildren) { }
         public void Emit(int count) { }
         public int GetParticles(Particle[] particles) => 0;
         public void SetParticles(Particle[] particles, int size) { }
-        public void SetParticles(Particle[] particles) { }
     }
 }

@@ -6,10 +6,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14, ETC2_RGBA8 = 47 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
-    public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum RenderTextureFormat { ARGBHalf = 2 }
+    public enum RenderTextureReadWrite { sRGB = 2 }
+    public enum TextureWrapMode { Clamp = 1 }
 
     public class Texture : Object
     {
@@ -31,7 +31,6 @@ namespace UnityEngine
             Resize(width, height);
             format = textureFormat;
         }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) { }
 
         public TextureFormat format { get; private set; }
 
@@ -50,8 +49,6 @@ namespace UnityEngine
                 for (int i = 0; i < colors.Length; i++) pixels[i] = colors[i];
         }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         /// <summary>Reads the image's size from a PNG or JPEG header; the pixels stay blank.</summary>
         public bool LoadImage(byte[] data) => LoadImage(data, false);
@@ -106,20 +103,10 @@ namespace UnityEngine
         public RenderTextureFormat format { get; set; }
         public static RenderTexture active { get; set; }
 
-        public bool Create() => true;
-        public void Release() { }
-
-        public static RenderTexture GetTemporary(int width, int height) => GetTemporary(width, height, 0);
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
         {
             var t = new RenderTexture(width, height, depthBuffer);
             temporary.Add(t);
-            return t;
-        }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
-        {
-            RenderTexture t = GetTemporary(width, height, depthBuffer);
-            t.format = format;
             return t;
         }
 
@@ -139,9 +126,6 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
@@ -170,9 +154,7 @@ namespace UnityEngine
         }
 
         public static void SetGlobalFloat(string name, float value) => globals[PropertyToID(name)] = value;
-        public static void SetGlobalFloat(int nameID, float value) => globals[nameID] = value;
         public static void SetGlobalVector(string name, Vector4 value) => globals[PropertyToID(name)] = value;
-        public static void SetGlobalVector(int nameID, Vector4 value) => globals[nameID] = value;
     }
 
     /// <summary>Keeps the values set on it by property name.</summary>
@@ -190,24 +172,13 @@ namespace UnityEngine
         Material() { }
 
         public Shader shader { get; set; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
         T Get<T>(int id, T fallback) => properties.TryGetValue(id, out object v) && v is T t ? t : fallback;
 
         public bool HasProperty(string name) => properties.ContainsKey(Shader.PropertyToID(name));
-        public bool HasProperty(int nameID) => properties.ContainsKey(nameID);
         public void SetFloat(string name, float value) => properties[Shader.PropertyToID(name)] = value;
-        public void SetFloat(int nameID, float value) => properties[nameID] = value;
-        public float GetFloat(string name) => Get(Shader.PropertyToID(name), 0f);
-        public float GetFloat(int nameID) => Get(nameID, 0f);
-        public void SetInt(string name, int value) => SetFloat(name, value);
-        public int GetInt(string name) => (int)GetFloat(name);
         public void SetColor(string name, Color value) => properties[Shader.PropertyToID(name)] = value;
         public void SetColor(int nameID, Color value) => properties[nameID] = value;
-        public Color GetColor(string name) => Get(Shader.PropertyToID(name), Color.white);
-        public Color GetColor(int nameID) => Get(nameID, Color.white);
-        public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name), null);
-        public Texture GetTexture(int nameID) => Get<Texture>(nameID, null);
         /// <summary>Nothing is drawn: the pass is reported as set.</summary>
         public bool SetPass(int pass) => true;
     }
@@ -252,7 +223,6 @@ namespace UnityEngine
 
         public bool enabled { get => enabledFlag; set => enabledFlag = value; }
         public bool isVisible => enabledFlag && gameObject.activeInHierarchy;
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
         public Bounds localBounds { get; set; }
 
         public Material sharedMaterial
@@ -261,18 +231,10 @@ namespace UnityEngine
             set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
         }
 
-        public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = value ?? Array.Empty<Material>(); }
-
         public Material material
         {
             get { InstanceMaterials(); return sharedMaterial; }
             set => sharedMaterial = value;
-        }
-
-        public Material[] materials
-        {
-            get { InstanceMaterials(); return sharedMaterials; }
-            set => sharedMaterials = value;
         }
 
         void InstanceMaterials()
@@ -287,19 +249,11 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; } = Array.Empty<Transform>();
         public Transform rootBone { get; set; }
     }
 
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-
     public class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
-        public Color color { get; set; } = Color.white;
-        public float range { get; set; } = 10f;
-        public int cullingMask { get; set; } = -1;
     }
 
     /// <summary>Nothing is drawn: these calls do nothing.</summary>
@@ -313,7 +267,6 @@ namespace UnityEngine
         public static void Vertex3(float x, float y, float z) { }
         public static void Color(Color c) { }
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
         public static void PushMatrix() { }
         public static void PopMatrix() { }
         public static void LoadOrtho() { }
@@ -322,12 +275,8 @@ namespace UnityEngine
     /// <summary>Nothing is drawn: these calls do nothing.</summary>
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
-        public static void Blit(Texture source, Material mat) { }
         public static void SetRenderTarget(RenderTexture rt) => RenderTexture.active = rt;
-        public static void DrawTexture(Rect screenRect, Texture texture) { }
         public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
     }
 
@@ -336,9 +285,7 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawRay(Ray r) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 

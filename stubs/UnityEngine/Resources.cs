@@ -60,7 +60,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
 
         public static ResourceRequest LoadAsync(string path, Type type)
@@ -71,7 +70,6 @@ namespace UnityEngine
             return request;
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
 
         /// <summary>Every asset of that type in the folder and its subfolders, or the one file at that path.</summary>
@@ -221,7 +219,7 @@ namespace UnityEngine
                     }
                     // A RectTransform, or a UI component that requires one, puts a RectTransform in the Transform's place.
                     if (type == typeof(RectTransform) || type.GetCustomAttributes(typeof(RequireComponent), true)
-                            .Cast<RequireComponent>().Any(r => r.m_Type0 == typeof(RectTransform) || r.m_Type1 == typeof(RectTransform) || r.m_Type2 == typeof(RectTransform)))
+                            .Cast<RequireComponent>().Any(r => r.m_Type0 == typeof(RectTransform)))
                         go.UseRectTransform();
                     Component component = typeof(Transform).IsAssignableFrom(type) ? go.transform : Component.Create(type);
                     if (!(component is Transform)) go.AttachComponent(component);

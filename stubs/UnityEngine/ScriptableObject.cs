@@ -16,12 +16,6 @@ namespace UnityEngine
             return so;
         }
 
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type type = TypeLookup.Find(className);
-            return type == null ? null : CreateInstance(type);
-        }
-
         /// <summary>Made without Awake and OnEnable, for loading and copying; SendCreated follows once the fields are set.</summary>
         internal static ScriptableObject Construct(Type type)
         {
@@ -62,8 +56,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { data = bytes; }
 
         public string text => Encoding.UTF8.GetString(data);
-        public byte[] bytes => (byte[])data.Clone();
-        public long dataSize => data.LongLength;
         public override string ToString() => text;
     }
 }

@@ -68,14 +68,14 @@ namespace CI.HttpClient
                     Exception exception = answer.IsSuccessStatusCode
                         ? null
                         : new HttpRequestException($"Response status code does not indicate success: {(int)answer.StatusCode} ({answer.ReasonPhrase}).");
-                    var response = new HttpResponseMessage<string>(body, answer.StatusCode, answer.ReasonPhrase, exception);
+                    var response = new HttpResponseMessage<string>(body, answer.StatusCode, exception);
                     return (response, FullResponse(answer, body));
                 }
             }
             catch (Exception exception)
             {
                 Exception cause = exception is AggregateException aggregate ? aggregate.GetBaseException() : exception;
-                return (new HttpResponseMessage<string>(null, 0, null, cause), cause.ToString());
+                return (new HttpResponseMessage<string>(null, 0, cause), cause.ToString());
             }
         }
 

@@ -12,18 +12,15 @@ namespace CI.HttpClient
         /// <summary>The status the server answered with; 0 when no response came.</summary>
         public HttpStatusCode StatusCode { get; }
 
-        public string ReasonPhrase { get; }
-
         public bool IsSuccessStatusCode => (int)StatusCode >= 200 && (int)StatusCode <= 299;
 
         /// <summary>Why the request failed: the transport error, or the unsuccessful status; null on success.</summary>
         public Exception Exception { get; }
 
-        internal HttpResponseMessage(T data, HttpStatusCode statusCode, string reasonPhrase, Exception exception)
+        internal HttpResponseMessage(T data, HttpStatusCode statusCode, Exception exception)
         {
             Data = data;
             StatusCode = statusCode;
-            ReasonPhrase = reasonPhrase;
             Exception = exception;
         }
     }

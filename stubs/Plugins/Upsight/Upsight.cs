@@ -34,35 +34,16 @@ public static class Upsight
 
     private static readonly List<Call> calls = new List<Call>();
 
-    /// <summary>Every call received since the start or the last Clear, oldest first.</summary>
+    /// <summary>Every call received since the start, oldest first.</summary>
     public static IReadOnlyList<Call> Calls => calls;
-
-    public static IEnumerable<string> RecordedMilestones => calls.Where(call => call.Method == nameof(recordMilestoneEvent)).Select(call => call.Scope);
-
-    /// <summary>The scopes whose billboard content has been asked for, in order.</summary>
-    public static IEnumerable<string> PreparedBillboards => calls.Where(call => call.Method == nameof(prepareBillboard)).Select(call => call.Scope);
-
-    public static bool Initialized { get; private set; }
-
-    public static UpsightLoggerLevel? LoggerLevel { get; private set; }
-
-    /// <summary>Forgets every call and setting, for the next test.</summary>
-    public static void Clear()
-    {
-        calls.Clear();
-        Initialized = false;
-        LoggerLevel = null;
-    }
 
     public static void init()
     {
-        Initialized = true;
         Keep(nameof(init), null, null);
     }
 
     public static void setLoggerLevel(UpsightLoggerLevel level)
     {
-        LoggerLevel = level;
         Keep(nameof(setLoggerLevel), level.ToString(), null);
     }
 

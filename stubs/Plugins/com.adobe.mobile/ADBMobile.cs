@@ -36,57 +36,32 @@ namespace com.adobe.mobile
 
         private static readonly List<Call> calls = new List<Call>();
 
-        /// <summary>Every call received since the start or the last Clear, oldest first.</summary>
+        /// <summary>Every call received since the start, oldest first.</summary>
         public static IReadOnlyList<Call> Calls => calls;
-
-        public static IEnumerable<Call> TrackedActions => calls.Where(call => call.Method == nameof(TrackAction));
-        public static IEnumerable<Call> TrackedStates => calls.Where(call => call.Method == nameof(TrackState));
-
-        public static bool ContextSet { get; private set; }
-        public static bool DebugLogging { get; private set; }
-        public static bool CollectingLifecycleData { get; private set; }
-
-        /// <summary>Null until the game sets it.</summary>
-        public static ADBPrivacyStatus? PrivacyStatus { get; private set; }
-
-        /// <summary>Forgets every call and setting, for the next test.</summary>
-        public static void Clear()
-        {
-            calls.Clear();
-            ContextSet = false;
-            DebugLogging = false;
-            CollectingLifecycleData = false;
-            PrivacyStatus = null;
-        }
 
         public static void SetContext()
         {
-            ContextSet = true;
             Keep(nameof(SetContext), null, null);
         }
 
         /// <summary>Starts (or resumes) a lifecycle session; the data is sent along with its start.</summary>
         public static void CollectLifecycleData(Dictionary<string, object> contextData = null)
         {
-            CollectingLifecycleData = true;
             Keep(nameof(CollectLifecycleData), null, contextData);
         }
 
         public static void PauseCollectingLifecycleData()
         {
-            CollectingLifecycleData = false;
             Keep(nameof(PauseCollectingLifecycleData), null, null);
         }
 
         public static void SetDebugLogging(bool enabled)
         {
-            DebugLogging = enabled;
             Keep(nameof(SetDebugLogging), enabled.ToString(), null);
         }
 
         public static void SetPrivacyStatus(ADBPrivacyStatus status)
         {
-            PrivacyStatus = status;
             Keep(nameof(SetPrivacyStatus), status.ToString(), null);
         }
 

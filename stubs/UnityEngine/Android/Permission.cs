@@ -1,9 +1,8 @@
-// Stand-in of the Unity engine (UnityEngine.Android): this host asks for no runtime permissions, so each reads as granted.
+// Stand-in of the Unity engine (UnityEngine.Android): the project imports the namespace but calls nothing in it, so
+// the type that holds the namespace has no members.
 namespace UnityEngine.Android
 {
     public struct Permission
     {
-        public static bool HasUserAuthorizedPermission(string permission) => true;
-        public static void RequestUserPermission(string permission) { }
     }
 }

@@ -28,16 +28,6 @@ namespace UnityEngine.Audio
             return true;
         }
 
-        public bool GetFloat(string name, out float value)
-        {
-            if (!Exposed(name) || !values.TryGetValue(name, out value))
-            {
-                value = 0f;
-                return Exposed(name);
-            }
-            return true;
-        }
-
         public AudioMixerSnapshot FindSnapshot(string name)
         {
             if (!m_Snapshots.Contains(name)) return null;

@@ -13,15 +13,8 @@ namespace UnityEngine.EventSystems
         protected virtual void OnEnable() { }
         protected virtual void Start() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
-        protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnTransformParentChanged() { }
-        protected virtual void OnCanvasGroupChanged() { }
-        protected virtual void OnValidate() { }
-        protected virtual void Reset() { }
 
         public virtual bool IsActive() => isActiveAndEnabled;
-        public bool IsDestroyed() => this == null;
     }
 
     public class EventSystem : UIBehaviour
@@ -31,7 +24,6 @@ namespace UnityEngine.EventSystems
         GameObject selected;
         bool selecting;
         BaseEventData dummyData;
-        BaseInputModule activeModule;
 
         /// <summary>The first enabled EventSystem; setting one puts it first.</summary>
         public static EventSystem current
@@ -51,8 +43,6 @@ namespace UnityEngine.EventSystems
         }
 
         public GameObject currentSelectedGameObject => selected;
-        public bool alreadySelecting => selecting;
-        public BaseInputModule currentInputModule => activeModule;
 
         protected override void OnEnable()
         {
@@ -66,20 +56,12 @@ namespace UnityEngine.EventSystems
             base.OnDisable();
         }
 
-        /// <summary>As Unity: the current EventSystem updates its modules, switches to the first that wants to be active, and lets it process.</summary>
+        /// <summary>As Unity: the current EventSystem lets its first active input module process.</summary>
         protected virtual void Update()
         {
             if (current != this) return;
-            BaseInputModule[] modules = GetComponents<BaseInputModule>().Where(m => m.isActiveAndEnabled).ToArray();
-            foreach (BaseInputModule m in modules) m.UpdateModule();
-            BaseInputModule next = modules.FirstOrDefault(m => m.IsModuleSupported() && m.ShouldActivateModule());
-            if (next != activeModule)
-            {
-                if (activeModule != null) activeModule.DeactivateModule();
-                activeModule = next;
-                if (activeModule != null) activeModule.ActivateModule();
-            }
-            if (activeModule != null) activeModule.Process();
+            BaseInputModule module = GetComponents<BaseInputModule>().FirstOrDefault(m => m.isActiveAndEnabled);
+            if (module != null) module.Process();
         }
 
         BaseEventData BaseEventDataCache => dummyData ??= new BaseEventData(this);
@@ -108,8 +90,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        /// <summary>No pointer is over anything: nothing is rendered to be under it.</summary>
-        public bool IsPointerOverGameObject() => false;
         public bool IsPointerOverGameObject(int pointerId) => false;
 
         /// <summary>Asks every active raycaster, nearest first.</summary>
@@ -120,7 +100,6 @@ namespace UnityEngine.EventSystems
                 if (module != null && module.IsActive()) module.Raycast(eventData, raycastResults);
             raycastResults.Sort((a, b) => a.distance.CompareTo(b.distance));
         }
-
 
         public override string ToString() => "EventSystem: " + (selected != null ? selected.name : "none selected");
     }
@@ -161,13 +140,6 @@ namespace UnityEngine.EventSystems
         public override string ToString() => "Name: " + gameObject + "\neventCamera: " + eventCamera;
     }
 
-    /// <summary>Nothing is simulated: physics raycasts hit nothing.</summary>
-    public class PhysicsRaycaster : BaseRaycaster
-    {
-        public override Camera eventCamera => GetComponent<Camera>() ?? Camera.main;
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
-    }
-
     public abstract class BaseInputModule : UIBehaviour
     {
         [NonSerialized] protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
@@ -175,11 +147,6 @@ namespace UnityEngine.EventSystems
         protected EventSystem eventSystem => GetComponent<EventSystem>();
 
         public abstract void Process();
-        public virtual bool IsModuleSupported() => true;
-        public virtual bool ShouldActivateModule() => enabled && gameObject.activeInHierarchy;
-        public virtual void ActivateModule() { }
-        public virtual void DeactivateModule() { }
-        public virtual void UpdateModule() { }
         public virtual bool IsPointerOverGameObject(int pointerId) => false;
 
         protected static RaycastResult FindFirstRaycast(List<RaycastResult> candidates)
@@ -190,20 +157,10 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    /// <summary>No mouse or touch input reaches the stand-in: there is nothing to process.</summary>
-    public class StandaloneInputModule : BaseInputModule
-    {
-        public override void Process() { }
-    }
-
     #region Event data
 
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-        public virtual bool used => m_Used;
-        public virtual void Reset() => m_Used = false;
-        public virtual void Use() => m_Used = true;
     }
 
     public class BaseEventData : AbstractEventData
@@ -213,7 +170,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
@@ -229,11 +186,9 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public bool dragging { get; set; }
         public InputButton button { get; set; }
 
         public GameObject pointerPress { get; set; }
-
 
         public override string ToString() => "<b>Position</b>: " + position + "\n<b>button</b>: " + button + "\n<b>pointerEnter</b>: " + pointerEnter + "\n<b>pointerPress</b>: " + pointerPress;
     }
@@ -252,18 +207,6 @@ namespace UnityEngine.EventSystems
         public Vector3 worldNormal;
 
         public bool isValid => module != null && gameObject != null;
-
-        public void Clear()
-        {
-            gameObject = null;
-            module = null;
-            distance = 0f;
-            index = 0f;
-            depth = 0;
-            sortingOrder = 0;
-            worldNormal = Vector3.up;
-            worldPosition = Vector3.zero;
-        }
 
         public override string ToString() => gameObject == null ? "" : "Name: " + gameObject + "\nmodule: " + module + "\ndistance: " + distance;
     }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState { Paused = 0, Playing = 1, Delayed = 2 }
+    public enum PlayState { Paused = 0, Playing = 1 }
 
     /// <summary>Resolves exposed references; no director shares its table here, so graphs have none.</summary>
     public interface IExposedPropertyTable
@@ -28,8 +28,6 @@ namespace UnityEngine.Playables
 
     public struct FrameData
     {
-        public float deltaTime { get; internal set; }
-        public float weight { get; internal set; }
     }
 
     public struct PlayableGraph
@@ -49,11 +47,7 @@ namespace UnityEngine.Playables
         internal double duration;
 
         public static Playable Null => new Playable();
-        public bool IsValid() => id != 0;
-        /// <summary>Timelines are not evaluated here, so a playable keeps the time and duration it was given.</summary>
-        public double GetTime() => time;
         public double GetDuration() => duration;
-        public PlayableGraph GetGraph() => graph;
     }
 
     public struct ScriptPlayable<T> where T : class, IPlayableBehaviour, new()
@@ -92,11 +86,9 @@ namespace UnityEngine.Playables
         PlayState playState = PlayState.Paused;
 
         public event Action<PlayableDirector> played;
-        public event Action<PlayableDirector> stopped;
 
         public PlayableAsset playableAsset { get => m_PlayableAsset; set => m_PlayableAsset = value; }
         public double time { get; set; }
-        public PlayState state => playState;
 
         /// <summary>Without an asset there is nothing to play, as in Unity.</summary>
         public void Play()
@@ -106,18 +98,9 @@ namespace UnityEngine.Playables
             played?.Invoke(this);
         }
 
-        public void Stop()
-        {
-            bool wasPlaying = playState == PlayState.Playing;
-            playState = PlayState.Paused;
-            time = 0;
-            if (wasPlaying) stopped?.Invoke(this);
-        }
-
         public void Evaluate() { }
 
         public void SetGenericBinding(Object key, Object value) => bindings[key] = value;
-        public Object GetGenericBinding(Object key) => key != null && bindings.TryGetValue(key, out Object v) ? v : null;
     }
 }
 
@@ -128,9 +111,6 @@ namespace UnityEngine
     {
         readonly string value;
 
-        public PropertyName(string name) { value = name ?? ""; }
-
-        public static implicit operator PropertyName(string name) => new PropertyName(name);
         public bool Equals(PropertyName other) => (value ?? "") == (other.value ?? "");
         public override bool Equals(object other) => other is PropertyName p && Equals(p);
         public override int GetHashCode() => (value ?? "").GetHashCode();

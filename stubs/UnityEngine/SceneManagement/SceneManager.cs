@@ -8,14 +8,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
-
-    public struct LoadSceneParameters
-    {
-        public LoadSceneMode loadSceneMode;
-        public LoadSceneParameters(LoadSceneMode mode) { loadSceneMode = mode; }
-    }
-
     public struct Scene : IEquatable<Scene>
     {
         internal int id;
@@ -24,25 +16,14 @@ namespace UnityEngine.SceneManagement
 
         SceneManager.SceneData Data => SceneManager.Lookup(id);
 
-        public int handle => id;
         public string name => Data?.name;
-        public string path => Data == null ? null : "Assets/Scenes/" + Data.name + ".unity";
-        public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data?.loaded ?? false;
-        public bool isDirty => false;
         public bool IsValid() => Data != null && Data.loaded;
-        public int rootCount => GetRootGameObjects().Length;
 
         public GameObject[] GetRootGameObjects()
         {
             int self = id;
             return Engine.sceneObjects.Where(go => go.transform.parent == null && go.scene.id == self).ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            rootGameObjects.AddRange(GetRootGameObjects());
         }
 
         public static bool operator ==(Scene lhs, Scene rhs) => lhs.id == rhs.id;
@@ -99,9 +80,6 @@ namespace UnityEngine.SceneManagement
             return data;
         }
 
-        public static int sceneCount => scenes.Count;
-        public static int sceneCountInBuildSettings => buildOrder.Count;
-
         public static Scene GetActiveScene() => new Scene(activeId);
 
         public static bool SetActiveScene(Scene scene)
@@ -113,14 +91,9 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
-        public static Scene GetSceneAt(int index) => new Scene(scenes[index].id);
         public static Scene GetSceneByName(string name) => new Scene(scenes.FirstOrDefault(s => s.name == name || System.IO.Path.GetFileNameWithoutExtension(s.name) == name)?.id ?? 0);
-        public static Scene GetSceneByPath(string scenePath) => GetSceneByName(System.IO.Path.GetFileNameWithoutExtension(scenePath));
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(scenes.FirstOrDefault(s => s.buildIndex == buildIndex)?.id ?? 0);
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
 
         /// <summary>Loads at once: an empty scene of that name.</summary>
         public static Scene LoadScene(string sceneName, LoadSceneMode mode)
@@ -141,8 +114,6 @@ namespace UnityEngine.SceneManagement
             return scene;
         }
 
-        public static Scene LoadScene(string sceneName, LoadSceneParameters parameters) => LoadScene(sceneName, parameters.loadSceneMode);
-
         /// <summary>The load happens at the start of the next frame.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
@@ -152,12 +123,7 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(NameOf(sceneBuildIndex), mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneParameters parameters) => LoadSceneAsync(sceneName, parameters.loadSceneMode);
-
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(string sceneName, UnloadSceneOptions options) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         /// <summary>Null when the scene is not loaded, or is the only one, as in Unity.</summary>
         public static AsyncOperation UnloadSceneAsync(Scene scene)
@@ -168,20 +134,6 @@ namespace UnityEngine.SceneManagement
             op.work = () => Unload(data);
             Engine.QueueOperation(op);
             return op;
-        }
-
-        public static bool UnloadScene(string sceneName)
-        {
-            SceneData data = scenes.FirstOrDefault(s => s.name == sceneName);
-            if (data == null) return false;
-            Unload(data);
-            return true;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go.transform.parent != null || !scene.IsValid()) return;
-            go.MoveToScene(scene);
         }
 
         static string NameOf(int buildIndex) => buildIndex >= 0 && buildIndex < buildOrder.Count ? buildOrder[buildIndex] : "Scene" + buildIndex;

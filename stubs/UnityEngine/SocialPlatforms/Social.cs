@@ -8,47 +8,27 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface IUserProfile
     {
-        string userName { get; }
-        string id { get; }
-        bool isFriend { get; }
-        Texture2D image { get; }
     }
 
     public interface ILocalUser : IUserProfile
     {
         void Authenticate(Action<bool> callback);
-        IUserProfile[] friends { get; }
-        bool authenticated { get; }
     }
 
     public interface IAchievement
     {
-        void ReportProgress(Action<bool> callback);
-        string id { get; set; }
-        double percentCompleted { get; set; }
-        bool completed { get; }
     }
 
     public interface IAchievementDescription
     {
-        string id { get; set; }
-        string title { get; }
     }
 
     public interface IScore
     {
-        void ReportScore(Action<bool> callback);
-        string leaderboardID { get; set; }
-        long value { get; set; }
-        string userID { get; }
-        int rank { get; }
     }
 
     public interface ILeaderboard
     {
-        void LoadScores(Action<bool> callback);
-        string id { get; set; }
-        IScore[] scores { get; }
     }
 
     public interface ISocialPlatform
@@ -65,7 +45,6 @@ namespace UnityEngine.SocialPlatforms
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
         void Authenticate(ILocalUser user, Action<bool> callback);
-        void LoadScores(ILeaderboard board, Action<bool> callback);
     }
 }
 
@@ -73,47 +52,33 @@ namespace UnityEngine.SocialPlatforms.Impl
 {
     public class UserProfile : IUserProfile
     {
-        public UserProfile(string name, string id, bool friend) { userName = name; this.id = id; isFriend = friend; }
-        public string userName { get; }
-        public string id { get; }
-        public bool isFriend { get; }
-        public Texture2D image => null;
+        internal UserProfile(string id) { this.id = id; }
+        internal string id { get; }
     }
 
     public class LocalUser : UserProfile, ILocalUser
     {
-        internal LocalUser() : base("LocalUser", "0", false) { }
+        internal LocalUser() : base("0") { }
         public void Authenticate(Action<bool> callback) => Social.Active.Authenticate(this, callback);
-        public IUserProfile[] friends => Array.Empty<IUserProfile>();
-        public bool authenticated { get; internal set; }
+        internal bool authenticated { get; set; }
     }
 
     public class Achievement : IAchievement
     {
-        public Achievement() : this("unknown", 0.0) { }
-        public Achievement(string id, double percentCompleted) { this.id = id; this.percentCompleted = percentCompleted; }
-        public void ReportProgress(Action<bool> callback) => Social.ReportProgress(id, percentCompleted, callback);
-        public string id { get; set; }
-        public double percentCompleted { get; set; }
-        public bool completed => percentCompleted >= 100.0;
+        internal Achievement(string id, double percentCompleted) { this.id = id; this.percentCompleted = percentCompleted; }
+        internal string id { get; }
+        internal double percentCompleted { get; set; }
     }
 
     public class Score : IScore
     {
-        public Score(string leaderboardID, long value) { this.leaderboardID = leaderboardID; this.value = value; userID = Social.localUser.id; }
-        public void ReportScore(Action<bool> callback) => Social.ReportScore(value, leaderboardID, callback);
-        public string leaderboardID { get; set; }
-        public long value { get; set; }
-        public string userID { get; }
-        public int rank { get; internal set; }
+        internal Score(string leaderboardID, long value) { this.leaderboardID = leaderboardID; this.value = value; }
+        internal string leaderboardID { get; }
+        internal long value { get; }
     }
 
     public class Leaderboard : ILeaderboard
     {
-        internal IScore[] loaded = Array.Empty<IScore>();
-        public void LoadScores(Action<bool> callback) => Social.Active.LoadScores(this, callback);
-        public string id { get; set; } = "";
-        public IScore[] scores => (IScore[])loaded.Clone();
     }
 }
 
@@ -150,7 +115,7 @@ namespace UnityEngine.SocialPlatforms.Local
 
         public void LoadAchievementDescriptions(Action<IAchievementDescription[]> callback) => callback?.Invoke(Array.Empty<IAchievementDescription>());
         public void LoadAchievements(Action<IAchievement[]> callback) => callback?.Invoke(achievements.Cast<IAchievement>().ToArray());
-        public IAchievement CreateAchievement() => new Achievement();
+        public IAchievement CreateAchievement() => new Achievement("unknown", 0.0);
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
@@ -159,20 +124,9 @@ namespace UnityEngine.SocialPlatforms.Local
             callback?.Invoke(true);
         }
 
-        IScore[] Ranked(string board)
-        {
-            Score[] ranked = scores.Where(s => s.leaderboardID == board).OrderByDescending(s => s.value).ToArray();
-            for (int i = 0; i < ranked.Length; i++) ranked[i].rank = i + 1;
-            return ranked.Cast<IScore>().ToArray();
-        }
-
-        public void LoadScores(string leaderboardID, Action<IScore[]> callback) => callback?.Invoke(Ranked(leaderboardID));
-
-        public void LoadScores(ILeaderboard board, Action<bool> callback)
-        {
-            if (board is Leaderboard lb) lb.loaded = Ranked(board.id);
-            callback?.Invoke(user.authenticated);
-        }
+        /// <summary>The board's scores, highest first.</summary>
+        public void LoadScores(string leaderboardID, Action<IScore[]> callback)
+            => callback?.Invoke(scores.Where(s => s.leaderboardID == leaderboardID).OrderByDescending(s => s.value).Cast<IScore>().ToArray());
 
         public ILeaderboard CreateLeaderboard() => new Leaderboard();
         public void ShowAchievementsUI() { }

@@ -1,4 +1,5 @@
-// Stand-in of the Timeline package (UnityEngine.Timeline): the plain bases and the attributes the project's tracks use.
+// Stand-in of the Timeline package (UnityEngine.Timeline): the plain bases and the attributes the project's tracks use;
+// the attributes serve the editor and keep none of their arguments.
 using System;
 using UnityEngine.Playables;
 
@@ -7,22 +8,19 @@ namespace UnityEngine.Timeline
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackColorAttribute : Attribute
     {
-        public Color color { get; }
-        public TrackColorAttribute(float r, float g, float b) { color = new Color(r, g, b); }
+        public TrackColorAttribute(float r, float g, float b) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class TrackClipTypeAttribute : Attribute
     {
-        public readonly Type inspectedType;
-        public TrackClipTypeAttribute(Type clipClass) { inspectedType = clipClass; }
+        public TrackClipTypeAttribute(Type clipClass) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackBindingTypeAttribute : Attribute
     {
-        public readonly Type type;
-        public TrackBindingTypeAttribute(Type type) { this.type = type; }
+        public TrackBindingTypeAttribute(Type type) { }
     }
 
     /// <summary>A clip on a track, with the name the editor shows.</summary>

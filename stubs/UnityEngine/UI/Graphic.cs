@@ -8,8 +8,8 @@ using UnityEngine.Serialization;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, LowerCenter = 7 }
+    public enum FontStyle { Bold = 1 }
 
     [Serializable]
     public struct UIVertex
@@ -50,13 +50,11 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField, FormerlySerializedAs("material")] protected Material m_Material;
         [SerializeField, FormerlySerializedAs("color")] Color m_Color = Color.white;
         [SerializeField, FormerlySerializedAs("raycastTarget")] bool m_RaycastTarget = true;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public virtual Material material { get => m_Material; set => m_Material = value; }
         public RectTransform rectTransform => transform as RectTransform;
 
         public virtual void SetVerticesDirty() { }
@@ -68,14 +66,10 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-
         [SerializeField, FormerlySerializedAs("sprite")] Sprite m_Sprite;
-        [SerializeField, FormerlySerializedAs("type")] Type m_Type;
         [SerializeField, FormerlySerializedAs("fillAmount")] float m_FillAmount = 1f;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Type type { get => m_Type; set => m_Type = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 
@@ -99,13 +93,5 @@ namespace UnityEngine.UI
             get => m_Text;
             set => m_Text = value ?? "";
         }
-
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
-        public FontStyle fontStyle { get => m_FontStyle; set => m_FontStyle = value; }
-        public TextAnchor alignment { get => m_Alignment; set => m_Alignment = value; }
-        public float lineSpacing { get => m_LineSpacing; set => m_LineSpacing = value; }
-
-        /// <summary>Rough metrics without a font: each character half the font size wide.</summary>
-        public float preferredWidth => (m_Text ?? "").Length * m_FontSize * 0.5f;
     }
 }

@@ -29,10 +29,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
-        public Animator animator => GetComponent<Animator>();
-
         /// <summary>Its own flag and every CanvasGroup above it up to one that ignores its parents.</summary>
         public virtual bool IsInteractable() => m_Interactable && CanvasGroup.AllowsInteraction(transform);
 
@@ -59,12 +55,6 @@ namespace UnityEngine.UI
             isPointerInside = false;
             hasSelection = false;
             base.OnDisable();
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
-            EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
         /// <summary>A left press selects an interactable Selectable, as in Unity.</summary>
@@ -132,7 +122,6 @@ namespace UnityEngine.UI
             }
         }
 
-
         /// <summary>A left click flips an active, interactable toggle.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -153,7 +142,6 @@ namespace UnityEngine.UI
 
         protected ScrollRect() { }
 
-        public RectTransform content { get => m_Content; set => m_Content = value; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         /// <summary>Nothing scrolls by itself here; a position set by code is clamped to 0..1 and reported.</summary>
@@ -179,8 +167,6 @@ namespace UnityEngine.UI
         [SerializeField, FormerlySerializedAs("onValueChanged")] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         protected InputField() { }
-
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         /// <summary>A change is reported through onValueChanged.</summary>
         public string text
@@ -208,7 +194,6 @@ namespace UnityEngine.UI
             public OptionData(string text) { m_Text = text; }
 
             public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
         }
 
         [Serializable]
@@ -221,7 +206,6 @@ namespace UnityEngine.UI
         protected Dropdown() { }
 
         public List<OptionData> options { get => m_Options; set => m_Options = value; }
-        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         /// <summary>Clamped to the options, as in Unity; a change is reported through onValueChanged.</summary>
         public int value

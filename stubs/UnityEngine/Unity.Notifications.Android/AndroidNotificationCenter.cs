@@ -5,18 +5,10 @@ using System.Collections.Generic;
 
 namespace Unity.Notifications.Android
 {
-    public enum Importance { None = 0, Low = 2, Default = 3, High = 4 }
+    public enum Importance { None = 0, High = 4 }
 
     public struct AndroidNotificationChannel
     {
-        public AndroidNotificationChannel(string id, string name, string description, Importance importance)
-        {
-            Id = id;
-            Name = name;
-            Description = description;
-            Importance = importance;
-        }
-
         public string Id { get; set; }
         public string Name { get; set; }
         public string Description { get; set; }
@@ -64,7 +56,6 @@ namespace Unity.Notifications.Android
         /// <summary>An unknown channel reads as a blank, disabled one, as on the device.</summary>
         public static AndroidNotificationChannel GetNotificationChannel(string channelId)
             => channelId != null && channels.TryGetValue(channelId, out AndroidNotificationChannel c) ? c : new AndroidNotificationChannel();
-
 
         public static int SendNotification(AndroidNotification notification, string channelId)
         {

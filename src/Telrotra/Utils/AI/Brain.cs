@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Telrotra.Utils.Injection;
-using Telrotra.Utils.Logging;
 using Telrotra.Utils.NodeRuntime;
 using UnityEngine;
 
@@ -23,33 +22,16 @@ namespace Telrotra.Utils.AI
 		}
 
 		/// <summary>
-		/// Builds the layer once; a brain without state machine data gets none and logs why.
+		/// A brain without state machine data gets no layer.
 		/// </summary>
 		public void Initialize(List<IInjectorModule> modules, IDependencyInjector injector)
 		{
-			if (Activator != null)
-			{
-				LogUtil.Error("[AI]", this, "Brain " + name + " is already initialized.");
-				return;
-			}
-
 			// An actor's brain takes no input, so its layer gets no input toggler.
 			Activator = stateMachine.Create(injector, false, injector, modules);
-
-			if (Activator == null)
-			{
-				LogUtil.Error("[AI]", this, "Brain " + name + " has no state machine to run.");
-			}
 		}
 
 		public void Activate()
 		{
-			if (Activator == null)
-			{
-				LogUtil.Error("[AI]", this, "Brain " + name + " was activated before it was initialized.");
-				return;
-			}
-
 			stateMachine.Activate();
 		}
 	}

@@ -1,11 +1,9 @@
 namespace Telrotra.Utils.Ads
 {
 	/// <summary>
-	/// Size of a banner asked of a provider.
+	/// Size of a banner asked of a provider. No caller names a size yet.
 	/// </summary>
 	public enum AdSize
 	{
-		Banner,
-		SmartBanner
 	}
 }

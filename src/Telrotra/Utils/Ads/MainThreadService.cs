@@ -23,11 +23,6 @@ namespace Telrotra.Utils.Ads
 
 		public void PerformOnMainThread(Action action)
 		{
-			if (action == null)
-			{
-				throw new ArgumentNullException(nameof(action));
-			}
-
 			lock (queueLock)
 			{
 				queuedActions.Enqueue(action);

@@ -10,15 +10,12 @@ namespace Telrotra.Utils.Animations
     /// </summary>
     public class NavMeshAgentRootMotionApplier : MonoBehaviour
     {
-        public Vector3 AnimationTranslationDelta { get; private set; }
-        public Quaternion AnimationRotationDelta { get; private set; } = Quaternion.identity;
-
         private AnimatorWrapper animatorWrapper;
         private NavMeshAgent navMeshAgent;
-        private bool applyTranslation = true;
-        private bool applyRotation = true;
+        private bool applyTranslation;
+        private bool applyRotation;
 
-        public void Initialize(AnimatorWrapper animator, NavMeshAgent navMeshAgent, bool applyTranslation = true, bool applyRotation = true)
+        public void Initialize(AnimatorWrapper animator, NavMeshAgent navMeshAgent, bool applyTranslation, bool applyRotation)
         {
             this.animatorWrapper = animator;
             this.navMeshAgent = navMeshAgent;
@@ -29,28 +26,20 @@ namespace Telrotra.Utils.Animations
         // Called every time after the animator has been evaluated.
         public void OnAnimatorMove()
         {
-            if (animatorWrapper == null)
-            {
-                return;
-            }
-
-            AnimationTranslationDelta = animatorWrapper.DeltaPosition;
-            AnimationRotationDelta = animatorWrapper.DeltaRotation;
-
             // A disabled agent is off the mesh and cannot be moved.
-            if (!navMeshAgent || !navMeshAgent.isActiveAndEnabled || !animatorWrapper.HasRootMotion)
+            if (animatorWrapper == null || !navMeshAgent || !navMeshAgent.isActiveAndEnabled || !animatorWrapper.HasRootMotion)
             {
                 return;
             }
 
             if (applyRotation)
             {
-                navMeshAgent.transform.rotation = AnimationRotationDelta * navMeshAgent.transform.rotation;
+                navMeshAgent.transform.rotation = animatorWrapper.DeltaRotation * navMeshAgent.transform.rotation;
             }
 
             if (applyTranslation)
             {
-                navMeshAgent.Move(AnimationTranslationDelta);
+                navMeshAgent.Move(animatorWrapper.DeltaPosition);
             }
         }
     }

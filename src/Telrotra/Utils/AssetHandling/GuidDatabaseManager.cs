@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Telrotra.Utils.Extensions;
-using Telrotra.Utils.Logging;
 using Object = UnityEngine.Object;
 using Resources = UnityEngine.Resources;
 
@@ -29,7 +28,7 @@ namespace Telrotra.Utils.AssetHandling
         {
             get
             {
-                if (instance == null || (!ReferenceEquals(instance.database, null) && instance.database == null))
+                if (instance == null || instance.database == null)
                 {
                     instance = new GuidDatabaseManager(Resources.Load<GuidDatabaseObject>(DATABASE_RESOURCE_NAME));
                 }
@@ -43,41 +42,19 @@ namespace Telrotra.Utils.AssetHandling
         private GuidDatabaseManager(GuidDatabaseObject database)
         {
             this.database = database;
-
-            // Without the asset every GUID is unknown.
-            if (database == null)
-            {
-                LogUtil.Error(LogTags.DATA, this, "No " + DATABASE_RESOURCE_NAME + " asset in Resources, so no GUID resolves.");
-                return;
-            }
-            if (database.Assets == null)
-            {
-                return;
-            }
-
             foreach (var asset in database.Assets)
             {
-                if (asset == null || string.IsNullOrEmpty(asset.GUID))
-                {
-                    continue;
-                }
-                // The first entry of a GUID wins.
-                if (entries.ContainsKey(asset.GUID))
-                {
-                    LogUtil.Error(LogTags.DATA, this, "GUID " + asset.GUID + " is listed more than once; the first entry is used.", database);
-                    continue;
-                }
-                entries.Add(asset.GUID, asset.Value ?? new string[0]);
+                entries[asset.GUID] = asset.Value;
             }
         }
 
         /// <summary>
         /// The Resources path of the asset the GUID names, or null when the GUID is unknown.
         /// </summary>
-        public string MapGUIDToResourcePath(string guid)
+        private string MapGUIDToResourcePath(string guid)
         {
             string[] value;
-            if (string.IsNullOrEmpty(guid) || !entries.TryGetValue(guid, out value) || value.Length == 0)
+            if (string.IsNullOrEmpty(guid) || !entries.TryGetValue(guid, out value))
             {
                 return null;
             }

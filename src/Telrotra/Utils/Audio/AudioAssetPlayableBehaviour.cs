@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Playables;
-using Object = UnityEngine.Object;
 
 namespace Telrotra.Utils.Audio
 {
@@ -41,10 +40,7 @@ namespace Telrotra.Utils.Audio
             {
                 if (timelineChannels == null)
                 {
-                    GameObject go = new GameObject("[Audio] Timeline");
-                    Object.DontDestroyOnLoad(go);
-                    timelineChannels = go.AddComponent<ChanneledAudio>();
-                    timelineChannels.Init(TIMELINE_CHANNELS, null);
+                    timelineChannels = ChanneledAudio.CreatePersistent("[Audio] Timeline", TIMELINE_CHANNELS);
                 }
                 return timelineChannels;
             }

@@ -20,23 +20,13 @@ namespace Telrotra.Utils.Audio
         [SerializeField] private float dopplerLevel = 1f;
         [SerializeField] private DAHDSR volumeEnvelope = new DAHDSR();
 
-        public AudioClip[] Clips
-        {
-            get => clips ?? (clips = new AudioClip[0]);
-            set => clips = value ?? new AudioClip[0];
-        }
-
+        public AudioClip[] Clips { get => clips; set => clips = value; }
         public bool PreventRepetition { get => preventRepetition; set => preventRepetition = value; }
-        public AudioMixerGroup AudioMixerGroup { get => audioMixerGroup; set => audioMixerGroup = value; }
-        public bool Loop { get => loop; set => loop = value; }
-        public float Volume { get => volume; set => volume = value; }
-        public float Pitch { get => pitch; set => pitch = value; }
-        public float DopplerLevel { get => dopplerLevel; set => dopplerLevel = value; }
-
-        public DAHDSR VolumeEnvelope
-        {
-            get => volumeEnvelope ?? (volumeEnvelope = new DAHDSR());
-            set => volumeEnvelope = value ?? new DAHDSR();
-        }
+        public AudioMixerGroup AudioMixerGroup => audioMixerGroup;
+        public bool Loop => loop;
+        public float Volume => volume;
+        public float Pitch => pitch;
+        public float DopplerLevel => dopplerLevel;
+        public DAHDSR VolumeEnvelope => volumeEnvelope;
     }
 }

@@ -16,14 +16,8 @@ namespace Telrotra.Utils.Audio
         private readonly List<Transform> claimants = new List<Transform>();
         private AudioListener listener;
 
-        public Transform CurrentHolder { get; private set; }
-
         public void ClaimListener(Transform holder)
         {
-            if (holder == null)
-            {
-                return;
-            }
             claimants.Remove(holder);
             claimants.Add(holder);
             Attach();
@@ -38,7 +32,6 @@ namespace Telrotra.Utils.Audio
         public void Dispose()
         {
             claimants.Clear();
-            CurrentHolder = null;
             if (listener != null)
             {
                 Object.Destroy(listener.gameObject);
@@ -49,11 +42,11 @@ namespace Telrotra.Utils.Audio
         private void Attach()
         {
             claimants.RemoveAll(claimant => claimant == null);
-            CurrentHolder = claimants.Count > 0 ? claimants[claimants.Count - 1] : null;
+            Transform holder = claimants.Count > 0 ? claimants[claimants.Count - 1] : null;
 
             if (listener == null)
             {
-                if (CurrentHolder == null)
+                if (holder == null)
                 {
                     return;
                 }
@@ -61,9 +54,9 @@ namespace Telrotra.Utils.Audio
                 listener = go.AddComponent<AudioListener>();
             }
 
-            if (CurrentHolder != null)
+            if (holder != null)
             {
-                listener.transform.SetParent(CurrentHolder, false);
+                listener.transform.SetParent(holder, false);
                 listener.transform.localPosition = Vector3.zero;
                 listener.transform.localRotation = Quaternion.identity;
                 listener.enabled = true;

@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using Telrotra.Utils.Logging;
 using Telrotra.Utils.Services;
-using UnityEngine;
 
 namespace Telrotra.Utils.Audio
 {
@@ -12,7 +10,6 @@ namespace Telrotra.Utils.Audio
     public class AudioMixerMacroService : IService
     {
         private readonly AudioMixerService audioMixerService;
-        private readonly Dictionary<string, float> weights = new Dictionary<string, float>();
 
         public AudioMixerMacroService(AudioMixerService audioMixerService)
         {
@@ -21,21 +18,10 @@ namespace Telrotra.Utils.Audio
 
         public void SetMacroWeight(string macroID, float weight)
         {
-            weight = Mathf.Clamp01(weight);
-            if (audioMixerService.MainMixer == null || !audioMixerService.MainMixer.SetFloat(macroID, weight))
+            if (!audioMixerService.MainMixer.SetFloat(macroID, weight))
             {
                 LogUtil.Error("[Audio]", this, "The main mixer does not expose the macro " + macroID);
-                return;
             }
-            weights[macroID] = weight;
-        }
-
-        /// <summary>
-        /// The weight last set for the macro; 0 for one never set.
-        /// </summary>
-        public float GetMacroWeight(string macroID)
-        {
-            return weights.TryGetValue(macroID, out float weight) ? weight : 0f;
         }
     }
 }

@@ -1,4 +1,3 @@
-using Telrotra.Utils.Logging;
 using Telrotra.Utils.Services;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -11,11 +10,11 @@ namespace Telrotra.Utils.Audio
     /// </summary>
     public class AudioMixerService : IService
     {
-        public const string MASTER_VOLUME_PARAMETER = "MasterVolume";
+        private const string MASTER_VOLUME_PARAMETER = "MasterVolume";
         /// <summary>
         /// What the mixer takes as silence.
         /// </summary>
-        public const float SILENT_DECIBELS = -80f;
+        private const float SILENT_DECIBELS = -80f;
 
         private float masterVolume = 1f;
 
@@ -26,37 +25,15 @@ namespace Telrotra.Utils.Audio
             get => masterVolume;
             set
             {
-                masterVolume = Mathf.Clamp01(value);
-                SetVolume(MASTER_VOLUME_PARAMETER, masterVolume);
+                masterVolume = value;
+                float decibels = value > 0f ? Mathf.Max(SILENT_DECIBELS, 20f * Mathf.Log10(value)) : SILENT_DECIBELS;
+                MainMixer.SetFloat(MASTER_VOLUME_PARAMETER, decibels);
             }
         }
 
         public AudioMixerService(AudioMixer mainMixer)
         {
             MainMixer = mainMixer;
-            if (mainMixer == null)
-            {
-                LogUtil.Error("[Audio]", this, "No main audio mixer was given; volumes and snapshots cannot be set.");
-            }
-        }
-
-        /// <summary>
-        /// Sets an exposed volume parameter of the main mixer from a linear volume (0..1).
-        /// </summary>
-        public bool SetVolume(string exposedParameter, float linearVolume)
-        {
-            if (MainMixer == null || !MainMixer.SetFloat(exposedParameter, LinearToDecibels(linearVolume)))
-            {
-                LogUtil.Error("[Audio]", this, "The main mixer does not expose the parameter " + exposedParameter);
-                return false;
-            }
-            return true;
-        }
-
-        public static float LinearToDecibels(float linearVolume)
-        {
-            linearVolume = Mathf.Clamp01(linearVolume);
-            return linearVolume <= 0.0001f ? SILENT_DECIBELS : Mathf.Max(SILENT_DECIBELS, 20f * Mathf.Log10(linearVolume));
         }
     }
 }

@@ -35,7 +35,6 @@ namespace Telrotra.Utils.Audio
         private Quaternion fallbackRotation = Quaternion.identity;
 
         public bool IsPlaying => active && !paused;
-        public bool IsPaused => active && paused;
 
         /// <summary>
         /// True when the player can take a new command.
@@ -71,10 +70,6 @@ namespace Telrotra.Utils.Audio
                 if (audioSource == null)
                 {
                     audioSource = GetComponent<AudioSource>();
-                    if (audioSource == null)
-                    {
-                        audioSource = gameObject.AddComponent<AudioSource>();
-                    }
                 }
                 return audioSource;
             }
@@ -190,7 +185,7 @@ namespace Telrotra.Utils.Audio
             FollowTarget();
         }
 
-        protected virtual void Update()
+        private void Update()
         {
             if (!active || paused)
             {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace Telrotra.Utils.Audio
 {
@@ -48,7 +47,6 @@ namespace Telrotra.Utils.Audio
         /// </summary>
         public void Play(AudioAsset asset, float fadeDuration, bool waitForQuantization)
         {
-            fadeDuration = Mathf.Max(0f, fadeDuration);
             AudioPlayer current = Current;
 
             if (asset == null)
@@ -80,15 +78,6 @@ namespace Telrotra.Utils.Audio
             playing[contextIdentifier] = player;
         }
 
-        /// <summary>
-        /// Fades the track out over fadeDuration seconds.
-        /// </summary>
-        public void Stop(float fadeDuration)
-        {
-            Current?.Stop(Mathf.Max(0f, fadeDuration));
-            playing.Remove(contextIdentifier);
-        }
-
         private ChanneledAudio GetTrack()
         {
             if (tracks.TryGetValue(contextIdentifier, out ChanneledAudio track) && track != null)
@@ -96,10 +85,7 @@ namespace Telrotra.Utils.Audio
                 return track;
             }
 
-            GameObject go = new GameObject("[AudioTrack] " + contextIdentifier);
-            Object.DontDestroyOnLoad(go);
-            track = go.AddComponent<ChanneledAudio>();
-            track.Init(CHANNELS_PER_TRACK, null);
+            track = ChanneledAudio.CreatePersistent("[AudioTrack] " + contextIdentifier, CHANNELS_PER_TRACK);
             tracks[contextIdentifier] = track;
             return track;
         }

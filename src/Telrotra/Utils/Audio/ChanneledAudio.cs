@@ -22,7 +22,7 @@ namespace Telrotra.Utils.Audio
             {
                 foreach (AudioPlayer channel in channels)
                 {
-                    if (channel != null && channel.IsPlaying)
+                    if (channel.IsPlaying)
                     {
                         return true;
                     }
@@ -31,11 +31,23 @@ namespace Telrotra.Utils.Audio
             }
         }
 
-        public int ChannelCount => channels.Count;
+        /// <summary>
+        /// A pool of numChannels plain channels on a new GameObject of that name, kept across scene
+        /// loads.
+        /// </summary>
+        public static ChanneledAudio CreatePersistent(string name, int numChannels)
+        {
+            GameObject go = new GameObject(name);
+            DontDestroyOnLoad(go);
+            ChanneledAudio channels = go.AddComponent<ChanneledAudio>();
+            channels.Init(numChannels, null);
+            return channels;
+        }
 
         /// <summary>
         /// Makes numChannels channels as children, each a copy of channelPrefab, or a plain
-        /// AudioSource when there is no prefab. A channel without an AudioPlayer gets one.
+        /// object when there is no prefab. A channel without an AudioPlayer gets one (and with it an
+        /// AudioSource).
         /// </summary>
         public void Init(int numChannels, GameObject channelPrefab)
         {
@@ -50,10 +62,6 @@ namespace Telrotra.Utils.Audio
                     channel.transform.SetParent(transform, false);
                 }
 
-                if (channel.GetComponent<AudioSource>() == null)
-                {
-                    channel.AddComponent<AudioSource>();
-                }
                 AudioPlayer player = channel.GetComponent<AudioPlayer>();
                 if (player == null)
                 {
@@ -74,21 +82,17 @@ namespace Telrotra.Utils.Audio
             AudioPlayer player = null;
             foreach (AudioPlayer channel in channels)
             {
-                if (channel != null && channel.IsFree)
+                if (channel.IsFree)
                 {
                     player = channel;
                     break;
                 }
             }
 
-            if (player == null && stealOldest)
+            if (player == null && stealOldest && startOrder.Count > 0)
             {
-                startOrder.RemoveAll(channel => channel == null);
-                if (startOrder.Count > 0)
-                {
-                    player = startOrder[0];
-                    player.Stop(0f);
-                }
+                player = startOrder[0];
+                player.Stop(0f);
             }
 
             if (player == null)

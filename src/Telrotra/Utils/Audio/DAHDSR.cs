@@ -20,10 +20,6 @@ namespace Telrotra.Utils.Audio
         [SerializeField] private float release;
 
         public float Delay => delay;
-        public float Attack => attack;
-        public float Hold => hold;
-        public float Decay => decay;
-        public float Sustain => sustain;
         public float Release => release;
 
         public DAHDSR() { }

@@ -1,17 +1,10 @@
 namespace Telrotra.Utils.Audio
 {
     /// <summary>
-    /// An audio setup bound to one context (an actor, a screen) that plays through its own pool
-    /// of channels. AudioService updates it every frame and cleans it up once it reports
-    /// ReadyForCleanup.
+    /// What AudioImpl implements; AudioService works with AudioImpl itself, so nothing is called
+    /// through it.
     /// </summary>
     public interface IAudioImpl
     {
-        ChanneledAudio ChanneledAudio { get; }
-        bool ReadyForCleanup { get; }
-
-        void Init(ChanneledAudio channeledAudio, object context);
-        void Update();
-        void OnCleanup();
     }
 }

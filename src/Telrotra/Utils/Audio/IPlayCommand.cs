@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Audio;
 
 namespace Telrotra.Utils.Audio
 {
@@ -9,13 +8,11 @@ namespace Telrotra.Utils.Audio
     /// </summary>
     public interface IPlayCommand
     {
-        AudioClip Clip { get; set; }
-        AudioMixerGroup AudioMixerGroup { get; set; }
-        bool Loop { get; set; }
-        float Volume { get; set; }
-        float Pitch { get; set; }
-        float DopplerLevel { get; set; }
-        Transform FollowTransform { get; set; }
-        DAHDSR VolumeEnvelope { get; set; }
+        AudioClip Clip { get; }
+        bool Loop { get; }
+        float Volume { get; }
+        float Pitch { get; }
+        Transform FollowTransform { get; }
+        DAHDSR VolumeEnvelope { get; }
     }
 }

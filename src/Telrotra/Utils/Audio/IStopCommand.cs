@@ -1,10 +1,9 @@
 namespace Telrotra.Utils.Audio
 {
     /// <summary>
-    /// How a sound stops: its envelope's release is the fade-out.
+    /// What StopCommand implements; nothing is called through it.
     /// </summary>
     public interface IStopCommand
     {
-        DAHDSR VolumeEnvelope { get; set; }
     }
 }

@@ -6,8 +6,8 @@ namespace Telrotra.Utils.Bones
 	/// <summary>
 	/// Finds bones by name in the hierarchy below a root, the root included. The names in BoneType
 	/// and those added with AddBones are looked up as a lookup is made; any other name is searched
-	/// for when it is first asked for. A bone found is kept until it is destroyed or leaves the
-	/// hierarchy, and then searched for again.
+	/// for when it is first asked for. A bone found is kept until it is destroyed, and then
+	/// searched for again.
 	/// </summary>
 	public class BoneTypeLookup
 	{
@@ -55,13 +55,8 @@ namespace Telrotra.Utils.Bones
 		/// </summary>
 		public Transform GetBone(string boneName)
 		{
-			if (string.IsNullOrEmpty(boneName) || root == null)
-			{
-				return null;
-			}
-
 			Transform bone;
-			if (bones.TryGetValue(boneName, out bone) && bone != null && bone.IsChildOf(root) && bone.name == boneName)
+			if (bones.TryGetValue(boneName, out bone) && bone != null)
 			{
 				return bone;
 			}

@@ -1,4 +1,3 @@
-using Telrotra.Utils.Logging;
 using UnityEngine;
 
 namespace Telrotra.Utils.Bones
@@ -14,12 +13,6 @@ namespace Telrotra.Utils.Bones
 		public void Initialize(BoneTypeLookup lookup, string boneTypeDescriptor)
 		{
 			bone = lookup.GetBone(boneTypeDescriptor);
-			if (bone == null)
-			{
-				LogUtil.Error("[Bones]", this, "No bone " + boneTypeDescriptor + " to follow.");
-				return;
-			}
-
 			Follow();
 		}
 

@@ -12,12 +12,12 @@ namespace Telrotra.Utils.CameraControl
 	/// </summary>
 	public abstract class PluginLoaderService : IBootstrapService, IDisposable
 	{
-		public const string PLUGIN_FOLDER = "Plugins";
+		private const string PLUGIN_FOLDER = "Plugins";
 
 		/// <summary>
 		/// The spawned plug-in, or null when none ships.
 		/// </summary>
-		public GameObject Plugin { get; private set; }
+		private GameObject plugin;
 
 		protected PluginLoaderService()
 		{
@@ -27,18 +27,18 @@ namespace Telrotra.Utils.CameraControl
 				return;
 			}
 
-			Plugin = Object.Instantiate(prefab);
-			Plugin.name = prefab.name;
-			Object.DontDestroyOnLoad(Plugin);
+			plugin = Object.Instantiate(prefab);
+			plugin.name = prefab.name;
+			Object.DontDestroyOnLoad(plugin);
 		}
 
 		public void Dispose()
 		{
-			if (Plugin != null)
+			if (plugin != null)
 			{
-				Object.Destroy(Plugin);
+				Object.Destroy(plugin);
 			}
-			Plugin = null;
+			plugin = null;
 		}
 	}
 }

@@ -18,12 +18,6 @@ namespace Telrotra.Utils.Curves
         [SerializeField]
         private Vector3[] points = new Vector3[0];
 
-        public Vector3[] Points
-        {
-            get { return points; }
-            set { points = value ?? new Vector3[0]; }
-        }
-
         /// <summary>
         /// World-space length along the curve.
         /// </summary>

@@ -109,8 +109,6 @@ namespace Telrotra.Utils.Data
             object value = GetObject(key);
             if (value is bool)
                 return (bool)value;
-            if (value is SecureBool)
-                return ((SecureBool)value).Value;
             if (value is string)
                 return defaultValue;
 
@@ -133,7 +131,7 @@ namespace Telrotra.Utils.Data
         public bool[] GetBoolArray(string key, bool[] defaultValue, bool storeDefault)
         {
             bool[] array;
-            if (TryGetArray(GetObject(key), element => element is bool || element is SecureBool, element => element is bool ? (bool)element : ((SecureBool)element).Value, out array))
+            if (TryGetArray(GetObject(key), element => element is bool, element => (bool)element, out array))
                 return array;
 
             if (storeDefault && defaultValue == null)

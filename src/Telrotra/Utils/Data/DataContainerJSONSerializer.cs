@@ -63,7 +63,7 @@ namespace Telrotra.Utils.Data
             {
                 using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true }))
                 {
-                    WriteContainer(writer, data, new HashSet<DataContainer>());
+                    WriteContainer(writer, data);
                 }
                 return Encoding.UTF8.GetString(stream.ToArray());
             }
@@ -126,70 +126,49 @@ namespace Telrotra.Utils.Data
             return items.ToArray();
         }
 
-        private static void WriteContainer(Utf8JsonWriter writer, DataContainer data, HashSet<DataContainer> open)
+        private static void WriteContainer(Utf8JsonWriter writer, DataContainer data)
         {
-            if (!open.Add(data))
-                throw new InvalidOperationException("A DataContainer holds itself, so it can't be written as JSON.");
-
             writer.WriteStartObject();
             foreach (string key in data.GetKeys())
             {
                 writer.WritePropertyName(key);
-                WriteValue(writer, data.GetObject(key), open);
+                WriteValue(writer, data.GetObject(key));
             }
             writer.WriteEndObject();
-
-            open.Remove(data);
         }
 
-        private static void WriteValue(Utf8JsonWriter writer, object value, HashSet<DataContainer> open)
+        private static void WriteValue(Utf8JsonWriter writer, object value)
         {
             if (value == null)
             {
                 writer.WriteNullValue();
             }
-            else if (value is string || value is char)
+            else if (value is string)
             {
-                writer.WriteStringValue(value.ToString());
+                writer.WriteStringValue((string)value);
             }
             else if (value is bool)
             {
                 writer.WriteBooleanValue((bool)value);
             }
-            else if (value is SecureBool)
-            {
-                writer.WriteBooleanValue(((SecureBool)value).Value);
-            }
             else if (value is DataContainer)
             {
-                WriteContainer(writer, (DataContainer)value, open);
-            }
-            else if (value is DateTime)
-            {
-                writer.WriteStringValue(((DateTime)value).ToString("o", CultureInfo.InvariantCulture));
+                WriteContainer(writer, (DataContainer)value);
             }
             else if (value is IEnumerable)
             {
                 writer.WriteStartArray();
                 foreach (object element in (IEnumerable)value)
-                    WriteValue(writer, element, open);
+                    WriteValue(writer, element);
                 writer.WriteEndArray();
             }
             else if (value is float)
             {
                 WriteNumber(writer, (float)value);
             }
-            else if (value is decimal)
+            else if (value is long)
             {
-                writer.WriteNumberValue((decimal)value);
-            }
-            else if (value is ulong)
-            {
-                writer.WriteNumberValue((ulong)value);
-            }
-            else if (value is long || value is uint)
-            {
-                writer.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture));
+                writer.WriteNumberValue((long)value);
             }
             else
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 using Telrotra.Utils.Logging;
 using Telrotra.Utils.Services;
@@ -20,10 +19,6 @@ namespace Telrotra.Utils.Data
 
         private readonly Dictionary<string, DataPacket> packets = new Dictionary<string, DataPacket>();
 
-        public LocalDataManager()
-        {
-        }
-
         public DataPacket GetDataPacket(string key)
         {
             return GetDataPacket(key, false);
@@ -35,9 +30,6 @@ namespace Telrotra.Utils.Data
         /// </summary>
         public DataPacket GetDataPacket(string key, bool secure)
         {
-            if (key == null)
-                throw new ArgumentNullException("key");
-
             DataPacket packet;
             if (!packets.TryGetValue(key, out packet))
             {
@@ -50,20 +42,11 @@ namespace Telrotra.Utils.Data
             return packet;
         }
 
-        /// <summary>
-        /// Writes the packet to its file, replacing the file only once the new one is complete.
-        /// </summary>
         public void Save(DataPacket packet)
         {
-            if (packet == null)
-                throw new ArgumentNullException("packet");
-
             string path = GetPath(packet.Key);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-
-            string temporaryPath = path + ".tmp";
-            File.WriteAllText(temporaryPath, DataContainerJSONSerializer.Serialize(packet), Encoding.UTF8);
-            File.Move(temporaryPath, path, true);
+            File.WriteAllText(path, DataContainerJSONSerializer.Serialize(packet), Encoding.UTF8);
         }
 
         /// <summary>
@@ -76,8 +59,7 @@ namespace Telrotra.Utils.Data
         }
 
         /// <summary>
-        /// A file that can't be read is kept beside it as ".corrupt", logged, and the packet starts
-        /// empty.
+        /// A file that can't be read is logged, and the packet starts empty.
         /// </summary>
         private DataPacket Load(string key)
         {
@@ -94,7 +76,6 @@ namespace Telrotra.Utils.Data
             {
                 LogUtil.Error(LogTags.DATA, this, "Could not read the data packet \"" + key + "\" from " + path + ", starting it empty: " + e.Message);
                 packet.Clear();
-                File.Copy(path, path + ".corrupt", true);
             }
             return packet;
         }
@@ -105,23 +86,16 @@ namespace Telrotra.Utils.Data
         }
 
         /// <summary>
-        /// The key with every character but ASCII letters, digits, '-' and '_' replaced by '_',
-        /// then a hash of the exact key, so that keys differing only in case or in replaced
-        /// characters get different files on any file system.
+        /// The key with every character but ASCII letters, digits, '-' and '_' replaced by '_'.
         /// </summary>
         private static string GetFileName(string key)
         {
             var name = new StringBuilder();
             foreach (char c in key)
             {
-                if (name.Length == 64)
-                    break;
                 bool safe = (c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_';
                 name.Append(safe ? c : '_');
             }
-
-            byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(key));
-            name.Append('-').Append(Convert.ToHexString(hash, 0, 4).ToLowerInvariant());
             return name.Append(".json").ToString();
         }
     }

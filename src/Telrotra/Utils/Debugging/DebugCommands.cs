@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 namespace Telrotra.Utils.Debugging
 {
     /// <summary>
-    /// The commands the debug menu can run by name. A command is a name, optionally followed by
-    /// one argument after a space ("TIMESCALE 0.5").
+    /// The commands the debug menu can run by name.
     /// </summary>
     public class DebugCommands
     {
@@ -16,39 +14,24 @@ namespace Telrotra.Utils.Debugging
         /// </summary>
         private static float timeScaleBeforePause = 1f;
 
-        private readonly Dictionary<string, Action<string>> commands = new Dictionary<string, Action<string>>();
+        private readonly Dictionary<string, Action> commands = new Dictionary<string, Action>();
 
         public DebugCommands()
         {
-            commands.Add("PAUSE", argument => Pause());
-            commands.Add("TOGGLE_GAMEBAR_VIDEO_RECORD", argument => ToggleGamebarVideoRecord());
-            commands.Add("CAPTURE_GAMEBAR_SCREENSHOT", argument => CaptureGamebarScreenshot());
-            commands.Add("TIMESCALE", SetTimeScale);
+            commands.Add("PAUSE", Pause);
+            commands.Add("TOGGLE_GAMEBAR_VIDEO_RECORD", ToggleGamebarVideoRecord);
+            commands.Add("CAPTURE_GAMEBAR_SCREENSHOT", CaptureGamebarScreenshot);
         }
 
         public void RunCommand(string command)
         {
-            if (string.IsNullOrEmpty(command))
-            {
-                return;
-            }
-
-            string name = command.Trim();
-            string argument = null;
-            int space = name.IndexOf(' ');
-            if (space > 0)
-            {
-                argument = name.Substring(space + 1).Trim();
-                name = name.Substring(0, space);
-            }
-
-            if (!commands.TryGetValue(name, out Action<string> run))
+            if (!commands.TryGetValue(command, out Action run))
             {
                 Debug.LogWarning("[DebugCommands] Unknown command: " + command);
                 return;
             }
 
-            run(argument);
+            run();
         }
 
         /// <summary>
@@ -68,34 +51,23 @@ namespace Telrotra.Utils.Debugging
         }
 
         /// <summary>
-        /// Sends the game bar's record hotkey (Win+Alt+R) to the system.
+        /// Sends the game bar's record hotkey (Win+Alt+R) through KeyboardSend, whose hooks do nothing
+        /// in this build.
         /// </summary>
         public static void ToggleGamebarVideoRecord()
         {
-            Debug.Log("[DebugCommands] Game bar: toggle video recording");
             KeyboardSend.KeyDown();
             KeyboardSend.KeyUp();
         }
 
         /// <summary>
-        /// Sends the game bar's screenshot hotkey (Win+Alt+PrtScn) to the system.
+        /// Sends the game bar's screenshot hotkey (Win+Alt+PrtScn) through KeyboardSend, whose hooks
+        /// do nothing in this build.
         /// </summary>
         public static void CaptureGamebarScreenshot()
         {
-            Debug.Log("[DebugCommands] Game bar: capture screenshot");
             KeyboardSend.KeyDown();
             KeyboardSend.KeyUp();
-        }
-
-        private static void SetTimeScale(string argument)
-        {
-            if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float scale) || scale < 0f)
-            {
-                Debug.LogWarning("[DebugCommands] TIMESCALE needs a number of 0 or more, got: " + argument);
-                return;
-            }
-
-            Time.timeScale = scale;
         }
     }
 }

@@ -9,11 +9,7 @@ namespace Telrotra.Utils.Entities
 	{
 		private readonly List<string> tags;
 
-		public EntityAllTagFilter(IEntityFilter source, params string[] tags) : this(source, new List<string>(tags))
-		{
-		}
-
-		public EntityAllTagFilter(IEntityFilter source, List<string> tags) : base(source)
+		public EntityAllTagFilter(IEntityFilter source, params string[] tags) : base(source)
 		{
 			this.tags = new List<string>(tags);
 		}

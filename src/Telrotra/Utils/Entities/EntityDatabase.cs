@@ -21,15 +21,8 @@ namespace Telrotra.Utils.Entities
 			get { return entities.Count; }
 		}
 
-		/// <summary>
-		/// An entity already held is not added twice.
-		/// </summary>
 		public void AddEntity(IEntity entity)
 		{
-			if (entity == null || entities.Contains(entity))
-			{
-				return;
-			}
 			entities.Add(entity);
 			EntityAddedEvent(entity);
 		}

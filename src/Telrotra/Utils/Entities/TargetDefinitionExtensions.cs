@@ -20,7 +20,7 @@ namespace Telrotra.Utils.Entities
 		public static ITargetProvider GetTargetProvider(this string targetDefinitionGuid, bool shared)
 		{
 			TargetDefinition definition = targetDefinitionGuid.LoadGUID<TargetDefinition>();
-			if (definition == null || definition.targetProvider == null)
+			if (definition == null)
 			{
 				return null;
 			}

@@ -6,6 +6,5 @@ namespace Telrotra.Utils.ErrorHandling
     public interface ErrorObject
     {
         string ErrorMessage { get; }
-        string BriefMessage { get; }
     }
 }

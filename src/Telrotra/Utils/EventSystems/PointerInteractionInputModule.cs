@@ -1,92 +1,72 @@
 using System.Collections.Generic;
-using Telrotra.Utils.Services;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace Telrotra.Utils.EventSystems
 {
 	/// <summary>
-	/// Sends pointer events for every pointer of the frame: the touches, else the mouse, and the
-	/// ray and spot pointers reported to the PointerInteractionService. Each pointer gets enter and
-	/// exit as the object under it changes, down when it is pressed, and up, and click when it is
-	/// released over the object it was pressed on. A pointer that goes away is released and exits.
+	/// Sends pointer events for every pointer of the frame: the touches, else the mouse. Each
+	/// pointer gets enter and exit as the object under it changes, down when it is pressed, and
+	/// up, and click when it is released over the object it was pressed on. A pointer that goes
+	/// away is released and exits.
 	/// </summary>
 	public class PointerInteractionInputModule : BaseInputModule
 	{
 		private const int MousePointerId = -1;
 
-		private readonly Dictionary<int, PointerInteractionEventData> screenPointers = new Dictionary<int, PointerInteractionEventData>();
-		private readonly Dictionary<int, PointerInteractionEventData> activePointers = new Dictionary<int, PointerInteractionEventData>();
+		private readonly Dictionary<int, PointerEventData> pointers = new Dictionary<int, PointerEventData>();
 		private readonly HashSet<int> pressedPointers = new HashSet<int>();
-		private PointerInteractionService pointerService;
 
 		public override void Process()
 		{
-			var framePointers = new List<KeyValuePair<PointerInteractionEventData, bool>>();
-
+			var seen = new HashSet<int>();
 			if (Input.touchCount > 0)
 			{
 				for (int i = 0; i < Input.touchCount; i++)
 				{
 					Touch touch = Input.GetTouch(i);
 					bool pressed = touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled;
-					framePointers.Add(new KeyValuePair<PointerInteractionEventData, bool>(GetScreenPointer(touch.fingerId, touch.position), pressed));
+					seen.Add(touch.fingerId);
+					ProcessPointer(GetPointer(touch.fingerId, touch.position), pressed);
 				}
 			}
 			else if (Input.mousePresent)
 			{
-				framePointers.Add(new KeyValuePair<PointerInteractionEventData, bool>(GetScreenPointer(MousePointerId, Input.mousePosition), Input.GetMouseButton(0)));
+				seen.Add(MousePointerId);
+				ProcessPointer(GetPointer(MousePointerId, Input.mousePosition), Input.GetMouseButton(0));
 			}
 
-			if (pointerService == null)
-			{
-				pointerService = GlobalServiceLocator.Instance.Get<PointerInteractionService>();
-			}
-			foreach (PointerInteractionEventData pointer in pointerService.Pointers)
-			{
-				framePointers.Add(new KeyValuePair<PointerInteractionEventData, bool>(pointer, pointerService.IsPressed(pointer.pointerId)));
-			}
-
-			var seen = new HashSet<int>();
-			foreach (KeyValuePair<PointerInteractionEventData, bool> pointer in framePointers)
-			{
-				seen.Add(pointer.Key.pointerId);
-				activePointers[pointer.Key.pointerId] = pointer.Key;
-				ProcessPointer(pointer.Key, pointer.Value);
-			}
-
-			foreach (PointerInteractionEventData gone in new List<PointerInteractionEventData>(activePointers.Values))
+			foreach (PointerEventData gone in new List<PointerEventData>(pointers.Values))
 			{
 				if (!seen.Contains(gone.pointerId))
 				{
 					Release(gone);
 					SetHovered(gone, null);
-					activePointers.Remove(gone.pointerId);
-					screenPointers.Remove(gone.pointerId);
+					pointers.Remove(gone.pointerId);
 				}
 			}
 		}
 
 		public override bool IsPointerOverGameObject(int pointerId)
 		{
-			PointerInteractionEventData data;
-			return activePointers.TryGetValue(pointerId, out data) && data.pointerEnter != null;
+			PointerEventData data;
+			return pointers.TryGetValue(pointerId, out data) && data.pointerEnter != null;
 		}
 
-		private PointerInteractionEventData GetScreenPointer(int pointerId, Vector2 position)
+		private PointerEventData GetPointer(int pointerId, Vector2 position)
 		{
-			PointerInteractionEventData data;
-			if (!screenPointers.TryGetValue(pointerId, out data))
+			PointerEventData data;
+			if (!pointers.TryGetValue(pointerId, out data))
 			{
-				data = new PointerInteractionEventData(eventSystem) { pointerId = pointerId, position = position };
-				screenPointers[pointerId] = data;
+				data = new PointerEventData(eventSystem) { pointerId = pointerId, position = position };
+				pointers[pointerId] = data;
 			}
 			data.delta = position - data.position;
 			data.position = position;
 			return data;
 		}
 
-		private void ProcessPointer(PointerInteractionEventData data, bool pressed)
+		private void ProcessPointer(PointerEventData data, bool pressed)
 		{
 			eventSystem.RaycastAll(data, m_RaycastResultCache);
 			RaycastResult raycast = FindFirstRaycast(m_RaycastResultCache);
@@ -105,7 +85,7 @@ namespace Telrotra.Utils.EventSystems
 			}
 		}
 
-		private void Press(PointerInteractionEventData data, RaycastResult raycast)
+		private void Press(PointerEventData data, RaycastResult raycast)
 		{
 			pressedPointers.Add(data.pointerId);
 			data.eligibleForClick = true;
@@ -118,7 +98,7 @@ namespace Telrotra.Utils.EventSystems
 			data.clickTime = Time.unscaledTime;
 		}
 
-		private void Release(PointerInteractionEventData data)
+		private void Release(PointerEventData data)
 		{
 			if (!pressedPointers.Remove(data.pointerId))
 			{

@@ -7,23 +7,17 @@ using Object = UnityEngine.Object;
 namespace Telrotra.Utils.EventSystems
 {
 	/// <summary>
-	/// Holds the EventSystem object its factory creates and keeps it the current one. Disposing
+	/// Holds the EventSystem object its factory creates and makes it the current one. Disposing
 	/// the service (the service locator does so when it is disposed) destroys that object.
 	/// </summary>
 	public class UnityEventSystemService : IService, IDisposable
 	{
 		private GameObject eventSystemObject;
 
-		public EventSystem EventSystem { get; private set; }
-
 		public UnityEventSystemService(GameObject eventSystem)
 		{
 			eventSystemObject = eventSystem;
-			EventSystem = eventSystem.GetComponent<EventSystem>();
-			if (EventSystem != null)
-			{
-				EventSystem.current = EventSystem;
-			}
+			EventSystem.current = eventSystem.GetComponent<EventSystem>();
 		}
 
 		public void Dispose()
@@ -36,7 +30,6 @@ namespace Telrotra.Utils.EventSystems
 			if (Application.isPlaying) Object.Destroy(eventSystemObject);
 			else Object.DestroyImmediate(eventSystemObject);
 			eventSystemObject = null;
-			EventSystem = null;
 		}
 	}
 }

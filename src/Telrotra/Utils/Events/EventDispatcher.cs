@@ -47,27 +47,16 @@ namespace Telrotra.Utils.Events
 
         public void Invoke<T>(T evt)
         {
-            if (evt == null) throw new ArgumentNullException(nameof(evt));
-
             Dispatch(evt.GetType(), evt);
         }
 
         public void Invoke(Type eventType, object evt)
         {
-            if (eventType == null) throw new ArgumentNullException(nameof(eventType));
-            if (evt == null) throw new ArgumentNullException(nameof(evt));
-            if (!eventType.IsInstanceOfType(evt))
-            {
-                throw new ArgumentException("An event of type " + evt.GetType().FullName + " cannot be sent as " + eventType.FullName + ".", nameof(evt));
-            }
-
             Dispatch(eventType, evt);
         }
 
         public void Subscribe<T>(Action<T> handler)
         {
-            if (handler == null) throw new ArgumentNullException(nameof(handler));
-
             AddListener(typeof(T), new Listener(handler, evt => handler((T)evt)));
         }
 
@@ -78,23 +67,16 @@ namespace Telrotra.Utils.Events
 
         public void SubscribeToType(Type eventType, Action handler)
         {
-            if (eventType == null) throw new ArgumentNullException(nameof(eventType));
-            if (handler == null) throw new ArgumentNullException(nameof(handler));
-
             AddListener(eventType, new Listener(handler, evt => handler()));
         }
 
         public void UnsubscribeToType(Type eventType, Action handler)
         {
-            if (eventType == null) throw new ArgumentNullException(nameof(eventType));
-
             RemoveListener(eventType, handler);
         }
 
         public void SubscribeToAnyEvent(Action<object> handler)
         {
-            if (handler == null) throw new ArgumentNullException(nameof(handler));
-
             anyEventListeners = With(anyEventListeners, new Listener(handler, handler));
         }
 

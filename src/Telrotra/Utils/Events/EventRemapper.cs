@@ -17,8 +17,6 @@ namespace Telrotra.Utils.Events
 
         public EventRemapper(string name, IEventDispatcher destination) : base(name)
         {
-            if (destination == null) throw new ArgumentNullException(nameof(destination));
-
             DestinationDispatcher = destination;
         }
 
@@ -36,8 +34,6 @@ namespace Telrotra.Utils.Events
         /// </summary>
         public void ForwardFilteredEvents(TypeMap filter)
         {
-            if (filter == null) throw new ArgumentNullException(nameof(filter));
-
             var matched = new List<KeyValuePair<Type, object>>();
             var destinations = new List<List<Type>>();
             for (int i = 0; i < raisedEvents.Count; i++)

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,15 +6,11 @@ namespace Telrotra.Utils.Extensions
     public static class EnumerableExtensions
     {
         /// <summary>
-        /// An element picked uniformly at random. Throws when the sequence is empty.
+        /// An element picked uniformly at random.
         /// </summary>
         public static T Random<T>(this IEnumerable<T> source)
         {
             IList<T> items = source as IList<T> ?? source.ToList();
-            if (items.Count == 0)
-            {
-                throw new InvalidOperationException("Cannot pick a random element from an empty sequence.");
-            }
             return items[UnityEngine.Random.Range(0, items.Count)];
         }
 

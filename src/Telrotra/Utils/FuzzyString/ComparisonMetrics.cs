@@ -4,38 +4,26 @@ using System.Collections.Generic;
 namespace Telrotra.Utils.FuzzyString
 {
     /// <summary>
-    /// Approximate string comparison: each measure chosen in the options gives a distance from 0
-    /// (same) to 1 (nothing shared), and the strings are approximately equal while the average
-    /// distance stays below the tolerance's limit. Without any measure nothing is equal.
+    /// Approximate string comparison, ignoring case: each measure chosen in the options gives a
+    /// distance from 0 (same) to 1 (nothing shared), and the strings are approximately equal while
+    /// the average distance stays below the tolerance's limit. Without any measure nothing is equal.
     /// </summary>
     public static class ComparisonMetrics
     {
         public static bool ApproximatelyEquals(this string source, string target, FuzzyStringComparisonTolerance tolerance, params FuzzyStringComparisonOptions[] options)
         {
-            if (source == null) { throw new ArgumentNullException("source"); }
-            if (target == null) { throw new ArgumentNullException("target"); }
-
-            List<FuzzyStringComparisonOptions> chosen = new List<FuzzyStringComparisonOptions>(options ?? new FuzzyStringComparisonOptions[0]);
-            if (!chosen.Contains(FuzzyStringComparisonOptions.CaseSensitive))
-            {
-                source = source.ToUpperInvariant();
-                target = target.ToUpperInvariant();
-            }
+            source = source.ToUpperInvariant();
+            target = target.ToUpperInvariant();
 
             List<double> distances = new List<double>();
-            if (chosen.Contains(FuzzyStringComparisonOptions.UseLevenshteinDistance))
+            if (Array.IndexOf(options, FuzzyStringComparisonOptions.UseLevenshteinDistance) >= 0)
             {
                 distances.Add(Distance(LevenshteinDistance(source, target), Math.Max(source.Length, target.Length), source, target));
             }
-            if (chosen.Contains(FuzzyStringComparisonOptions.UseLongestCommonSubsequence))
+            if (Array.IndexOf(options, FuzzyStringComparisonOptions.UseLongestCommonSubsequence) >= 0)
             {
                 int shorter = Math.Min(source.Length, target.Length);
                 distances.Add(Distance(shorter - LongestCommonSubsequence(source, target), shorter, source, target));
-            }
-            if (chosen.Contains(FuzzyStringComparisonOptions.UseLongestCommonSubstring))
-            {
-                int shorter = Math.Min(source.Length, target.Length);
-                distances.Add(Distance(shorter - LongestCommonSubstring(source, target), shorter, source, target));
             }
 
             if (distances.Count == 0) { return false; }
@@ -48,7 +36,7 @@ namespace Telrotra.Utils.FuzzyString
         /// <summary>
         /// The fewest insertions, deletions and substitutions that turn source into target.
         /// </summary>
-        public static int LevenshteinDistance(string source, string target)
+        private static int LevenshteinDistance(string source, string target)
         {
             int[] previous = new int[target.Length + 1];
             int[] current = new int[target.Length + 1];
@@ -73,7 +61,7 @@ namespace Telrotra.Utils.FuzzyString
         /// The length of the longest sequence of characters found in both strings in the same
         /// order, gaps allowed.
         /// </summary>
-        public static int LongestCommonSubsequence(string source, string target)
+        private static int LongestCommonSubsequence(string source, string target)
         {
             int[] previous = new int[target.Length + 1];
             int[] current = new int[target.Length + 1];
@@ -92,29 +80,6 @@ namespace Telrotra.Utils.FuzzyString
         }
 
         /// <summary>
-        /// The length of the longest run of characters both strings contain unbroken.
-        /// </summary>
-        public static int LongestCommonSubstring(string source, string target)
-        {
-            int[] previous = new int[target.Length + 1];
-            int[] current = new int[target.Length + 1];
-            int longest = 0;
-
-            for (int i = 1; i <= source.Length; i++)
-            {
-                for (int j = 1; j <= target.Length; j++)
-                {
-                    current[j] = source[i - 1] == target[j - 1] ? previous[j - 1] + 1 : 0;
-                    longest = Math.Max(longest, current[j]);
-                }
-                int[] swap = previous;
-                previous = current;
-                current = swap;
-            }
-            return longest;
-        }
-
-        /// <summary>
         /// difference over length. With no length to measure against, two empty strings are the
         /// same and an empty string shares nothing with a full one.
         /// </summary>
@@ -126,13 +91,7 @@ namespace Telrotra.Utils.FuzzyString
 
         private static double Limit(FuzzyStringComparisonTolerance tolerance)
         {
-            switch (tolerance)
-            {
-                case FuzzyStringComparisonTolerance.Strong: return 0.25;
-                case FuzzyStringComparisonTolerance.Normal: return 0.5;
-                case FuzzyStringComparisonTolerance.Weak: return 0.75;
-                default: throw new ArgumentOutOfRangeException("tolerance");
-            }
+            return tolerance == FuzzyStringComparisonTolerance.Strong ? 0.25 : 0.5;
         }
     }
 }

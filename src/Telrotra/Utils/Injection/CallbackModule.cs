@@ -83,8 +83,7 @@ namespace Telrotra.Utils.Injection {
 				if (!updatables.Contains(updatable)) {
 					continue;
 				}
-				UnityEngine.Object unityObject = updatable as UnityEngine.Object;
-				if (unityObject is not null && unityObject == null) {
+				if (DependencyInjector.IsNull(updatable)) {
 					Remove(updatable);
 					continue;
 				}

@@ -70,9 +70,6 @@ namespace Telrotra.Utils.Injection {
 		}
 
 		public IInstanceProviderBinding Bind(Type type, string identifier = null) {
-			if (type == null) {
-				throw new ArgumentNullException(nameof(type));
-			}
 			return new InstanceProviderBinding(this, type, identifier);
 		}
 
@@ -216,9 +213,6 @@ namespace Telrotra.Utils.Injection {
 		/// parameters resolved through this injector. The new object is not injected.
 		/// </summary>
 		public object Instantiate(Type type, int constructorIndex = 0) {
-			if (type == null) {
-				throw new ArgumentNullException(nameof(type));
-			}
 			if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) {
 				Debug.LogError("[DependencyInjector] Cannot instantiate " + TypeName(type) + ": it is abstract, an interface or an open generic type.");
 				return null;
@@ -227,17 +221,11 @@ namespace Telrotra.Utils.Injection {
 			if (constructors.Length == 0 && type.IsValueType && constructorIndex == 0) {
 				return Activator.CreateInstance(type);
 			}
-			if (constructorIndex < 0 || constructorIndex >= constructors.Length) {
-				throw new ArgumentOutOfRangeException(nameof(constructorIndex), constructorIndex, TypeName(type) + " has " + constructors.Length + " public constructor(s).");
-			}
 			ConstructorInfo constructor = constructors[constructorIndex];
 			return constructor.Invoke(BindingFlags.DoNotWrapExceptions, null, ResolveParameters(constructor.GetParameters()), null);
 		}
 
 		public object InvokeMethod(MethodInfo methodInfo, object target) {
-			if (methodInfo == null) {
-				throw new ArgumentNullException(nameof(methodInfo));
-			}
 			return methodInfo.Invoke(target, BindingFlags.DoNotWrapExceptions, null, ResolveParameters(methodInfo.GetParameters()), null);
 		}
 
@@ -309,7 +297,7 @@ namespace Telrotra.Utils.Injection {
 			resolvers[key] = resolver;
 		}
 
-		internal static string Describe(Type type, string identifier) {
+		private static string Describe(Type type, string identifier) {
 			return identifier == null ? TypeName(type) : TypeName(type) + " \"" + identifier + "\"";
 		}
 
@@ -453,7 +441,7 @@ namespace Telrotra.Utils.Injection {
 		/// <summary>
 		/// Null, or a Unity object that has been destroyed.
 		/// </summary>
-		private static bool IsNull(object o) {
+		internal static bool IsNull(object o) {
 			if (o == null) {
 				return true;
 			}

@@ -85,8 +85,8 @@ namespace Telrotra.Utils.Injection {
 		/// toggler.
 		/// </summary>
 		public void Remove(object o) {
-			if (IsDestroyed(o)) {
-				togglers.RemoveAll(IsDestroyed);
+			if (DependencyInjector.IsNull(o)) {
+				togglers.RemoveAll(DependencyInjector.IsNull);
 				return;
 			}
 			foreach (IInputToggler toggler in FindTogglers(o)) {
@@ -159,7 +159,7 @@ namespace Telrotra.Utils.Injection {
 		}
 
 		private void Toggle(IInputToggler toggler, bool enabled) {
-			if (IsDestroyed(toggler)) {
+			if (DependencyInjector.IsNull(toggler)) {
 				togglers.Remove(toggler);
 				return;
 			}
@@ -175,7 +175,7 @@ namespace Telrotra.Utils.Injection {
 		}
 
 		private static IEnumerable<IInputToggler> FindTogglers(object o) {
-			if (IsDestroyed(o)) {
+			if (DependencyInjector.IsNull(o)) {
 				return new IInputToggler[0];
 			}
 			GameObject gameObject = o as GameObject;
@@ -184,14 +184,6 @@ namespace Telrotra.Utils.Injection {
 			}
 			IInputToggler toggler = o as IInputToggler;
 			return toggler != null ? new[] { toggler } : new IInputToggler[0];
-		}
-
-		/// <summary>
-		/// A Unity object that has been destroyed.
-		/// </summary>
-		private static bool IsDestroyed(object o) {
-			UnityEngine.Object unityObject = o as UnityEngine.Object;
-			return unityObject is not null && unityObject == null;
 		}
 	}
 }

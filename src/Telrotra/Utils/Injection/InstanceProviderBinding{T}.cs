@@ -14,9 +14,6 @@ namespace Telrotra.Utils.Injection {
 		}
 
 		public void ToFunc(Func<IDependencyInjector, T> func, bool isSingle = true) {
-			if (func == null) {
-				throw new ArgumentNullException(nameof(func));
-			}
 			binding.ToFunc(injector => func(injector), isSingle);
 		}
 

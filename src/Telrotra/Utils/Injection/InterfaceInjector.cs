@@ -29,7 +29,7 @@ namespace Telrotra.Utils.Injection {
 		}
 
 		private InterfaceInjector(List<IInjectorModule> modules, Dictionary<object, List<ContextEntry>> contexts) {
-			this.modules = modules ?? throw new ArgumentNullException(nameof(modules));
+			this.modules = modules;
 			this.contexts = contexts;
 		}
 
@@ -137,9 +137,6 @@ namespace Telrotra.Utils.Injection {
 		/// Injects target unless a context already holds it here, and records it under context.
 		/// </summary>
 		internal void InjectForContext(object context, object target) {
-			if (context == null) {
-				throw new ArgumentNullException(nameof(context));
-			}
 			if (target == null) {
 				return;
 			}

@@ -49,15 +49,5 @@ namespace Telrotra.Utils.MemoryScramble
 		{
 			return Value.ToString();
 		}
-
-		public static implicit operator SecureDouble(double d)
-		{
-			return new SecureDouble(d);
-		}
-
-		public static implicit operator double(SecureDouble d)
-		{
-			return d.Value;
-		}
 	}
 }

@@ -12,12 +12,12 @@ namespace Telrotra.Utils.MeshCombine
     {
         private const string COMBINED_PREFIX = "Combined";
 
-        protected virtual void Start()
+        protected void Start()
         {
             Combine();
         }
 
-        public void Combine()
+        private void Combine()
         {
             Dictionary<Material, List<MeshFilter>> byMaterial = new Dictionary<Material, List<MeshFilter>>();
             List<Material> order = new List<Material>();
@@ -25,7 +25,7 @@ namespace Telrotra.Utils.MeshCombine
             foreach (MeshFilter filter in GetComponentsInChildren<MeshFilter>())
             {
                 MeshRenderer meshRenderer = filter.GetComponent<MeshRenderer>();
-                if (filter.sharedMesh == null || meshRenderer == null || !meshRenderer.enabled || filter.name.StartsWith(COMBINED_PREFIX))
+                if (filter.sharedMesh == null || meshRenderer == null || !meshRenderer.enabled)
                 {
                     continue;
                 }

@@ -24,7 +24,6 @@ namespace Telrotra.Utils.Objectives
         private readonly LocalDataManager dataManager;
         private readonly Wallet wallet;
         private readonly IEventDispatcher eventSystem;
-        private readonly ObjectiveScopeService objectiveScope;
 
         private readonly List<Objective> currentObjectives = new List<Objective>();
         private readonly List<int> claimedIds = new List<int>();
@@ -46,7 +45,6 @@ namespace Telrotra.Utils.Objectives
             this.dataManager = dataManager;
             this.wallet = wallet;
             this.eventSystem = eventSystem;
-            this.objectiveScope = objectiveScope;
 
             Load();
             AddNextObjectives();

@@ -21,24 +21,22 @@ namespace Telrotra.Utils.Objectives
 
         private Inventory wallet;
         private DataContainer data;
+        private ObjectiveSpecification specification;
+        private bool isTracking;
 
         public event Action<Objective, float> ProgressEvent = (a, b) => { };
         public event Action<Objective> CompletedEvent = a => { };
         public event Action<Objective> ClaimedEvent = a => { };
 
-        public ObjectiveSpecification Specification { get; private set; }
-
-        public int UniqueIdentifier => Specification.UniqueIdentifier;
+        public int UniqueIdentifier => specification.UniqueIdentifier;
 
         public float Progress => data.GetFloat(PROGRESS_KEY, 0f);
 
-        public bool IsCompleted => Progress >= Specification.Target;
+        private bool IsCompleted => Progress >= specification.Target;
 
         public bool IsAwarded => data.GetBool(AWARDED_KEY, false);
 
         public bool IsClaimed => data.GetBool(CLAIMED_KEY, false);
-
-        public bool IsTracking { get; private set; }
 
         protected IEventDispatcher EventSystem { get; private set; }
 
@@ -60,7 +58,7 @@ namespace Telrotra.Utils.Objectives
             }
 
             var objective = (Objective)Activator.CreateInstance(type, true);
-            objective.Specification = specification;
+            objective.specification = specification;
             objective.data = data;
             objective.wallet = wallet;
             objective.EventSystem = eventSystem;
@@ -78,21 +76,21 @@ namespace Telrotra.Utils.Objectives
 
         public void StartTracking()
         {
-            if (IsTracking || IsCompleted)
+            if (isTracking || IsCompleted)
             {
                 return;
             }
-            IsTracking = true;
+            isTracking = true;
             OnStartTracking();
         }
 
         public void StopTracking()
         {
-            if (!IsTracking)
+            if (!isTracking)
             {
                 return;
             }
-            IsTracking = false;
+            isTracking = false;
             OnStopTracking();
         }
 
@@ -106,7 +104,7 @@ namespace Telrotra.Utils.Objectives
                 return;
             }
             data.Set(AWARDED_KEY, true);
-            foreach (CommodityQuantity reward in Specification.Rewards)
+            foreach (CommodityQuantity reward in specification.Rewards)
             {
                 wallet.AddCommodityQuantity(reward);
             }
@@ -137,12 +135,12 @@ namespace Telrotra.Utils.Objectives
         /// </summary>
         protected void AddProgress(float amount)
         {
-            if (!IsTracking || IsCompleted)
+            if (!isTracking || IsCompleted)
             {
                 return;
             }
 
-            data.Set(PROGRESS_KEY, Math.Min(Progress + amount, Specification.Target));
+            data.Set(PROGRESS_KEY, Math.Min(Progress + amount, specification.Target));
             ProgressEvent(this, Progress);
 
             if (IsCompleted)

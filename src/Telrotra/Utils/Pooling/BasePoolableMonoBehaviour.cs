@@ -15,19 +15,19 @@ namespace Telrotra.Utils.Pooling
 
 		/// <summary>
 		/// Called before the object is handed out again. A plain GameObject has no state of its
-		/// own to reset; subclasses reset theirs.
+		/// own to reset.
 		/// </summary>
-		public virtual void Reset()
+		public void Reset()
 		{
 		}
 
-		public virtual void BecomeActive()
+		public void BecomeActive()
 		{
 			IsInPool = false;
 			gameObject.SetActive(true);
 		}
 
-		public virtual void BecomeInactive()
+		public void BecomeInactive()
 		{
 			IsInPool = true;
 			gameObject.SetActive(false);

@@ -20,9 +20,6 @@ namespace Telrotra.Utils.Pooling
 		private readonly HashSet<IPoolableObject> handedOut = new HashSet<IPoolableObject>();
 		private GameObject poolContents;
 
-		public int IdleCount => idle.Count;
-		public int ActiveCount => handedOut.Count;
-
 		protected MonoBehaviourObjectPool(ICallbackService callbackService, int cullSize, string hierarchyPoolContentsName, bool dontDestroyOnLoad)
 		{
 			this.callbackService = callbackService;

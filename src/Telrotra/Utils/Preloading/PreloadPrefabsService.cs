@@ -26,16 +26,11 @@ namespace Telrotra.Utils.Preloading
     /// </summary>
     public void PreloadPrefab(string prefabGuid, int minAmount, string scope)
     {
-      if (string.IsNullOrEmpty(prefabGuid))
-      {
-        return;
-      }
-
       Dictionary<string, int> scopeRequests;
-      if (!requests.TryGetValue(scope ?? string.Empty, out scopeRequests))
+      if (!requests.TryGetValue(scope, out scopeRequests))
       {
         scopeRequests = new Dictionary<string, int>();
-        requests[scope ?? string.Empty] = scopeRequests;
+        requests[scope] = scopeRequests;
       }
       int requested;
       scopeRequests.TryGetValue(prefabGuid, out requested);
@@ -63,11 +58,11 @@ namespace Telrotra.Utils.Preloading
     public void UnloadForContext(string scope)
     {
       Dictionary<string, int> scopeRequests;
-      if (!requests.TryGetValue(scope ?? string.Empty, out scopeRequests))
+      if (!requests.TryGetValue(scope, out scopeRequests))
       {
         return;
       }
-      requests.Remove(scope ?? string.Empty);
+      requests.Remove(scope);
 
       foreach (string guid in scopeRequests.Keys)
       {
@@ -96,7 +91,7 @@ namespace Telrotra.Utils.Preloading
     public GameObject GetPreloadedInstance(string guid)
     {
       List<GameObject> instances;
-      if (string.IsNullOrEmpty(guid) || !preloaded.TryGetValue(guid, out instances))
+      if (!preloaded.TryGetValue(guid, out instances))
       {
         return null;
       }

@@ -50,8 +50,6 @@ namespace Telrotra.Utils.Reflection
         /// <param name="includeGenericTypeDefinitions">Whether open generic type definitions are returned.</param>
         public static IEnumerable<Type> AllTypesFrom(Type baseType, IEnumerable<Assembly> assemblies = null, bool includeInterfaces = true, bool includeAbstract = true, bool includeGenericTypeDefinitions = true)
         {
-            if (baseType == null) throw new ArgumentNullException(nameof(baseType));
-
             lock (cacheLock)
             {
                 if (assemblies != null)

@@ -29,9 +29,9 @@ namespace Telrotra.Utils.Score
         {
             LeaderboardID = leaderboardID;
             UserScore = userScore;
-            Scores = scores ?? new UserScore[0];
-            BetterThanYou = betterThanYou ?? new UserScore[0];
-            WorseThanYou = worseThanYou ?? new UserScore[0];
+            Scores = scores;
+            BetterThanYou = betterThanYou;
+            WorseThanYou = worseThanYou;
             Limit = limit;
             StartRank = startRank;
             FriendsOnly = friendsOnly;

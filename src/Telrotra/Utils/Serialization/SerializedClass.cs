@@ -59,8 +59,6 @@ namespace Telrotra.Utils.Serialization
 		/// </summary>
 		public static TTemplate From<TTemplate>(T instance, UnityEngine.Object serializationObject = null) where TTemplate : SerializedClass<T>, new()
 		{
-			if (instance == null) throw new ArgumentNullException(nameof(instance));
-
 			return new TTemplate
 			{
 				type = instance.GetType().FullName,

@@ -55,9 +55,6 @@ namespace Telrotra.Utils.Server {
 
         /// <param name="timeOut">Seconds a ping may take; 0 for no limit.</param>
         public PingServer(ICoroutineService coroutineService, string pingURL, int timeOut) {
-            if (coroutineService == null) {
-                throw new ArgumentNullException("coroutineService");
-            }
             this.coroutineService = coroutineService;
             this.pingURL = pingURL;
             this.timeOut = timeOut;

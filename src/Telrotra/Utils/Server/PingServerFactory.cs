@@ -1,4 +1,3 @@
-using System;
 using Telrotra.Utils.Config;
 using Telrotra.Utils.Injection;
 using Telrotra.Utils.Services;
@@ -11,10 +10,6 @@ namespace Telrotra.Utils.Server
         {
             // The URL comes from the ConfigDataPingServer asset listed in the Configuration asset.
             var settings = serviceLocator.Get<Configuration>().GetConfigurationData<ConfigDataPingServer>();
-            if (settings == null)
-            {
-                throw new Exception("The 'Configuration' asset lists no ConfigDataPingServer");
-            }
 
             var coroutineService = serviceLocator.Get<CoroutineService>();
 

@@ -70,8 +70,6 @@ namespace Telrotra.Utils.Services
         /// </summary>
         public Coroutine StartCoroutine(IEnumerator coroutine, object context = null, string contextName = "")
         {
-            if (coroutine == null) throw new ArgumentNullException(nameof(coroutine));
-
             EnsureHost();
             Context group = GetOrAddContext(context ?? new object(), contextName);
             var entry = new Entry(group);
@@ -89,7 +87,6 @@ namespace Telrotra.Utils.Services
         /// </summary>
         public void StartContext(object context)
         {
-            if (context == null) throw new ArgumentNullException(nameof(context));
             GetOrAddContext(context, "");
         }
 
@@ -255,14 +252,23 @@ namespace Telrotra.Utils.Services
             }
             contexts.Clear();
 
-            var hostObject = new GameObject(nameof(CoroutineService));
+            host = CreateHost<CoroutineHost>(nameof(CoroutineService));
+        }
+
+        /// <summary>
+        /// A new hidden object, kept across scene loads, carrying a service's host component.
+        /// UnityCallbackService makes and destroys its host here too.
+        /// </summary>
+        internal static T CreateHost<T>(string name) where T : MonoBehaviour
+        {
+            var hostObject = new GameObject(name);
             hostObject.hideFlags = HideFlags.HideInHierarchy;
             // DontDestroyOnLoad only applies in play mode.
             if (Application.isPlaying) Object.DontDestroyOnLoad(hostObject);
-            host = hostObject.AddComponent<CoroutineHost>();
+            return hostObject.AddComponent<T>();
         }
 
-        private static void DestroyHost(GameObject hostObject)
+        internal static void DestroyHost(GameObject hostObject)
         {
             // Destroy is only allowed in play mode.
             if (Application.isPlaying) Object.Destroy(hostObject);

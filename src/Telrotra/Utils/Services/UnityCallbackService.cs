@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace Telrotra.Utils.Services
 {
@@ -98,11 +97,7 @@ namespace Telrotra.Utils.Services
 
         public UnityCallbackService()
         {
-            var hostObject = new GameObject(nameof(UnityCallbackService));
-            hostObject.hideFlags = HideFlags.HideInHierarchy;
-            // DontDestroyOnLoad only applies in play mode.
-            if (Application.isPlaying) Object.DontDestroyOnLoad(hostObject);
-            host = hostObject.AddComponent<CallbackHost>();
+            host = CoroutineService.CreateHost<CallbackHost>(nameof(UnityCallbackService));
             host.Service = this;
         }
 
@@ -111,9 +106,7 @@ namespace Telrotra.Utils.Services
             if (host == null) return;
 
             host.Service = null;
-            // Destroy is only allowed in play mode.
-            if (Application.isPlaying) Object.Destroy(host.gameObject);
-            else Object.DestroyImmediate(host.gameObject);
+            CoroutineService.DestroyHost(host.gameObject);
             host = null;
         }
     }

@@ -21,8 +21,6 @@ namespace Telrotra.Utils.TimeKeeping
 
         public void AddPauseTimeModifier(object key)
         {
-            if (key == null) throw new ArgumentNullException(nameof(key));
-
             bool wasPaused = Paused;
             if (!pauseModifiers.Add(key) || wasPaused) return;
 
@@ -35,7 +33,7 @@ namespace Telrotra.Utils.TimeKeeping
         /// </summary>
         public void RemoveTimeModifier(object key)
         {
-            if (key == null || !pauseModifiers.Remove(key) || Paused) return;
+            if (!pauseModifiers.Remove(key) || Paused) return;
 
             Time.timeScale = timeScaleBeforePause;
         }

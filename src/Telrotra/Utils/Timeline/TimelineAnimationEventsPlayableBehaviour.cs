@@ -25,7 +25,7 @@ namespace Telrotra.Utils.Timeline
         public override void OnBehaviourPlay(Playable playable, FrameData info)
         {
             // Editor preview raises nothing.
-            if (!Application.isPlaying || asset == null)
+            if (!Application.isPlaying)
             {
                 return;
             }

@@ -20,13 +20,12 @@ namespace Telrotra.Utils.Timeline
         public override void OnBehaviourPlay(Playable playable, FrameData info)
         {
             // Editor preview leaves the time scale alone.
-            if (!Application.isPlaying || asset == null)
+            if (!Application.isPlaying)
             {
                 return;
             }
 
-            // A negative scale is not a time scale Unity accepts.
-            Time.timeScale = Mathf.Max(0f, asset.TimeScale);
+            Time.timeScale = asset.TimeScale;
         }
     }
 }

@@ -24,9 +24,10 @@ namespace Telrotra.Utils.Parsing.JSON
         /// <summary>
         /// Creates a T (private and nested types too) and fills the fields marked
         /// [JsonSerializeField] or [SerializeField], whatever their access, and the other public
-        /// fields that are not readonly. A field's key is its name, or the tag of its [DataTag].
-        /// Fields whose key is missing, or whose value doesn't fit, keep their initial value.
-        /// Returns default(T) for empty text and throws a FormatException for malformed JSON.
+        /// fields that are not readonly: strings, bools, numbers, lists and nested objects. A
+        /// field's key is its name, or the tag of its [DataTag]. Fields whose key is missing, or
+        /// whose value doesn't fit, keep their initial value. Returns default(T) for empty text and
+        /// throws a FormatException for malformed JSON.
         /// </summary>
         public static T ToObject<T>(string json)
         {
@@ -101,41 +102,25 @@ namespace Telrotra.Utils.Parsing.JSON
             value = null;
 
             if (element.ValueKind == JsonValueKind.Null)
-                return !type.IsValueType || Nullable.GetUnderlyingType(type) != null;
+                return !type.IsValueType;
 
-            type = Nullable.GetUnderlyingType(type) ?? type;
-
-            if (type == typeof(object))
-            {
-                value = Decode(element);
-                return true;
-            }
             if (type == typeof(string))
             {
                 if (element.ValueKind == JsonValueKind.String)
                     value = element.GetString();
-                else if (element.ValueKind != JsonValueKind.Object && element.ValueKind != JsonValueKind.Array)
-                    value = element.GetRawText();
                 return value != null;
             }
             if (type == typeof(bool))
-                return TryReadBool(element, out value);
-            if (type.IsEnum)
-                return TryReadEnum(type, element, out value);
-            if (type.IsPrimitive || type == typeof(decimal))
-                return TryReadNumber(type, element, out value);
-            if (type.IsArray)
-                return TryReadArray(type, element, out value);
-
-            if (type.IsGenericType)
             {
-                Type definition = type.GetGenericTypeDefinition();
-                Type[] arguments = type.GetGenericArguments();
-                if (definition == typeof(List<>) || definition == typeof(IList<>) || definition == typeof(ICollection<>) || definition == typeof(IEnumerable<>) || definition == typeof(IReadOnlyList<>))
-                    return TryReadList(arguments[0], element, out value);
-                if ((definition == typeof(Dictionary<,>) || definition == typeof(IDictionary<,>)) && arguments[0] == typeof(string))
-                    return TryReadDictionary(arguments[1], element, out value);
+                if (element.ValueKind == JsonValueKind.True || element.ValueKind == JsonValueKind.False)
+                    value = element.GetBoolean();
+                return value != null;
             }
+            if (type.IsPrimitive)
+                return TryReadNumber(type, element, out value);
+
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return TryReadList(type.GetGenericArguments()[0], element, out value);
 
             if (element.ValueKind != JsonValueKind.Object || type.IsAbstract || type.IsInterface)
                 return false;
@@ -145,74 +130,23 @@ namespace Telrotra.Utils.Parsing.JSON
             return true;
         }
 
-        private static bool TryReadBool(JsonElement element, out object value)
-        {
-            value = null;
-            switch (element.ValueKind)
-            {
-                case JsonValueKind.True:
-                    value = true;
-                    break;
-                case JsonValueKind.False:
-                    value = false;
-                    break;
-                case JsonValueKind.Number:
-                    value = element.GetDouble() != 0;
-                    break;
-                case JsonValueKind.String:
-                    bool b;
-                    if (bool.TryParse(element.GetString(), out b))
-                        value = b;
-                    break;
-            }
-            return value != null;
-        }
-
-        private static bool TryReadEnum(Type type, JsonElement element, out object value)
-        {
-            value = null;
-            long number;
-            if (element.ValueKind == JsonValueKind.Number && element.TryGetInt64(out number))
-                value = Enum.ToObject(type, number);
-            else if (element.ValueKind == JsonValueKind.String)
-                Enum.TryParse(type, element.GetString(), true, out value);
-            return value != null;
-        }
-
         /// <summary>
-        /// A number, or a string holding one; a number that doesn't fit the type is refused.
+        /// A number that doesn't fit the type is refused.
         /// </summary>
         private static bool TryReadNumber(Type type, JsonElement element, out object value)
         {
             value = null;
-            double number;
-            if (element.ValueKind == JsonValueKind.Number)
-            {
-                long integer;
-                if (type == typeof(decimal))
-                {
-                    value = element.GetDecimal();
-                    return true;
-                }
-                if (type != typeof(float) && type != typeof(double) && element.TryGetInt64(out integer))
-                    return TryConvert(integer, type, out value);
-                number = element.GetDouble();
-            }
-            else if (element.ValueKind != JsonValueKind.String || !double.TryParse(element.GetString(), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-            {
+            if (element.ValueKind != JsonValueKind.Number)
                 return false;
-            }
 
             if (type == typeof(float))
             {
-                value = (float)number;
+                value = (float)element.GetDouble();
                 return true;
             }
-            return TryConvert(number, type, out value);
-        }
 
-        private static bool TryConvert(object number, Type type, out object value)
-        {
+            long integer;
+            object number = type != typeof(double) && element.TryGetInt64(out integer) ? (object)integer : element.GetDouble();
             try
             {
                 value = Convert.ChangeType(number, type, CultureInfo.InvariantCulture);
@@ -220,23 +154,8 @@ namespace Telrotra.Utils.Parsing.JSON
             }
             catch (Exception e) when (e is OverflowException || e is InvalidCastException)
             {
-                value = null;
                 return false;
             }
-        }
-
-        private static bool TryReadArray(Type type, JsonElement element, out object value)
-        {
-            value = null;
-            object list;
-            if (!TryReadList(type.GetElementType(), element, out list))
-                return false;
-
-            var items = (IList)list;
-            Array array = Array.CreateInstance(type.GetElementType(), items.Count);
-            items.CopyTo(array, 0);
-            value = array;
-            return true;
         }
 
         /// <summary>
@@ -256,23 +175,6 @@ namespace Telrotra.Utils.Parsing.JSON
                     list.Add(itemValue);
             }
             value = list;
-            return true;
-        }
-
-        private static bool TryReadDictionary(Type valueType, JsonElement element, out object value)
-        {
-            value = null;
-            if (element.ValueKind != JsonValueKind.Object)
-                return false;
-
-            var dictionary = (IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(typeof(string), valueType));
-            foreach (JsonProperty property in element.EnumerateObject())
-            {
-                object itemValue;
-                if (TryRead(valueType, property.Value, out itemValue))
-                    dictionary[property.Name] = itemValue;
-            }
-            value = dictionary;
             return true;
         }
 
