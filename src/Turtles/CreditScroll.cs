@@ -22,6 +22,8 @@ namespace Turtles
 
 		private ButtonEventWithAudioSender buttonHandler;
 
+		private bool closed;
+
 		private void Start()
 		{
 			buttonHandler = GetComponent<ButtonEventWithAudioSender>();
@@ -33,16 +35,16 @@ namespace Turtles
 		private void OnEnable()
 		{
 			currentTime = 0f;
+			closed = false;
 			rect.position = new Vector3(transform.position.x, worldYvalue, transform.position.z);
 		}
 
 		private void Update()
 		{
 			currentTime += Time.deltaTime;
-			if (currentTime >= TimeBeforeClose)
+			if (!closed && currentTime >= TimeBeforeClose)
 			{
-				// This keeps firing on every frame after the timeout, for as long as the object
-				// stays enabled.
+				closed = true;
 				buttonHandler.ForceActivate();
 			}
 			rect.position += Vector3.up * scrollSpeed * Time.deltaTime;

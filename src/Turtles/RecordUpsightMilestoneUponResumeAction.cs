@@ -7,8 +7,7 @@ using Telrotra.Utils.Attributes;
 namespace Turtles
 {
 	/// <summary>
-	/// Records the milestone on every focus change while its state is active, whether focus is
-	/// gained or lost.
+	/// Records the milestone each time the app regains focus while its state is active.
 	/// </summary>
 	public class RecordUpsightMilestoneUponResumeAction : StateAction, IDisposable
 	{
@@ -41,7 +40,7 @@ namespace Turtles
 
 		private void OnGameResume(bool focussed)
 		{
-			upsightService.RecordMilestone(scope);
+			if (focussed) upsightService.RecordMilestone(scope);
 		}
 	}
 }
