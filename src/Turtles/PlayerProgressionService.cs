@@ -163,9 +163,9 @@ namespace Turtles
 
         void OnUpdateEvent()
 		{
-            // Checked every frame; once SecondsLeft goes negative the whole challenge data is
-            // rebuilt and a new set may be generated.
-            if(SnackParty != null && SnackParty.SecondsLeft < 0.0f)
+            // Checked every frame; once SecondsLeft goes negative and no snippets are left to
+            // claim, the whole challenge data is rebuilt and a new set may be generated.
+            if(SnackParty != null && SnackParty.SecondsLeft < 0.0f && !SnackParty.HasClaimableRewardSnippetAvailable)
             {
                 LoadChallengeData();
             }

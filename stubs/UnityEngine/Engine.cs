@@ -79,6 +79,7 @@ namespace UnityEngine
             coroutines.Clear();
             operations.Clear();
             Time.Reset();
+            Application.isFocused = true;
             Resources.ClearCache();
             PlayerPrefs.Reload();
             SceneManager.Reset();

@@ -136,7 +136,7 @@ namespace Turtles.ResultScreen
 
         public void InjectDependencies(PlayerProgressionService playerProgressionService, TurtleCurrencyService turtleCurrencyService, UnityCallbackService unityCallbackService, LevelSavingService levelSavingService, SnackPartyService snackPartyService, CoroutineService coroutineService,GlobalEvents globalEvents)
         {
-            animatorTransitionable = GetComponentInChildren<AnimatorTransitionable>();
+            animatorTransitionable = GetComponentInChildren<AnimatorTransitionable>(true);
             this.playerProgressionService = playerProgressionService;
             this.turtleCurrencyService = turtleCurrencyService;
             this.unityCallbackService = unityCallbackService;

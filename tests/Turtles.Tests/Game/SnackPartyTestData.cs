@@ -1,5 +1,6 @@
 using System;
 using Telrotra.Utils.Data;
+using Telrotra.Utils.DefaultActions;
 using Telrotra.Utils.Flow;
 using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.NUF;
@@ -18,6 +19,9 @@ namespace Turtles.Tests.Game
         public static readonly Guid Nuf1 = new Guid("ab4c37c9-89bc-4247-a765-5f43c610eb6a");
         public static readonly Guid Nuf2 = new Guid("55cc2630-e250-4fbe-836a-a626db7c3984");
         public static readonly Guid Nuf3 = new Guid("9a1544c8-68e7-4e67-a0e5-4153852a7c36");
+
+        public const string LevelSelectGuid = "f354162ba3854df990eb572c2f9406b4";
+        public const string ResultScreenGuid = "31890939e998468fbca6263bce32ba42";
 
         /// <summary>
         /// Marks every tutorial state completed on the device, as after the new-user flow; the
@@ -54,6 +58,32 @@ namespace Turtles.Tests.Game
             stack.StateMachine.StateMachineData = flow;
             Engine.Step();
             return stack;
+        }
+
+        /// <summary>
+        /// A SpawnScopedPrefabsAction showing the screen of this GUID.
+        /// </summary>
+        public static StateAction Spawn(string guid)
+        {
+            return FlowTestData.Action<SpawnScopedPrefabsAction>("{\"prefabSets\":[],\"prefabs\":[\"" + guid + "\"],\"platformOverrides\":[]}");
+        }
+
+        /// <summary>
+        /// A ScopedServiceAction running these scoped services for its scope.
+        /// </summary>
+        public static StateAction ScopedServices(params Type[] services)
+        {
+            return FlowTestData.Action<ScopedServiceAction>("{\"serviceSets\":[],\"services\":[\"" + string.Join("\",\"", Array.ConvertAll(services, t => t.FullName)) + "\"]}");
+        }
+
+        /// <summary>
+        /// The snack party service with the level picked at level select.
+        /// </summary>
+        public static SnackPartyService PickLevel(Guid level)
+        {
+            var party = GlobalServiceLocator.Instance.Get<SnackPartyService>();
+            party.SetLevel(GlobalServiceLocator.Instance.Get<LevelDatabaseService>().SnackPartyLevelDatabase.GetLevel(level));
+            return party;
         }
 
         public static RuleTemplate DesiresChallenge<T>() where T : ILevelManager
