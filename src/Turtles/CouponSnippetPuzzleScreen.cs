@@ -158,8 +158,8 @@ namespace Turtles
                 {
                     popupAnimator.SetBool(loadingParam, true);
                     // A fresh challenge coupon is created as soon as this one is filled, before
-                    // its code arrives.
-                    couponsService.CreateNewChallengeCoupon(couponData.Challenge);
+                    // its code arrives; not again when a filled one is reopened.
+                    if (snippetsToAward > 0) couponsService.CreateNewChallengeCoupon(couponData.Challenge);
 
                     // A code fetched earlier is used in place of a server call. It is moved across
                     // and cleared so that it is used only once.

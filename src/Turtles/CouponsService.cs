@@ -291,7 +291,7 @@ namespace Turtles
             {
                 return Mathf.RoundToInt(Mathf.Lerp(couponSnippetSettings.MinMaxSnackPartySnippets.x, couponSnippetSettings.MinMaxSnackPartySnippets.y,
                     Mathf.InverseLerp(couponSnippetSettings.GetMinSnippetRewardTime, couponSnippetSettings.GetMaxSnippetRewardTime,
-                        couponSnippetSettings.GetMinSnippetRewardTime + timespan)));
+                        timespan)));
             }
 
             // Below the minimum time the lower bound (x) is given.

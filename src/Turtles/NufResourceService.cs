@@ -57,12 +57,22 @@ namespace Turtles
         }
 
         /// <summary>
-        /// Removes only one occurrence of the context per tag, so a context registered twice keeps
-        /// the tag alive. Tags are collected first and deleted after the loop because a dictionary
-        /// cannot be changed while it is enumerated.
+        /// Removes only one occurrence of the context per tag and resource, so a context registered
+        /// twice keeps them alive. Keys are collected first and deleted after the loop because a
+        /// dictionary cannot be changed while it is enumerated.
         /// </summary>
         public void RemoveContext(object context)
         {
+            List<NufResource> removedResources = new List<NufResource>();
+            foreach (KeyValuePair<NufResource, List<object>> keyValuePair in resourcesToConextCollection)
+            {
+                if (keyValuePair.Value.Remove(context) && keyValuePair.Value.Count == 0)
+                {
+                    removedResources.Add(keyValuePair.Key);
+                }
+            }
+            removedResources.ForEach(resource => resourcesToConextCollection.Remove(resource));
+
             List<string> removedTags = new List<string>();
             foreach (KeyValuePair<string, List<object>> keyValuePair in tagsToContextCollection)
             {

@@ -38,18 +38,6 @@ namespace Turtles.Tests.Game
             }
         }
 
-        /// <summary>
-        /// The hub state that shows sticker awards and codes as they come, and retries codes.
-        /// </summary>
-        public static StateAction[] HubActions()
-        {
-            return new StateAction[]
-            {
-                FlowTestData.Action<ShowBuiltCouponRewardAction>("{}"),
-                FlowTestData.Action<AutomatedRetryCouponsAction>("{}")
-            };
-        }
-
         public static CouponsService Coupons => GlobalServiceLocator.Instance.Get<CouponsService>();
 
         public static DataPacket CouponPacket => GlobalServiceLocator.Instance.Get<LocalDataManager>().GetDataPacket(CouponsService.COUPON_DATA);

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using com.adobe.mobile;
 using NUnit.Framework;
 using Telrotra.Utils.Events;
@@ -13,7 +15,8 @@ namespace Turtles.Tests.Game
     /// <summary>
     /// Job 14: the new-user flow. A first launch goes into the guided first party with the first
     /// tutorial level; its first win leads to level select, whose animations lead to the hangout,
-    /// where the tutorial opens LOCATION_06 until it is unlocked. Completed steps are kept.
+    /// where the tutorial opens LOCATION_06 until it is unlocked. Completed steps are kept, and the
+    /// tutorial's screen lookups find the screens that are there.
     /// </summary>
     internal class NewUserFlowTests : EngineFixture
     {
@@ -59,6 +62,39 @@ namespace Turtles.Tests.Game
             GlobalServiceLocator.Instance.Get<NUFScopedService>();
             Engine.Step(2);
             Assert.That((Running("FIRST_PIZZA_PARTY_STATE"), Running("REWARD_LOOP_STATE")), Is.EqualTo((false, true)), "the next launch goes on where the tutorial was left");
+        }
+
+        private static void SetField(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+        }
+
+        /// <summary>
+        /// A party HUD as its scene holds it: its canvas registered as a tutorial resource.
+        /// </summary>
+        private static Canvas PartyHud()
+        {
+            var hud = new GameObject("PizzaPartyHud");
+            hud.SetActive(false);
+            var canvas = hud.AddComponent<Canvas>();
+            var resource = new NufResourceService.NufResource();
+            SetField(resource, "component", canvas);
+            SetField(resource, "identifier", NufTags.PIZZA_PARTY_HUD_CANVAS);
+            SetField(hud.AddComponent<NufResourceRegistrationComponent>(), "resources", new List<NufResourceService.NufResource> { resource });
+            hud.SetActive(true);
+            return canvas;
+        }
+
+        [Test]
+        public void TheTutorialFindsTheHudOfTheCurrentParty_NotOneThatIsGone()
+        {
+            var resources = GlobalServiceLocator.Instance.Get<NufResourceService>();
+            Object.Destroy(PartyHud().gameObject);
+            Engine.Step();
+
+            // A replayed party loads its HUD anew.
+            Canvas replayed = PartyHud();
+            Assert.That(resources.GetResourceFromTag(NufTags.PIZZA_PARTY_HUD_CANVAS), Is.SameAs(replayed));
         }
     }
 }

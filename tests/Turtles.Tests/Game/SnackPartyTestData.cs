@@ -22,6 +22,7 @@ namespace Turtles.Tests.Game
 
         public const string LevelSelectGuid = "f354162ba3854df990eb572c2f9406b4";
         public const string ResultScreenGuid = "31890939e998468fbca6263bce32ba42";
+        public const string HudGuid = "f6d9ad98b8fd497d91366258b7b9b626";
 
         /// <summary>
         /// Marks every tutorial state completed on the device, as after the new-user flow; the
