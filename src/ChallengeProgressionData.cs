@@ -207,8 +207,8 @@ public class ChallengeProgressionData : IDisposable
 
         }
 
-        // Clears the stored expiry so the new set starts without a timer; ExpirationTime in memory
-        // is left unchanged.
+        // Clears the expiry so the new set starts without a timer.
+        ExpirationTime = null;
         dataContainer.SetObject(EXPIRATION_TIMESTAMP, "");
 
         Refresh();

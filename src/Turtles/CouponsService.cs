@@ -171,8 +171,8 @@ namespace Turtles
             switch (challenge)
             {
                 case Challenge.SNACK_PARTY:
-                    coupon.Challenge = challenge;
                     snackPartyCouponGuid = coupon.Guid;
+                    coupon.Challenge = challenge;
                     break;
                 default:
                     break;
@@ -337,6 +337,7 @@ namespace Turtles
             var challengeGuid = string.IsNullOrEmpty(guidString) ? Guid.NewGuid() : new Guid(guidString);
             if (!coupons.ContainsKey(challengeGuid))
             {
+                snackPartyCouponGuid = challengeGuid;
                 CreateCoupon(challengeGuid).Challenge = Challenge.SNACK_PARTY;
             }
             return challengeGuid;

@@ -78,15 +78,12 @@ namespace Turtles
                 RequestSaveEvent?.Invoke(this);
             }
 
-            /// <summary>
-            /// Unlike the other setters this raises no save request, so the count is only written
-            /// on the next Save.
-            /// </summary>
             public void InceaseAttempts()
             {
                 int attempts = DataContainer.GetInt(ATTEMPTS);
                 attempts++;
                 DataContainer.Set(ATTEMPTS, attempts);
+                RequestSaveEvent?.Invoke(this);
             }
         }
 
@@ -163,7 +160,7 @@ namespace Turtles
 
         public void AttemptLevel(Guid id)
         {
-            // The count rises on every call; the attempted flag and its save happen only on the
+            // The count rises and is saved on every call; the attempted flag is set only on the
             // first.
             Get(id).InceaseAttempts();
             if (!Get(id).Attempted)

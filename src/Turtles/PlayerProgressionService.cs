@@ -143,14 +143,13 @@ namespace Turtles
             // Previous IDs are passed so the random pick can avoid them.
             SnackPartyLevelDatabase.LevelsChunk chunk = levelDatabaseService.SnackPartyLevelDatabase.GetRandomLevels(new List<Guid>(challengeProgression.PreviousLevelIDs).ToArray());
 
-            challengeProgression.RegisterAvailableLevels(chunk.LevelIds);
             IndexOfLevel.Add(chunk.LevelIds[0], 1);
             IndexOfLevel.Add(chunk.LevelIds[1], 2);
             // A random chunk is assumed to hold at least three levels, otherwise indexing throws.
             IndexOfLevel.Add(chunk.LevelIds[2], 3);
 
-            // Reset scores of all new levels
-            foreach (var levelId in challengeProgression.AvailableLevelIDs)
+            // Reset scores of all new levels before registering them, so the set counts from zero
+            foreach (var levelId in chunk.LevelIds)
             {
                 // Scores are reset for the new set only when a level is not one of these chunk
                 // levels, so their progress is kept.
@@ -159,6 +158,8 @@ namespace Turtles
                     levelSavingService.ResetData(levelId);
                 }
             }
+
+            challengeProgression.RegisterAvailableLevels(chunk.LevelIds);
         }
 
         void OnUpdateEvent()

@@ -48,6 +48,10 @@ namespace Turtles.Tests.Game
             Engine.Step(5 * 60);
             Assert.That(Requests(log, "CouponData.RetryGettingCode"), Is.EqualTo(1));
             Assert.That(stack.Activator.CurrentState.Name, Is.EqualTo("Hub"), "no code came");
+
+            CouponData next = ChallengeCoupon;
+            DisposeLocator();
+            Assert.That(ChallengeCoupon.Guid, Is.EqualTo(next.Guid), "the next sheet stays the challenge's after a restart");
         }
 
         /// <summary>

@@ -111,5 +111,13 @@ namespace Turtles.Tests.Game
             Assert.That(Coupons.CompletedCoupons.Single().HasDelayedCode, Is.False, "the code is used once");
             Assert.That(ChallengeCoupon.UnlockedSnippetsAmount, Is.EqualTo(3));
         }
+
+        [Test]
+        public void TheSheetBeingFilledIsStillTheChallengesAfterARestart()
+        {
+            Guid first = ChallengeCoupon.Guid;
+            DisposeLocator();
+            Assert.That(ChallengeCoupon.Guid, Is.EqualTo(first));
+        }
     }
 }

@@ -96,5 +96,28 @@ namespace Turtles.Tests.Game
             Canvas replayed = PartyHud();
             Assert.That(resources.GetResourceFromTag(NufTags.PIZZA_PARTY_HUD_CANVAS), Is.SameAs(replayed));
         }
+
+        [Test]
+        public void FinishingTheCouponStep_StartsTheStickerInformationStepOnce()
+        {
+            // The tutorial was left at its coupon step.
+            SnackPartyTestData.CompleteTutorial();
+            foreach (string step in new[] { "COUPON_STATE", "NOTIFICATION_REQUEST", "STICKER_INFORMATION_STATE" })
+            {
+                GlobalServiceLocator.Instance.Get<NUFScopedService>().GetState(step).ResetCompletion();
+            }
+            DisposeLocator();
+            GlobalServiceLocator.Instance.Get<NUFScopedService>();
+            Engine.Step(2);
+            Assert.That(Running("COUPON_STATE"), Is.True);
+
+            int analytics = ADBMobile.Calls.Count;
+            var stack = new GameObject("CouponsFlow").AddComponent<FlowLayerStack>();
+            stack.StateMachine.StateMachineData = FlowTestData.Flow("CouponsFlow")
+                .State("Inventory", FlowTestData.Action<NufTagAction>("{\"tag\":\"" + NufTags.IN_COUPONS_INVENTORY + "\"}"))
+                .Build();
+            Engine.Step(3);
+            Assert.That(ADBMobile.Calls.Skip(analytics).Count(c => c.Method == "TrackState" && c.Name == "STICKER_INFORMATION_STATE"), Is.EqualTo(1));
+        }
     }
 }

@@ -78,5 +78,28 @@ namespace Turtles.Tests.Game
             ADBMobile.Call completed = ADBMobile.Calls.Skip(analytics).Single(c => c.Name == "levelCompleted");
             Assert.That(completed.Data["NUF_LEVEL_1"], Is.EqualTo("1"));
         }
+
+        [Test]
+        public void EveryRoundOfALevelIsCountedAsAnAttempt_AndTheCountIsKept()
+        {
+            CompleteTutorial();
+            DisposeLocator();
+            StartFlow(FlowTestData.Flow("SnackPartyFlow")
+                .State("LevelSelect").State("Playing", ScopedServices(typeof(SnackPartyService)))
+                .Link("LevelSelect", "Playing", FlowTestData.Rule<SelectedLevelRule>("{}"))
+                .Link("Playing", "LevelSelect", FlowTestData.OnGlobalEvent<LevelTimeUpEvent>())
+                .Build());
+            for (int round = 0; round < 2; round++)
+            {
+                PickLevel(Nuf1);
+                Engine.Step(2);
+                GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(new LevelTimeUpEvent());
+                Engine.Step(2);
+            }
+            Assert.That(GlobalServiceLocator.Instance.Get<LevelSavingService>().Get(Nuf1).Attempts, Is.EqualTo(2));
+
+            DisposeLocator();
+            Assert.That(GlobalServiceLocator.Instance.Get<LevelSavingService>().Get(Nuf1).Attempts, Is.EqualTo(2));
+        }
     }
 }

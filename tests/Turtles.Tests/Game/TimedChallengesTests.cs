@@ -89,7 +89,7 @@ namespace Turtles.Tests.Game
             Engine.Step(3);
             Guid[] drawn = progression.SnackParty.AvailableLevelIDs.ToArray();
             Assert.That(drawn, Has.Length.EqualTo(3).And.All.Not.AnyOf(Nuf1, Nuf2, Nuf3));
-            Assert.That(newSets, Is.GreaterThan(0));
+            Assert.That(newSets, Is.EqualTo(1), "the new set is announced once");
             Assert.That(progression.HasChallengeTimer, Is.False, "a new set waits for its wins");
             levels = GlobalServiceLocator.Instance.Get<LevelSavingService>();
             Assert.That(drawn.Select(id => levels.Get(id).Score), Is.All.Zero, "a drawn level starts afresh");

@@ -143,6 +143,8 @@ namespace Telrotra.Utils.NUF
             // Start is still removed from runningStates.
             foreach (INUFState state in FindStartableNUFStates())
             {
+                // A state that completed in its Start may have started this one in a nested pass.
+                if (runningStates.Contains(state)) continue;
                 runningStates.Add(state);
                 state.StateCompletedEvent += OnStateCompletedEvent;
                 state.StateCancelledEvent += OnStateCancelledEvent;
