@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: the host's part, which no Unity API names. The Player and the tests call it;
-// it runs frames (Start, Update, coroutines, LateUpdate, end of frame, destruction) in Unity's order.
+// it runs frames (Start, Update, coroutines, LateUpdate, end of frame, destruction) in Unity's order and presses keys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,13 +29,14 @@ namespace UnityEngine
                 if (go.activeInHierarchy) Activate(go);
         }
 
-        /// <summary>Runs frames: time, finished loads, Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame, destruction.</summary>
+        /// <summary>Runs frames: time, keys, finished loads, Start, FixedUpdate, Update, coroutines, particle lifetimes, LateUpdate, end of frame, destruction.</summary>
         public static void Step(int frames = 1)
         {
             if (!Application.isPlaying) Start();
             for (int i = 0; i < frames && Application.isPlaying; i++)
             {
                 Time.Advance(FrameStep);
+                Input.NextFrame();
                 foreach (AsyncOperation op in operations.ToArray())
                 {
                     if (op.ready != null && !op.ready()) continue;
@@ -46,11 +47,15 @@ namespace UnityEngine
                 Broadcast("FixedUpdate");
                 Broadcast("Update");
                 RunCoroutines(false);
+                ParticleSystem.CountDownLifetimes(Time.deltaTime);
                 Broadcast("LateUpdate");
                 RunCoroutines(true);
                 ProcessDestroys();
             }
         }
+
+        /// <summary>The key is down for the next frame: Input.GetKeyDown and GetKey answer it there.</summary>
+        public static void PressKey(KeyCode key) => Input.Press(key);
 
         /// <summary>OnApplicationQuit, then every object is destroyed and play mode ends.</summary>
         public static void Quit()
@@ -86,7 +91,7 @@ namespace UnityEngine
             ResetStandInState();
         }
 
-        /// <summary>What the other stand-ins keep between frames: the social platform, notifications, listener, shader globals, settings, layers.</summary>
+        /// <summary>What the other stand-ins keep between frames: the social platform, notifications, listener, shader globals, settings, layers, keys.</summary>
         static void ResetStandInState()
         {
             Social.Active = null;
@@ -98,6 +103,7 @@ namespace UnityEngine
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
             LayerMask.ResetUserLayers();
             Camera.onPostRender = null;
+            Input.ReleaseKeys();
         }
 
         /// <summary>The host's focus and pause notifications (a phone app going to the background and back).</summary>

@@ -1,6 +1,8 @@
-// Stand-in of the Unity engine (UnityEngine.Input, Screen): no keys are pressed, no mouse button is down, no finger
-// touches the screen, and the sensors read as a device lying still. The screen has a fixed size.
+// Stand-in of the Unity engine (UnityEngine.Input, Screen): a key is down only for the frame after the host presses it
+// (Engine.PressKey), no mouse button is down, no finger touches the screen, and the sensors read as a device lying
+// still. The screen has a fixed size.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -33,6 +35,8 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Gyroscope gyroscope = new Gyroscope();
+        static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 
         public static Gyroscope gyro => gyroscope;
         public static int touchCount => 0;
@@ -42,12 +46,28 @@ namespace UnityEngine
         public static bool mousePresent => false;
 
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => down.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
         public static float GetAxis(string axisName) => 0f;
         public static string[] GetJoystickNames() => Array.Empty<string>();
+
+        internal static void Press(KeyCode key) => pressed.Add(key);
+
+        /// <summary>A new frame: the keys pressed since the last one are down in it, the others are up.</summary>
+        internal static void NextFrame()
+        {
+            down.Clear();
+            down.UnionWith(pressed);
+            pressed.Clear();
+        }
+
+        internal static void ReleaseKeys()
+        {
+            pressed.Clear();
+            down.Clear();
+        }
     }
 
     public static class SleepTimeout

@@ -1,4 +1,5 @@
 using System.Linq;
+using com.adobe.mobile;
 using NUnit.Framework;
 using Telrotra.Utils.Events;
 using Telrotra.Utils.Flow;
@@ -43,6 +44,7 @@ namespace Turtles.Tests.Game
             Assert.That(Find<Animator>("CouponSnippetPuzzleScreen(Clone)").GetBool(Animator.StringToHash("Loading")), Is.True);
             Assert.That(Requests(log, "CouponSnippetPuzzleScreen.Start"), Is.EqualTo(1));
             Assert.That(Requests(log, "CouponData.RetryGettingCode"), Is.Zero, "no retry while the award is shown");
+            Assert.That(ADBMobile.Calls.Select(c => c.ToString()), Has.Member("TrackAction StickerSheetCompleted"), "the last sticker has landed");
 
             Click(Find<Button>("CouponSnippetPuzzleScreen(Clone)/CloseButton"));
             Engine.Step(5 * 60);

@@ -17,7 +17,8 @@ namespace Turtles.Tests.Game
     /// <summary>
     /// Job 6: stickers. Winning a challenge set grants stickers, more the longer since the last
     /// reward; the award pop-up shows them and they are stuck into random empty cells of the
-    /// 4x4 coupon sheet, then the award ends with the sheet's close button.
+    /// 4x4 coupon sheet, where they fly to and reveal their cells; then the award ends with the
+    /// sheet's close button.
     /// </summary>
     internal class CouponSnippetAwardTests : EngineFixture
     {
@@ -42,6 +43,12 @@ namespace Turtles.Tests.Game
             Assert.That(GlobalServiceLocator.Instance.Get<TurtleCurrencyService>().CouponPieces, Is.EqualTo(4));
             Assert.That(GlobalServiceLocator.Instance.Get<PlayerProgressionService>().SnackParty.ClaimableRewardSnippetsAvailable, Is.Zero);
             Assert.That(ADBMobile.Calls.Skip(before).Select(c => c.ToString()), Has.Member("TrackAction StickersEarned {stickerAmount=4}"));
+
+            Engine.Step(6 * 60);
+            Assert.That(UnityEngine.Object.FindObjectsOfType<ParticlesLerpTowards>(), Is.Empty, "the stickers have landed");
+            Transform grid = GameObject.Find("CouponSnippetPuzzleScreen(Clone)/Grid").transform;
+            Assert.That(Enumerable.Range(0, 16).Count(i => grid.GetChild(i).GetComponent<Animator>().GetBool(Animator.StringToHash("revealed"))), Is.EqualTo(4));
+            Assert.That(Find<CouponSnippetPuzzleScreen>("CouponSnippetPuzzleScreen(Clone)").CompletedAnimation, Is.True);
 
             Click(Find<Button>("CouponSnippetPuzzleScreen(Clone)/CloseButton"));
             Engine.Step(3);

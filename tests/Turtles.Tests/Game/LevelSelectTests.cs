@@ -12,8 +12,9 @@ namespace Turtles.Tests.Game
 {
     /// <summary>
     /// Job 3: level select for the current set. The screen lists the set's levels with their
-    /// stars, "new" and lock state and the witnessed wins; picking one sets the party's level and
-    /// the flow goes on to play it.
+    /// stars, "new" and lock state, flies a trophy into the counter for each win not yet witnessed,
+    /// and shows a countdown once every win is witnessed; picking a level sets the party's level
+    /// and the flow goes on to play it.
     /// </summary>
     internal class LevelSelectTests : EngineFixture
     {
@@ -42,7 +43,6 @@ namespace Turtles.Tests.Game
             var levels = GlobalServiceLocator.Instance.Get<LevelSavingService>();
             levels.AttemptLevel(Nuf1);
             levels.SetHighscore(Nuf1, 130);
-            levels.WitnessProgress(Nuf1);
             FlowLayerStack stack = ShowLevelSelect();
             GameObject screen = GameObject.Find("SnackPartyLevelSelect(Clone)");
             SnackPartyLevelSelectElement[] elements = screen.GetComponentsInChildren<SnackPartyLevelSelectElement>();
@@ -52,7 +52,7 @@ namespace Turtles.Tests.Game
             Assert.That(elements.Select(e => e.GetComponent<Animator>().GetBool(NewParam)), Is.EqualTo(new[] { false, true, false }), "an unplayed open level is new");
             Assert.That(elements.Select(e => e.GetComponent<Animator>().GetBool(LockedParam)), Is.EqualTo(new[] { false, false, true }), "a tutorial level opens after the wins before it");
             Assert.That(elements.Select(e => e.transform.Find("RegularButton").gameObject.activeSelf), Is.EqualTo(new[] { true, false, false }), "the replay button for a won level");
-            Assert.That(screen.transform.Find("CompletedLevels/Text").GetComponent<TMP_Text>().text, Is.EqualTo("1/3"));
+            Assert.That(screen.transform.Find("CompletedLevels/Text").GetComponent<TMP_Text>().text, Is.EqualTo("0/3"), "the win's trophy is still to fly in");
             Assert.That(screen.transform.Find("Timer").gameObject.activeSelf, Is.False);
             Assert.That(Object.FindObjectOfType<ChallengeEntranceBehaviour>().GetComponentInChildren<Canvas>(true).gameObject.activeSelf, Is.False, "the entrance hides behind the screen");
 
@@ -70,12 +70,16 @@ namespace Turtles.Tests.Game
             CompleteTutorial();
             DisposeLocator();
             var levels = GlobalServiceLocator.Instance.Get<LevelSavingService>();
-            foreach (System.Guid id in new[] { Nuf1, Nuf2, Nuf3 })
+            System.Guid[] set = { Nuf1, Nuf2, Nuf3 };
+            foreach (System.Guid id in set)
             {
                 levels.AttemptLevel(id);
                 levels.SetHighscore(id, 130);
-                levels.WitnessProgress(id);
             }
+            ShowLevelSelect();
+            Engine.Step(8 * 60);
+            Assert.That(GameObject.Find("SnackPartyLevelSelect(Clone)/CompletedLevels/Text").GetComponent<TMP_Text>().text, Is.EqualTo("3/3"), "a trophy flew in for each win");
+            Assert.That(set.Select(id => levels.Get(id).WitnessedProgress), Is.All.True);
             StoreExpiry(System.DateTime.UtcNow.AddSeconds(-1));
             Engine.Reset();
             DisposeLocator();

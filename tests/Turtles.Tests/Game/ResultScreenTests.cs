@@ -14,7 +14,7 @@ namespace Turtles.Tests.Game
     /// <summary>
     /// Job 2: the result screen. When the party's outro ends, the screen pays and saves the coins,
     /// the first-win key and the new high score at once, then rolls the score up, lights the stars
-    /// and shows the rewards and the win buttons.
+    /// and shows the rewards and the win buttons; the coins and the key then fly to the wallet.
     /// </summary>
     internal class ResultScreenTests : EngineFixture
     {
@@ -68,6 +68,9 @@ namespace Turtles.Tests.Game
             Assert.That((Text(screen, "GainedCoins"), Text(screen, "GainedKeys")), Is.EqualTo(("+29", "+1")));
             Assert.That(Text(screen, "Highscore"), Does.EndWith(": 140"));
             Assert.That(Param(screen, "Label", "HasWonLevel") && Param(screen, "Label", "FirstTime"), Is.True);
+
+            Engine.Step(16 * 60);
+            Assert.That((Text(screen, "Coins"), Text(screen, "Keys")), Is.EqualTo(("29", "1")), "the coins, then the key, fly into the wallet's labels");
         }
     
         [Test]
