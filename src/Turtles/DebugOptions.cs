@@ -30,6 +30,14 @@ namespace Turtles
         LevelSavingService levelSavingService;
         PlayerProgressionService playerProgressionService;
 
+        public void InjectDependencies(TurtleCurrencyService turtleCurrencyService, CustomizableHangoutService customizableHangoutService, LevelSavingService levelSavingService, PlayerProgressionService playerProgressionService)
+        {
+            this.turtleCurrencyService = turtleCurrencyService;
+            this.customizableHangoutService = customizableHangoutService;
+            this.levelSavingService = levelSavingService;
+            this.playerProgressionService = playerProgressionService;
+        }
+
         protected void Awake()
         {
 #if DEVELOPMENT_BUILD || UNITY_EDITOR
@@ -37,6 +45,21 @@ namespace Turtles
 #else
             openDebugMenuButton.gameObject.SetActive(false);
 #endif
+        }
+
+        protected void Start()
+        {
+            openDebugMenuButton.onClick.AddListener(OpenDebugMenu);
+            giveCurrency.onClick.AddListener(GiveCurrency);
+            clearCurrency.onClick.AddListener(ClearCurrency);
+            giveMemorabilia.onClick.AddListener(PurchaseAllMemorabilia);
+            clearMemorabilia.onClick.AddListener(ClearAllMemorabilia);
+            clearLevels.onClick.AddListener(ClearAllLevels);
+            clearAll.onClick.AddListener(ClearAll);
+            newLevelsTime.onClick.AddListener(NewLevelsTime);
+            completeLevels.onClick.AddListener(CompleteLevels);
+            awardCoupon.onClick.AddListener(AwardCoupon);
+            configureComingSoon.onClick.AddListener(ConfigureComingSoon);
         }
 
         protected void OnDestroy()

@@ -1,8 +1,11 @@
 using NUnit.Framework;
 using Telrotra.Utils.Ads;
 using Telrotra.Utils.Events;
+using Telrotra.Utils.Flow;
 using Telrotra.Utils.Services;
+using Turtles.Tests.Flow;
 using UnityEngine;
+using static Turtles.Tests.Game.AppShellTestData;
 
 namespace Turtles.Tests.Ads
 {
@@ -34,6 +37,18 @@ namespace Turtles.Tests.Ads
             Assert.That(finished.Finished && finished.WasAdAvailable, Is.True);
             Assert.That(AudioListener.pause, Is.False);
             Assert.That(ads.HasCachedInterstitialAvailable(AdZones.NONE), Is.False);
+        }
+
+        [Test]
+        public void TheDummyAdAction_NotShownOnDevice_LetsItsFlowGoOn()
+        {
+            FlowLayerStack stack = StartMainFlow(FlowTestData.Flow("CoreFlow")
+                .State("Boot", FlowTestData.Action<AddDummyAdProviderAction>("{\"showOnDevice\":false,\"requestFailChance\":0}"))
+                .State("Home")
+                .Link("Boot", "Home")
+                .Build());
+            Engine.Step(3);
+            Assert.That(stack.Activator.CurrentState.Name, Is.EqualTo("Home"));
         }
     }
 }

@@ -39,5 +39,21 @@ namespace Turtles.Tests.CameraControl
             Engine.Step(40);
             Assert.That(renderer.Cleared, Is.True, "the fade out clears the screen at its end");
         }
+
+        [Test]
+        public void DisablingAllFades_FadesOutTheRunningFade()
+        {
+            CameraFaderService fader = GlobalServiceLocator.Instance.Get<CameraFaderService>();
+            RecordingRenderer renderer = new RecordingRenderer();
+            fader.ChangeCameraColorRenderer(renderer);
+
+            fader.AddFade(Color.black, 1f, new object());
+            Engine.Step(30);
+            fader.DisableAllCurrentFades(0.5f);
+            Engine.Step(15);
+            Assert.That(renderer.Colors[renderer.Colors.Count - 1].a, Is.EqualTo(0.25f).Within(0.05f), "half-way out from where the fade had reached");
+            Engine.Step(30);
+            Assert.That(renderer.Cleared, Is.True);
+        }
     }
 }

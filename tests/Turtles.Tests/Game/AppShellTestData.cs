@@ -22,6 +22,7 @@ namespace Turtles.Tests.Game
         public const string SettingsScreenGuid = "916928be977b420997ea756d9c219d03";
         public const string CreditsScreenGuid = "4461b8c3b1a845a596a62cce3dc6ec77";
         public const string DebugLevelSelectGuid = "c8768b4431a24d7a8add2269adc22fd5";
+        public const string DebugOptionsGuid = "4637af0f6f9e48929ee82b2eea18444b";
 
         /// <summary>
         /// The main stack from its shipped prefab, as LoadMainFlowLayerStackIfAbsentBehaviour

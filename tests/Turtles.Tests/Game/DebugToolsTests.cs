@@ -10,9 +10,9 @@ namespace Turtles.Tests.Game
 {
     /// <summary>
     /// Job 27: debug tools. The debug level list shows every level of the database and makes the
-    /// one clicked the snack party's level; a debug-log action reports its state's steps; and with
+    /// one clicked the snack party's level; a debug-log action reports its state's steps; with
     /// playtest off (nothing turns it on) the playtest-only screens are not spawned, while their
-    /// state still starts.
+    /// state still starts; and the debug menu's buttons do what they are named for.
     /// </summary>
     internal class DebugToolsTests : EngineFixture
     {
@@ -40,6 +40,23 @@ namespace Turtles.Tests.Game
             Assert.That(stack.Activator.CurrentState.Name, Is.EqualTo("Debug"));
             Assert.That(GameObject.Find("SettingsScreen(Clone)"), Is.Null);
             Assert.That(log.Messages.FindAll(m => m.StartsWith("[DEBUG] Node: 'Debug', OnStateStarted()")).Count, Is.EqualTo(1));
+        }
+
+        [Test]
+        public void TheDebugMenuOpensAndClosesFromItsButton_AndGivesCurrency()
+        {
+            StartMainFlow(FlowTestData.Flow("CoreFlow").State("Debug", Spawn(DebugOptionsGuid)).Build());
+            Engine.Step(2);
+            Transform options = Find<Transform>("DebugOptions(Clone)");
+            GameObject menu = options.Find("DebugMenu").gameObject;
+
+            Click(options.Find("OpenDebugMenuButton"));
+            Assert.That(menu.activeSelf, Is.True);
+            Click(options.Find("DebugMenu/GiveCurrency"));
+            var wallet = GlobalServiceLocator.Instance.Get<TurtleCurrencyService>();
+            Assert.That(new[] { wallet.Coins, wallet.Keys }, Is.EqualTo(new[] { 250, 10 }));
+            Click(options.Find("OpenDebugMenuButton"));
+            Assert.That(menu.activeSelf, Is.False);
         }
     }
 }

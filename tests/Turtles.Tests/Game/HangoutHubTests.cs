@@ -47,7 +47,7 @@ namespace Turtles.Tests.Game
             Canvas badge = spot.GetComponentInChildren<HangoutCustomizableUI>().GetComponentInChildren<Canvas>(true);
             Assert.That(badge.worldCamera, Is.SameAs(playerCamera), "the spot's badges render with the placed player's camera");
             Assert.That(Vector3.Angle(badge.transform.forward, Vector3.forward), Is.LessThan(0.01f), "and face away from the player");
-            Assert.That(GlobalServiceLocator.Instance.Get<GyroHelperService>().Initialised, Is.False, "the stand-in device has no gyroscope");
+            Assert.That(GlobalServiceLocator.Instance.Get<GyroHelperService>().Initialised, Is.False, "the still stand-in gyroscope is first read 1.5 s after start");
 
             // The player actor's brain, whose flow is not shipped: the per-frame camera actions over
             // the actor's executors.

@@ -46,7 +46,7 @@ namespace Turtles.Tests.Score
         public void AFailedSubmit_IsKept_OnlyABetterOneReplacesIt_AndItIsResentWhenTheConnectionReturns()
         {
             var leaderboards = GlobalServiceLocator.Instance.Get<LeaderboardConfigurationService>();
-            JsonUtility.FromJsonOverwrite("{ \"leaderboardConfig\": [ { \"leaderboardID\": \"BEST\", \"platformLeaderboardID\": \"BEST\" } ] }", leaderboards);
+            JsonUtility.FromJsonOverwrite("{ \"leaderboardConfig\": [ { \"leaderboardID\": \"BEST\", \"platformLeaderboardID\": \"best-platform\" } ] }", leaderboards);
             var server = new UnreachableScoreServer(GlobalServiceLocator.Instance.Get<LocalDataManager>().GetDataPacket("scoreServer"), leaderboards);
 
             Assert.That(Submit(server, "BEST", 500).ErrorType, Is.EqualTo(Errors.SERVER_ERROR));
@@ -56,15 +56,57 @@ namespace Turtles.Tests.Score
 
             Restart();
             leaderboards = GlobalServiceLocator.Instance.Get<LeaderboardConfigurationService>();
-            JsonUtility.FromJsonOverwrite("{ \"leaderboardConfig\": [ { \"leaderboardID\": \"BEST\", \"platformLeaderboardID\": \"BEST\" } ] }", leaderboards);
+            JsonUtility.FromJsonOverwrite("{ \"leaderboardConfig\": [ { \"leaderboardID\": \"BEST\", \"platformLeaderboardID\": \"best-platform\" } ] }", leaderboards);
             DataPacket data = GlobalServiceLocator.Instance.Get<LocalDataManager>().GetDataPacket("scoreServer");
             var next = new UnreachableScoreServer(data, leaderboards);
-            Assert.That(data.GetDataContainer("cached").GetInt("BEST", -1), Is.EqualTo(500));
+            Assert.That(data.GetDataContainer("cached").GetInt("best-platform", -1), Is.EqualTo(500));
 
             Server.Serve("/ping", "1700000000");
             GlobalServiceLocator.Instance.Get<IPingServer>().Ping();
             StepUntil(() => next.Submits == 1);
-            Assert.That(data.GetDataContainer("cached").GetInt("BEST", -1), Is.EqualTo(500));
+            Assert.That(data.GetDataContainer("cached").GetInt("best-platform", -1), Is.EqualTo(500));
+        }
+
+        [Test]
+        public void ALocalOnlyScore_IsKeptAcrossStarts_AndAWorseOneIsRefused()
+        {
+            const string localBoard = "{ \"leaderboardConfig\": [ { \"leaderboardID\": \"LOCAL\", \"platformLeaderboardID\": \"local-platform\", \"shouldBeSynced\": false } ] }";
+            ScoreService scores = StartScoreService(localBoard);
+            Assert.That(Submit(scores, "LOCAL", 120).ErrorType, Is.EqualTo(ScoreService.SCORE_STORED_LOCALLY));
+            Assert.That(Submit(scores, "LOCAL", 90).ErrorType, Is.EqualTo(ScoreService.SCORE_NOT_BETTER));
+
+            Restart();
+            Assert.That(StartScoreService(localBoard).GetLocalScore("LOCAL"), Is.EqualTo(120));
+        }
+
+        [Test]
+        public void ACancelledSubmit_IsNotKeptForResending()
+        {
+            ScoreService scores = StartScoreService("{ \"leaderboardConfig\": [ { \"leaderboardID\": \"BEST\", \"platformLeaderboardID\": \"best-platform\" } ] }");
+            Assert.That(Submit(scores, "BEST", 95).ErrorType, Is.EqualTo(Errors.SERVER_ERROR));
+
+            scores.CancelScoreSubmission("BEST");
+            Assert.That(GlobalServiceLocator.Instance.Get<LocalDataManager>().GetDataPacket("scoreServer").GetDataContainer("cached").Count, Is.EqualTo(0));
+        }
+
+        /// <summary>
+        /// The ScoreService as its factory builds it, on a score server that can't be reached.
+        /// </summary>
+        private static ScoreService StartScoreService(string leaderboardsJson)
+        {
+            var leaderboards = GlobalServiceLocator.Instance.Get<LeaderboardConfigurationService>();
+            JsonUtility.FromJsonOverwrite(leaderboardsJson, leaderboards);
+            GlobalServiceLocator.Instance.Bind<IScoreServer>().ToInstance(new UnreachableScoreServer(GlobalServiceLocator.Instance.Get<LocalDataManager>().GetDataPacket("scoreServer"), leaderboards));
+            return GlobalServiceLocator.Instance.Get<ScoreService>();
+        }
+
+        private static Error Submit(ScoreService scores, string leaderboardID, int score)
+        {
+            Error error = null;
+            bool? success = null;
+            scores.SubmitScore(leaderboardID, score, (s, e, userScore) => { success = s; error = e; });
+            StepUntil(() => success.HasValue);
+            return error;
         }
 
         private static RequestError Submit(ScoreServerBase server, string leaderboardID, int score)

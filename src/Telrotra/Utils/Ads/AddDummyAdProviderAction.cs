@@ -20,6 +20,7 @@ namespace Telrotra.Utils.Ads
 		{
 			if(!showOnDevice)
 			{
+				base.OnStateStarting(onCompleteCallback);
 				return;
 			}
 

@@ -117,6 +117,7 @@ namespace Telrotra.Utils.CameraControl
 			// The default of -1 takes this branch and clears at once.
 			if (time <= 0)
 			{
+				coroutineService.StopContext (this);
 				currentFade = null;
 				cameraColorRenderer.Clear ();
 				return;
@@ -124,9 +125,9 @@ namespace Telrotra.Utils.CameraControl
 
 			if (currentFade == null)
 			    return;
-			// With a positive time only the stored fade data is replaced here; no coroutine is
-			// started.
+			coroutineService.StopContext (this);
 			currentFade = new FadeData (Color.clear, currentFade.CurrentColor, time, "", FadeData.FadeType.OUT);
+			coroutineService.StartCoroutine (DoFade (currentFade), this, "CameraFader OUT");
 		}
 
 		private IEnumerator DoFade (FadeData fade)
@@ -143,7 +144,7 @@ namespace Telrotra.Utils.CameraControl
 						// For example, with a 2 s duration at 1 s, progress is 0.5 and the colour
 						// is halfway from start to target.
 						fade.CurrentColor = Color.Lerp (fade.StartColor, fade.TargetColor, t.progress);
-						cameraColorRenderer.SetColor (currentFade.CurrentColor);
+						cameraColorRenderer.SetColor (fade.CurrentColor);
 						yield return null;
 					}
 				}

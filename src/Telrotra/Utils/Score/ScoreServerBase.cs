@@ -378,27 +378,28 @@ namespace Telrotra.Utils.Score
     private void CacheSubmit(string leaderboardID, int score)
     {
       LeaderboardConfigData leaderboardData = leaderboardConfiguration.GetLeaderboardByID(leaderboardID);
+      string platformLeaderboardID = leaderboardData.PlatformLeaderboardID;
 
       // Incremental values add up; others keep the better one. With HigherIsBetter, a cached 500
       // stays when 300 fails.
-      if (cachedSubmitData.ContainsKey(leaderboardID))
+      if (cachedSubmitData.ContainsKey(platformLeaderboardID))
       {
         if (leaderboardData.IsIncremental)
         {
-          score += cachedSubmitData.GetInt(leaderboardID, -1);
-          cachedSubmitData.Set(leaderboardID, score);
+          score += cachedSubmitData.GetInt(platformLeaderboardID, -1);
+          cachedSubmitData.Set(platformLeaderboardID, score);
           localDataManager.Save(scoreServerData);
         }
-        else if ( (leaderboardData.HigherIsBetter && cachedSubmitData.GetInt(leaderboardID, -1) < score) ||
-                  (!leaderboardData.HigherIsBetter && cachedSubmitData.GetInt(leaderboardID, -1) > score) )
+        else if ( (leaderboardData.HigherIsBetter && cachedSubmitData.GetInt(platformLeaderboardID, -1) < score) ||
+                  (!leaderboardData.HigherIsBetter && cachedSubmitData.GetInt(platformLeaderboardID, -1) > score) )
         {
-          cachedSubmitData.Set(leaderboardID, score);
+          cachedSubmitData.Set(platformLeaderboardID, score);
           localDataManager.Save(scoreServerData);
         }
       }
       else
       {
-        cachedSubmitData.Set(leaderboardID, score);
+        cachedSubmitData.Set(platformLeaderboardID, score);
         localDataManager.Save(scoreServerData);
       }
     }
@@ -459,7 +460,7 @@ namespace Telrotra.Utils.Score
           // Do nothing for cached submit. No signals or event handlers.
         };
 
-        SubmitScore(key, submitData[key], cachedSubmitCompleteCallback);
+        SubmitScore(leaderboardConfiguration.GetLeaderboardIDFromPlatformLeaderboardID(key), submitData[key], cachedSubmitCompleteCallback);
       }
     }
 

@@ -66,13 +66,13 @@ namespace Telrotra.Utils.Score
                 IDataContainer scoresForUser = null;
                 if (user != null)
                 {
-                    scoresForUser = _localScores.GetDataContainer(user.ID, new DataContainer (), false);
+                    scoresForUser = _localScores.GetDataContainer(user.ID, new DataContainer (), true);
                 }
 
                 // If no data container was found for the user, return the default one.
                 if (scoresForUser == null)
                 {
-                    IDataContainer scoresForDefault = _localScores.GetDataContainer("default", new DataContainer (), false);
+                    IDataContainer scoresForDefault = _localScores.GetDataContainer("default", new DataContainer (), true);
                     return scoresForDefault;
                 }
                 return scoresForUser;
