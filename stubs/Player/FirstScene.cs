@@ -26,10 +26,11 @@ namespace Player
         /// saved data), and the services the locator holds at the end of the run.</summary>
         public static string Report()
         {
-            var challenges = GlobalServiceLocator.Instance.Get<PlayerProgressionService>().SnackParty.AvailableLevelIDs;
-            var coupon = GlobalServiceLocator.Instance.Get<CouponsService>().ChallengeCoupons[0];
-            var started = GlobalServiceLocator.Instance.InstantiatedServices.Select(s => s.Key.FullName);
-            return "Snack-party challenge set: " + string.Join(", ", challenges) + ", coupon " + coupon?.Guid + "\n" + "Services started: " + string.Join(", ", started) + "\n" + GlobalServiceLocator.Instance.Log();
+            GlobalServiceLocator locator = GlobalServiceLocator.Instance;
+            var challenges = locator.Get<PlayerProgressionService>().SnackParty.AvailableLevelIDs;
+            var coupon = locator.Get<CouponsService>().ChallengeCoupons[0];
+            var started = locator.InstantiatedServices.Select(s => s.Key.FullName);
+            return "Snack-party challenge set: " + string.Join(", ", challenges) + ", coupon " + coupon?.Guid + "\n" + "Services started: " + string.Join(", ", started) + "\n" + locator.Log();
         }
     }
 }

@@ -8,6 +8,7 @@ using Telrotra.Utils.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using static Turtles.Tests.Game.AppShellTestData;
 
 namespace Turtles.Tests.Flow
 {
@@ -27,19 +28,6 @@ namespace Turtles.Tests.Flow
         }
 
         protected override bool StartsInPlayMode => false;
-
-        /// <summary>
-        /// The main stack from its shipped prefab (with the loading screen), as
-        /// LoadMainFlowLayerStackIfAbsentBehaviour starts it, running the given flow.
-        /// </summary>
-        private static FlowLayerStack StartMainFlow(StateMachineData flow)
-        {
-            var flowLayers = GlobalServiceLocator.Instance.Get<FlowLayerService>();
-            Assert.That(flowLayers.TryStartMainFlow(Resources.Load<GameObject>("Flow/FlowLayerStack")), Is.True);
-            flowLayers.Stack.StateMachine.StateMachineData = flow;
-            Engine.Step();
-            return flowLayers.Stack;
-        }
 
         [Test]
         public void PopupService_PushesThePopupLayerOfAnId_AndCallsBackWhenItCloses()

@@ -1,8 +1,8 @@
-using System;
 using System.Linq;
 using com.adobe.mobile;
 using NUnit.Framework;
 using Player;
+using Telrotra.Utils.Reflection;
 using Telrotra.Utils.Services;
 using UnityEngine;
 
@@ -22,8 +22,8 @@ namespace Turtles.Tests.Game
 
             // The tutorial's first step is tracked by NUFScopedService a frame after it started with the others.
             Assert.That(ADBMobile.Calls.Select(c => c.ToString()), Has.Member("TrackAction SessionStart").And.Member("TrackState FIRST_PIZZA_PARTY_STATE"));
-            var bootstrapServices = typeof(InitializingApplication).Assembly.GetTypes()
-                .Where(t => typeof(IBootstrapService).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && t != typeof(WebAPIService));
+            var bootstrapServices = Reflect.AllTypesFrom(typeof(IBootstrapService), new[] { typeof(InitializingApplication).Assembly }, includeInterfaces: false, includeAbstract: false)
+                .Where(t => t != typeof(WebAPIService));
             Assert.That(GlobalServiceLocator.Instance.InstantiatedServices.Select(s => s.Key), Is.SupersetOf(bootstrapServices));
         }
     }

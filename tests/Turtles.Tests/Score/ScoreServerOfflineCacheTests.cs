@@ -13,6 +13,11 @@ namespace Turtles.Tests.Score
     internal class ScoreServerOfflineCacheTests : ServiceFixture
     {
         /// <summary>
+        /// A leaderboard whose platform id differs from the game's id.
+        /// </summary>
+        private const string BestBoard = "{ \"leaderboardConfig\": [ { \"leaderboardID\": \"BEST\", \"platformLeaderboardID\": \"best-platform\" } ] }";
+
+        /// <summary>
         /// No leaderboard server exists: every request to it fails, as when it can't be reached.
         /// </summary>
         private class UnreachableScoreServer : ScoreServerBase
@@ -46,7 +51,7 @@ namespace Turtles.Tests.Score
         public void AFailedSubmit_IsKept_OnlyABetterOneReplacesIt_AndItIsResentWhenTheConnectionReturns()
         {
             var leaderboards = GlobalServiceLocator.Instance.Get<LeaderboardConfigurationService>();
-            JsonUtility.FromJsonOverwrite("{ \"leaderboardConfig\": [ { \"leaderboardID\": \"BEST\", \"platformLeaderboardID\": \"best-platform\" } ] }", leaderboards);
+            JsonUtility.FromJsonOverwrite(BestBoard, leaderboards);
             var server = new UnreachableScoreServer(GlobalServiceLocator.Instance.Get<LocalDataManager>().GetDataPacket("scoreServer"), leaderboards);
 
             Assert.That(Submit(server, "BEST", 500).ErrorType, Is.EqualTo(Errors.SERVER_ERROR));
@@ -56,7 +61,7 @@ namespace Turtles.Tests.Score
 
             Restart();
             leaderboards = GlobalServiceLocator.Instance.Get<LeaderboardConfigurationService>();
-            JsonUtility.FromJsonOverwrite("{ \"leaderboardConfig\": [ { \"leaderboardID\": \"BEST\", \"platformLeaderboardID\": \"best-platform\" } ] }", leaderboards);
+            JsonUtility.FromJsonOverwrite(BestBoard, leaderboards);
             DataPacket data = GlobalServiceLocator.Instance.Get<LocalDataManager>().GetDataPacket("scoreServer");
             var next = new UnreachableScoreServer(data, leaderboards);
             Assert.That(data.GetDataContainer("cached").GetInt("best-platform", -1), Is.EqualTo(500));
@@ -82,7 +87,7 @@ namespace Turtles.Tests.Score
         [Test]
         public void ACancelledSubmit_IsNotKeptForResending()
         {
-            ScoreService scores = StartScoreService("{ \"leaderboardConfig\": [ { \"leaderboardID\": \"BEST\", \"platformLeaderboardID\": \"best-platform\" } ] }");
+            ScoreService scores = StartScoreService(BestBoard);
             Assert.That(Submit(scores, "BEST", 95).ErrorType, Is.EqualTo(Errors.SERVER_ERROR));
 
             scores.CancelScoreSubmission("BEST");
