@@ -22,7 +22,7 @@ namespace Telrotra.Utils.Actors
 		[SerializeField]
 		private float pusherHeight = 0.2f;
 		[SerializeField]
-		private LayerMask pusherMask = LayerMask.NameToLayer("PhysicsPusher");
+		private LayerMask pusherMask;
 
 		protected CapsuleCollider collider;
 		protected CapsuleCollider physicsPusher;
@@ -48,13 +48,23 @@ namespace Telrotra.Utils.Actors
 			if (usePusher)
 			{
 				var pusher = new GameObject("PhysicsPusher");
-				pusher.layer = pusherMask;
+				pusher.layer = pusherMask.value != 0 ? MaskToLayer(pusherMask.value) : LayerMask.NameToLayer("PhysicsPusher");
 				pusher.transform.SetParent(root.transform);
 				physicsPusher = pusher.AddComponent<CapsuleCollider>();
 				physicsPusher.height = pusherHeight;
 				physicsPusher.radius = pusherRadius;
 				physicsPusher.center = pusherCenter;
 			}
+		}
+
+		private static int MaskToLayer(int mask)
+		{
+			for (int i = 0; i < 32; i++)
+			{
+				if ((mask & (1 << i)) != 0)
+					return i;
+			}
+			return 0;
 		}
 
 		#endregion
