@@ -315,19 +315,21 @@ namespace Telrotra.Utils.Ads
 		}
 
 		/// <summary>
-		/// Applies the requested audio pause state every frame, restoring the volume when unpausing.
+		/// Applies the requested audio pause state when it changes, restoring the volume when unpausing.
 		/// Often if we attempt to pause audio in the middle of an update, it won't pause for a bit in certain UI turning off cases.
 		/// </summary>
 		private IEnumerator PauseSoundOnMainThread()
 		{
+			bool appliedPauseAudio = false;
 			while (true)
 			{
 				yield return null;
 
 				// Acts only on a change, so the volume is restored once per unpause rather than
 				// every frame.
-				if (AudioListener.pause != pauseAudio)
+				if (appliedPauseAudio != pauseAudio)
 				{
+					appliedPauseAudio = pauseAudio;
 					AudioListener.pause = pauseAudio;
 					if (!pauseAudio)
 					{
