@@ -225,7 +225,7 @@ namespace Telrotra.Utils.Animations
                 animatorWrapper.RuntimeAnimatorController = targetAnimationController;
                 if (actualBlendingLayers != null)
                 {
-                    for (int i = 0; i < actualBlendingLayers.Count; i++)
+                    for (int i = 0; i < actualBlendingLayers.Count && i < oldStates.Count; i++)
                     {
                         animatorWrapper.Play(animatorWrapper.GetCurrentAnimatorStateHash(actualBlendingLayers[i]), actualBlendingLayers[i], oldStates[i].normalizedTime);
                     }
