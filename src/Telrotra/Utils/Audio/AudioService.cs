@@ -169,7 +169,7 @@ namespace Telrotra.Utils.Audio
             // that other contexts share.
             AudioImpl audioImpl = UnityEngine.Object.Instantiate(impl);
             audioImpl.Init(channeledAudio, context);
-            spawnedAudioImpls.Add(context, audioImpl);
+            spawnedAudioImpls[context] = audioImpl;
 
             return audioImpl;
         }
