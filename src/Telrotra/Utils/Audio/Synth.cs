@@ -31,7 +31,7 @@ namespace Telrotra.Utils.Audio
                 }
                 if (phase > (Math.PI * 2))
                 {
-                    phase = 0f;
+                    phase -= Math.PI * 2;
                 }
             }
         }
