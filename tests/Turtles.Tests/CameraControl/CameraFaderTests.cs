@@ -55,5 +55,23 @@ namespace Turtles.Tests.CameraControl
             Engine.Step(30);
             Assert.That(renderer.Cleared, Is.True);
         }
+
+        [Test]
+        public void TheExtraCameraOverlay_ShowsAgainForAFadeAfterAnEarlierOneWasCleared()
+        {
+            CameraFaderService fader = GlobalServiceLocator.Instance.Get<CameraFaderService>();
+            fader.ChangeCameraColorRenderer(new ExtraCameraColorRenderer());
+            object owner = new object();
+
+            fader.AddFade(Color.black, 0.5f, owner);
+            Engine.Step(40);
+            fader.RemoveFade(0.5f, owner);
+            Engine.Step(40);
+            Assert.That(GameObject.Find("FaderCamera"), Is.Null, "the cleared overlay is hidden");
+
+            fader.AddFade(Color.black, 0.5f, owner);
+            Engine.Step(40);
+            Assert.That(GameObject.Find("FaderCamera"), Is.Not.Null, "the next fade shows the overlay again");
+        }
     }
 }

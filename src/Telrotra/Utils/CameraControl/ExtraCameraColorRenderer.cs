@@ -61,6 +61,7 @@ namespace Telrotra.Utils.CameraControl
             // Removing before adding keeps exactly one handler, however often SetColor is called.
             Camera.onPostRender -= OnCameraPostRender;
             Camera.onPostRender += OnCameraPostRender;
+            fadeCamera.gameObject.SetActive(true);
 		}
 
 		/// <summary>
