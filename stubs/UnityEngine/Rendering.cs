@@ -270,6 +270,8 @@ namespace UnityEngine
         public static void PushMatrix() { }
         public static void PopMatrix() { }
         public static void LoadOrtho() { }
+        public static void LoadIdentity() { }
+        public static void LoadProjectionMatrix(Matrix4x4 mat) { }
     }
 
     /// <summary>Nothing is drawn: these calls do nothing.</summary>

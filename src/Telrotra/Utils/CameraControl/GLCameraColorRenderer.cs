@@ -53,6 +53,9 @@ namespace Telrotra.Utils.CameraControl
 		{
             fadeMaterial.SetColor(fadeMaterialColorID, currentColor);
             fadeMaterial.SetPass(0);
+            GL.PushMatrix();
+            GL.LoadIdentity();
+            GL.LoadProjectionMatrix(Matrix4x4.identity);
 			// The quad spans -1 to 1 on both axes.
 			GL.Begin (GL.QUADS);
             GL.Vertex3(-1f, -1f, 0);
@@ -60,6 +63,7 @@ namespace Telrotra.Utils.CameraControl
 			GL.Vertex3(1f, 1f, 0);
 			GL.Vertex3(-1f, 1f, 0);
 			GL.End();
+			GL.PopMatrix();
 		}
         #endregion
 
