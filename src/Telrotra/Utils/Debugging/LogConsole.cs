@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Text;
 using System.Text.RegularExpressions;
 using TMPro;
@@ -32,6 +33,15 @@ namespace Telrotra.Utils.Debugging
         protected bool isVisible = true;
         protected TMP_Text text;
         protected StringBuilder data;
+        private readonly ConcurrentQueue<string> pendingLogs = new ConcurrentQueue<string>();
+
+        private void Update()
+        {
+            while (pendingLogs.TryDequeue(out string message))
+            {
+                Log(message);
+            }
+        }
 
         /// <summary>
         /// Awake runs before OnEnable, so the builder and background colour exist before log
@@ -155,6 +165,12 @@ namespace Telrotra.Utils.Debugging
             }
 
             logString = color + logString + "</color>";
+            if (mode == Mode.UnityThreadedLogs)
+            {
+                pendingLogs.Enqueue(logString);
+                return;
+            }
+
             Log(logString);
         }
     }
