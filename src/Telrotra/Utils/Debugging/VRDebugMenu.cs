@@ -224,7 +224,7 @@ namespace Telrotra.Utils.Debugging
                 // Picks the entry whose angle is numerically closest to the input. The difference
                 // is not wrapped, so near 0/360 the choice can differ from the visually nearest
                 // entry.
-                menuItem = currentMenu.Aggregate((x, y)
+                menuItem = currentMenu.Where(x => x != null).Aggregate((x, y)
                     => Mathf.Abs(x.Angle - inputAngle) < Mathf.Abs(y.Angle - inputAngle) ? x : y);
             }
 
