@@ -65,7 +65,8 @@ namespace Telrotra.Utils.Debugging
 
         private void CreateMenu()
         {
-            // This.container is still null here, so each child object is created without a parent.
+            // This.container is created here first, so each child object is parented under it.
+            this.container = CreateContainer("VRDebugService", null, Vector3.zero);
             GameObject container = CreateContainer("Menu", this.container, new Vector3(0f, 0f, -.1f));
 
             debugMenu = new VRDebugMenu(container);
