@@ -132,9 +132,9 @@ namespace Telrotra.Utils.DefaultActions
 
 		private void UnityCallbackService_OnApplicationFocusEvent(bool focusState)
 		{
-			// Regaining focus does nothing. This path does not check Disabled, IsInteractive or an
-			// open popup.
-			if (focusState == false)
+			// Regaining focus does nothing. Nothing happens while disabled or while a popup pushed
+			// here is open. This path does not check IsInteractive.
+			if (focusState == false && Disabled == false && isOpened == false)
 			{
 				performAction();
 			}
