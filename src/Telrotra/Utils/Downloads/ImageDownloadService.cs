@@ -84,9 +84,10 @@ namespace Telrotra.Utils.Downloads
             if (cachedSprite != null)
             {
                 targetImageContainer.enabled = true;
-                // The colour is left unchanged here, so any tint from an earlier placeholder stays
-                // on a cached sprite.
+                // The colour is reset here, so no tint from an earlier placeholder stays on a
+                // cached sprite.
                 targetImageContainer.sprite = cachedSprite;
+                targetImageContainer.color = Color.white;
                 imageSetCallback();
                 return;
             }
