@@ -26,6 +26,8 @@ namespace Telrotra.Utils.Entities
 
             anyTagFilter.EntityAddedEvent += OnEntityAdded;
             anyTagFilter.EntityRemovedEvent += OnEntityRemoved;
+
+            Target = (IPositioned) anyTagFilter.Where(a => a is IPositioned).FirstOrDefault();
         }
 
         /// <summary>
