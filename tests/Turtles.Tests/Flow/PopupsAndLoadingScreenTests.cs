@@ -75,5 +75,25 @@ namespace Turtles.Tests.Flow
             Assert.That(SceneManager.GetActiveScene().name, Is.EqualTo("Sewer"));
             Assert.That(GameObject.Find("LoadingScreen(Clone)"), Is.Null, "the loading screen goes once the work is done");
         }
+
+        [Test]
+        public void LoadingScreenManager_ShowsAScreenAgainForAStateThatMovesOnAtOnceToOtherScenes()
+        {
+            Engine.Start();
+            SceneManager.LoadScene("MainScene");
+            FlowLayerStack stack = StartMainFlow(FlowTestData.Flow("CoreFlow")
+                .State("Home")
+                .State("Level", FlowTestData.Action<ScopedSceneAction>("{\"hardRequirement\":true,\"sceneWithLighting\":\"Sewer\",\"additionalScenes\":[]}"))
+                .State("Party", FlowTestData.Action<ScopedSceneAction>("{\"hardRequirement\":true,\"sceneWithLighting\":\"PizzaParlour\",\"additionalScenes\":[]}"))
+                .Link("Home", "Level", FlowTestData.OnGlobalEvent<NextEvent>())
+                .Link("Level", "Party")
+                .Build());
+
+            GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(new NextEvent());
+            Engine.Step(40);
+            Assert.That(stack.Activator.CurrentState.Name, Is.EqualTo("Party"), "the second loading screen waits for the first to go, not forever");
+            Assert.That(SceneManager.GetActiveScene().name, Is.EqualTo("PizzaParlour"));
+            Assert.That(GameObject.Find("LoadingScreen(Clone)"), Is.Null);
+        }
     }
 }

@@ -59,7 +59,10 @@ namespace Telrotra.Utils.Flow
             bool loadingScreenVisible = false;
             // Interactors are only notified after the show transition finishes, so their work
             // happens behind a fully visible screen.
-            DisplayLoadingScreen(() => loadingScreenVisible = true);
+            while (!DisplayLoadingScreen(() => loadingScreenVisible = true))
+            {
+                yield return null;
+            }
 
             while (!loadingScreenVisible)
             {
@@ -80,7 +83,10 @@ namespace Telrotra.Utils.Flow
 
             bool externalFunctionsDone = false;
             // The screen stays up until the caller invokes this continuation.
-            rightBeforeCompletion(() => externalFunctionsDone = true);
+            if (rightBeforeCompletion != null)
+                rightBeforeCompletion(() => externalFunctionsDone = true);
+            else
+                externalFunctionsDone = true;
 
             while (!externalFunctionsDone)
             {
