@@ -36,6 +36,17 @@ namespace Turtles.Tests.Flow
             return FlowTestData.Action<ScopedServiceAction>("{\"serviceSets\":[],\"services\":[\"" + string.Join("\",\"", services) + "\"]}");
         }
 
+        private static FlowLayerStack StartCoreFlow(StateMachineData flow, out ScopedProbeA probeA, out ScopedProbeB probeB)
+        {
+            Engine.Start();
+            probeA = GlobalServiceLocator.Instance.Get<ScopedProbeA>();
+            probeB = GlobalServiceLocator.Instance.Get<ScopedProbeB>();
+            var stack = new GameObject("CoreFlow").AddComponent<FlowLayerStack>();
+            stack.StateMachine.StateMachineData = flow;
+            Engine.Step(2);
+            return stack;
+        }
+
         [Test]
         public void ScopedServiceAction_StartsEachServiceOnceForItsScope_AndStopsItWhenTheScopeEnds()
         {
@@ -46,13 +57,7 @@ namespace Turtles.Tests.Flow
                 .Link("A", "B", FlowTestData.OnGlobalEvent<NextEvent>())
                 .Link("B", "C", FlowTestData.OnGlobalEvent<NextEvent>())
                 .Build();
-            Engine.Start();
-            var probeA = GlobalServiceLocator.Instance.Get<ScopedProbeA>();
-            var probeB = GlobalServiceLocator.Instance.Get<ScopedProbeB>();
-            var stack = new GameObject("CoreFlow").AddComponent<FlowLayerStack>();
-            stack.StateMachine.StateMachineData = flow;
-
-            Engine.Step(2);
+            FlowLayerStack stack = StartCoreFlow(flow, out ScopedProbeA probeA, out ScopedProbeB probeB);
             Assert.That(stack.Activator.CurrentState.Name, Is.EqualTo("A"));
             Assert.That((probeA.Starts, probeB.Starts), Is.EqualTo((1, 0)));
             Assert.That(probeA.Updates, Is.GreaterThan(0), "a started service is injected into the layer and updated");
@@ -85,6 +90,23 @@ namespace Turtles.Tests.Flow
             Engine.Step();
 
             Assert.That(GlobalServiceLocator.Instance.Get<ScopedProbeB>().Starts, Is.EqualTo(1));
+        }
+
+        [Test]
+        public void ScopedServiceAction_StartsTheNextStatesService_WhenAListedServiceDoesNotResolve()
+        {
+            StateMachineData flow = FlowTestData.Flow("CoreFlow")
+                .State("A", ScopedServices("Turtles.RemovedScopedService", typeof(ScopedProbeB).FullName))
+                .State("B", ScopedServices(typeof(ScopedProbeA).FullName))
+                .Link("A", "B", FlowTestData.OnGlobalEvent<NextEvent>())
+                .Build();
+            FlowLayerStack stack = StartCoreFlow(flow, out ScopedProbeA probeA, out ScopedProbeB probeB);
+            Assert.That(probeB.Starts, Is.EqualTo(1));
+
+            GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(new NextEvent());
+            Engine.Step(2);
+            Assert.That(stack.Activator.CurrentState.Name, Is.EqualTo("B"));
+            Assert.That(probeA.Starts, Is.EqualTo(1));
         }
     }
 }

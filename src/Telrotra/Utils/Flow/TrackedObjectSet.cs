@@ -171,7 +171,7 @@ namespace Telrotra.Utils.Flow
                 {
                     // Matching uses Equals, so an override on T decides whether two requests are
                     // the same object.
-                    if ((entry.Value as List<T>)[i].Equals(obj))
+                    if ((entry.Value as List<T>)[i]?.Equals(obj) == true)
                     {
                         return true;
                     }
