@@ -65,5 +65,25 @@ namespace Turtles.Tests.InputHandling
             Assert.That(axisEvents[axisEvents.Count - 1], Is.EqualTo((0.75f, 0.25f)));
             Assert.That(presses, Is.EqualTo(1), "a held button is pressed once");
         }
+
+        [Test]
+        public void ATriggerHeldOnAPadThatIsUnplugged_ReportsItsAxisBackAtZero()
+        {
+            InputService input = GlobalServiceLocator.Instance.Get<InputService>();
+            DesktopInputModule desktop = input.GetInputModule<DesktopInputModule>();
+            input.ActiveInputModule = desktop;
+            var trigger = new ButtonAxis1DInteraction("TRIGGER", input, GlobalServiceLocator.Instance.Get<UnityCallbackService>(), new List<KeyValuePair<Type, byte>> { new KeyValuePair<Type, byte>(typeof(VirtualController), VirtualController.TRIGGER) });
+            var axisEvents = new List<(float axis, float delta)>();
+            trigger.AxisChangedEvent += (interaction, axis, delta) => axisEvents.Add((axis, delta));
+            var pad = new VirtualController { Pressed = true, Value = 0.5f };
+            typeof(BaseInputModule<IController>).GetMethod("ConnectController", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(desktop, new object[] { pad });
+
+            Engine.Step(3);
+            Assert.That(axisEvents[axisEvents.Count - 1].axis, Is.EqualTo(0.5f), "held steady");
+
+            typeof(BaseInputModule<IController>).GetMethod("DisconnectController", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(desktop, new object[] { pad });
+            Engine.Step(1);
+            Assert.That(axisEvents[axisEvents.Count - 1].axis, Is.EqualTo(0f), "listeners hear the unplugged trigger let go");
+        }
     }
 }

@@ -28,9 +28,9 @@ namespace Telrotra.Utils.InputHandling
             //If there is no active KeyValuePair, then everything has been reset
             if (!activeControllerInteractable.HasValue)
             {
-                // Change is reported only if both value and delta were nonzero, so a held nonzero
-                // value with zero delta resets silently.
-                if (Axis != 0f && AxisDelta != 0f)
+                // Change is reported if either value or delta was nonzero, so a held nonzero
+                // value with zero delta also reports its reset.
+                if (Axis != 0f || AxisDelta != 0f)
                 {
                     inputChanged = true;
                 }
