@@ -34,9 +34,9 @@ namespace Telrotra.Utils.InputHandling
             //If there is no active KeyValuePair, then everything has been reset
             if (!activeControllerInteractable.HasValue)
             {
-                // Like the 1D case, a reset is reported only when both the value and the delta
-                // were nonzero.
-                if (Axis != Vector2.zero && AxisDelta != Vector2.zero)
+                // A reset is reported when either the value or the delta
+                // was nonzero.
+                if (Axis != Vector2.zero || AxisDelta != Vector2.zero)
                 {
                     inputChanged = true;
                 }
