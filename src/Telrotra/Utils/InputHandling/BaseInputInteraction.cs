@@ -40,6 +40,7 @@ namespace Telrotra.Utils.InputHandling
 		protected Nullable<KeyValuePair<IController, T>> lastActiveControllerInteractable;
 		protected List<KeyValuePair<Type, byte>> mappings;
 		private InputService inputService;
+		private UnityCallbackService callbackService;
 		#endregion
     	
     	#region Abstract Methods
@@ -51,10 +52,11 @@ namespace Telrotra.Utils.InputHandling
 		{
 			this.InteractionID = interactionId;
 			this.inputService = inputService;
+			this.callbackService = callbackService;
 			
 			inputService.ControllerConnectedEvent += OnControllerConnectedEvent;
 			inputService.ControllerDisconnectedEvent += OnControllerDisconnectedEvent;
-			// Update is never unsubscribed, including in Dispose.
+			// Update is unsubscribed in Dispose.
 			callbackService.UpdateEvent += Update;
 
 			this.mappings = mappings;
@@ -64,6 +66,7 @@ namespace Telrotra.Utils.InputHandling
 		{
 			inputService.ControllerConnectedEvent -= OnControllerConnectedEvent;
 			inputService.ControllerDisconnectedEvent -= OnControllerDisconnectedEvent;
+			callbackService.UpdateEvent -= Update;
 			// Once the dictionary is set to null, any later Update or controller event would
 			// dereference null.
 			interactablesToCheck = null;
@@ -94,7 +97,7 @@ namespace Telrotra.Utils.InputHandling
 		#region Update
 		protected virtual void Update()
 		{
-			if (IsInputProcessingPaused) return;
+			if (IsInputProcessingPaused || interactablesToCheck == null) return;
 			ProcessControllerInteractables(interactablesToCheck, ProcessNewState);
 		}
 
