@@ -445,11 +445,11 @@ namespace Telrotra.Utils.InputHandling
             if (normalisedSmoothingStrength < 0.01f)
                 return rawInput;
 
-            // The weights are s²/3, s/3 and 1 - s²/3, which sum to 1 + s/3. With s = 0.5 they are
-            // 0.083, 0.167 and 0.917, so a steady input of 1 comes out as about 1.167.
+            // The weights are s²/3, s/3 and 1 - s²/3 - s/3, which sum to 1. With s = 0.5 they are
+            // 0.083, 0.167 and 0.75, so a steady input of 1 comes out as 1.
             return ((Vector2.zero + lastThreeInputs[0] * (normalisedSmoothingStrength * normalisedSmoothingStrength / 3.0f))
                 + lastThreeInputs[1] * (normalisedSmoothingStrength / 3.0f)
-                + lastThreeInputs[2] * (1.0f - normalisedSmoothingStrength * normalisedSmoothingStrength / 3.0f));
+                + lastThreeInputs[2] * (1.0f - normalisedSmoothingStrength * normalisedSmoothingStrength / 3.0f - normalisedSmoothingStrength / 3.0f));
         }
     }
 }
