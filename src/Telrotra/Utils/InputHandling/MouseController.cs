@@ -96,8 +96,9 @@ namespace Telrotra.Utils.InputHandling
             float mouseX = Input.GetAxis("Mouse X");
             float mouseY = Input.GetAxis("Mouse Y");
             // For example, Mouse X = 9 at 300 dpi adds 9 / 300 / 3 = 0.01. Screen.dpi is 0 when
-            // Unity cannot determine it, and the result is then not finite.
-            Vector2 newPosition = new Vector2(mouseX / Screen.dpi / cmPerSecondAdjust, mouseY / Screen.dpi / cmPerSecondAdjust);
+            // Unity cannot determine it, and 300 is used then.
+            float dpi = Screen.dpi > 0f ? Screen.dpi : 300f;
+            Vector2 newPosition = new Vector2(mouseX / dpi / cmPerSecondAdjust, mouseY / dpi / cmPerSecondAdjust);
             return MouseMovementToThumbstick.Axis + newPosition;
         }
     }
