@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Telrotra.Utils.Misc
@@ -69,8 +70,8 @@ namespace Telrotra.Utils.Misc
 		private static object Parse(string value)
 		{
 			// The order matters: "5" becomes int, "5.5" becomes float, "true" becomes bool, and
-			// anything else stays a string. float.TryParse uses the current culture's decimal
-			// separator.
+			// anything else stays a string. float.TryParse uses the invariant culture's decimal
+			// separator, a dot.
 			int intValue;
 			if (int.TryParse(value, out intValue))
 			{
@@ -78,7 +79,7 @@ namespace Telrotra.Utils.Misc
 			}
 
 			float floatValue;
-			if (float.TryParse(value, out floatValue))
+			if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out floatValue))
 			{
 				return floatValue;
 			}
