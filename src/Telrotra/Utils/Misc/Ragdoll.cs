@@ -95,7 +95,7 @@ namespace Telrotra.Utils.Misc
 				{
 					child2.position = child.position;
 					child2.rotation = child.rotation;
-					Rigidbody rigidbody = to.GetComponent<Rigidbody>();
+					Rigidbody rigidbody = child2.GetComponent<Rigidbody>();
 					if (rigidbody != null)
 					{
 						rigidbody.velocity = baseVelocity;
