@@ -174,7 +174,7 @@ namespace Telrotra.Utils.NodeCore
 			bool invokeCallbackOnStartingCompleted = false;
 			if (isScopeStarting)
 			{
-				startingStoppingCallbacks.AddCallback("starting", () =>{ if (invokeCallbackOnStartingCompleted) onCompleteCallback();});
+				startingStoppingCallbacks.AddCallback("starting", () =>{ if (invokeCallbackOnStartingCompleted) { OnLeadingScopedActionChanged((ScopedActionImplementation)scopedAction, true); onCompleteCallback(); } });
 			}
 
 			Action stateStartingComplete = () => 
