@@ -61,6 +61,7 @@ namespace Telrotra.Utils.NodeRuntime
 			set 
 			{
 				machine = value;
+				lastMachine = stateMachine;
 			}
 		}
 
