@@ -135,6 +135,10 @@ namespace Telrotra.Utils.Notifications
 
         public override int GetHashCode()
         {
+            if (scheduledID != -1)
+            {
+                return scheduledID.GetHashCode();
+            }
             // Every string field must be non-null here, or GetHashCode throws.
             return Mathf.RoundToInt((LocalNotificationType.GetHashCode() ^ scheduledID.GetHashCode() ^ CustomID.GetHashCode() ^ Title.GetHashCode() ^ Message.GetHashCode() ^
                    FireDate.GetHashCode()));
