@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using NUnit.Framework;
 using Telrotra.Utils.Config;
 using Telrotra.Utils.Data;
@@ -61,6 +62,23 @@ namespace Turtles.Tests.Objectives
             Restart();
             Assert.That(GlobalServiceLocator.Instance.Get<DailyObjectiveScheduler>().CurrentObjectives, Is.Empty);
             Assert.That(GlobalServiceLocator.Instance.Get<Wallet>().GetCommodityQuantity(Commodities.SoftCurrency).Quantity, Is.EqualTo(25));
+        }
+
+        [Test]
+        public void AListenerAddedAfterStart_HearsTheObjectivesProgress()
+        {
+            ServeConfig("{ \"objectives\": [ { \"objective\": \"" + typeof(PracticeObjective).FullName + "\", \"target\": 2, \"rewards\": [] } ] }");
+            DataPacket schedulerData = GlobalServiceLocator.Instance.Get<LocalDataManager>().GetDataPacket("SchedulerPacket");
+            DateTime yesterday = DateTime.Now.AddDays(-1);
+            schedulerData.Set("date", new[] { yesterday.Year, yesterday.Month, yesterday.Day });
+            GlobalServiceLocator.Instance.Get<LocalDataManager>().Save(schedulerData);
+            Restart();
+
+            // Subscribed once the scheduler is built, as any screen does.
+            var heard = new List<float>();
+            GlobalServiceLocator.Instance.Get<DailyObjectiveScheduler>().ObjectiveProgressEvent += (objective, progress) => heard.Add(progress);
+            GlobalServiceLocator.Instance.Get<IEventDispatcher>().Invoke(new PracticeEvent());
+            Assert.That(heard, Has.Exactly(1).Items);
         }
 
         private static Objective Single(DailyObjectiveScheduler scheduler)

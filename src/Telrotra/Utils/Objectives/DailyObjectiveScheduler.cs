@@ -57,7 +57,7 @@ namespace Telrotra.Utils.Objectives
             // Forwarded through a lambda so handlers added to this event after construction are
             // still reached.
             objectiveCollection.ObjectiveCreatedEvent += obj => { ObjectiveCreatedEvent(obj); };
-            objectiveCollection.ObjectiveProgressEvent += ObjectiveProgressEvent;
+            objectiveCollection.ObjectiveProgressEvent += (obj, progress) => { ObjectiveProgressEvent(obj, progress); };
         }
 
         /// <summary>
