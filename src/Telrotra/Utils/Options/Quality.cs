@@ -52,7 +52,8 @@ namespace Telrotra.Utils.Options
 
 		public void ApplyExpensive()
 		{
-			LoadLevel();
+			var loadedValue = Exists ? names.IndexOf(data.GetString(Identifier)) : QualitySettings.GetQualityLevel();
+			QualitySettings.SetQualityLevel(loadedValue, true);
 		}
 	}
 }
