@@ -81,9 +81,9 @@ namespace Telrotra.Utils.Services {
 		}
 
 		public virtual object Get(Type type, string identifier = null, bool includeDerivedTypes = true, bool searchAggregatedInjectors = true) {
-			// BindFactories skips generic service types, so an open generic service type is bound
+			// BindFactories skips generic service types, so a generic service type is bound
 			// to its own first constructor the first time it is requested.
-			if (typeof(IService).IsAssignableFrom(type) && type.IsGenericTypeDefinition && !Contains(type, identifier, includeDerivedTypes, searchAggregatedInjectors)) {
+			if (typeof(IService).IsAssignableFrom(type) && type.IsGenericType && !Contains(type, identifier, includeDerivedTypes, searchAggregatedInjectors)) {
 				dependencyInjector.Bind(type).ToConstructor(type, constructorIndex: 0, isSingle: true);
 			}
 			return dependencyInjector.Get(type, identifier, includeDerivedTypes, searchAggregatedInjectors);
