@@ -17,7 +17,7 @@ namespace Telrotra.Utils.Store
 
         public Sprite GetSprite(Transaction transaction)
         {
-            return GetTransactionDescriptionSettings(transaction).TransactionSprite;
+            return GetTransactionDescriptionSettings(transaction)?.TransactionSprite;
         }
 
         private TransactionDescriptionSettings GetTransactionDescriptionSettings(Transaction transaction)
