@@ -311,19 +311,33 @@ namespace Telrotra.Utils.Store
 			// The base transfer runs first. Afterwards each instanced transaction with no existing
 			// instance is bought once.
 			base.TakeAllFromInventory(inv);
+			List<Transaction> toBuy = new List<Transaction>();
 			//foreach instancedTransaction
 			foreach(Transaction t in instancedTransactions)
 			{
 				//if we don't have any instances based on the transaction
 				if(GetCommodityInstancesByType(t.Identifier).Count == 0)
 				{
-					// The result is discarded, so a failure shows only through the global events
-					// raised during the attempt.
-					AttemptBuyNewInstance(t, (Inventory inv2, Transaction ct, TransactionResult tr) =>
-					{
-
-					});
+					toBuy.Add(t);
 				}
+			}
+			coroutineService.StartCoroutine(BuyInstancesInTurn(toBuy), this, "");
+		}
+
+		/// <summary>
+		/// Buys a new instance for each transaction, one after another.
+		/// </summary>
+		/// <param name="transactions">Transactions.</param>
+		private IEnumerator BuyInstancesInTurn(List<Transaction> transactions)
+		{
+			foreach(Transaction t in transactions)
+			{
+				// The result is discarded, so a failure shows only through the global events
+				// raised during the attempt.
+				yield return AttemptBuyNewInstance(t, (Inventory inv2, Transaction ct, TransactionResult tr) =>
+				{
+
+				});
 			}
 		}
 
