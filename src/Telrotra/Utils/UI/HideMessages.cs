@@ -51,13 +51,17 @@ namespace Telrotra.Utils.UI
 
         private void OnHide()
         {
+            // A pending delayed show is stopped so it cannot make the group visible again.
+            if (this.coroutineService.HasContext(this))
+            {
+                this.coroutineService.StopContext(this);
+            }
             this.canvasGroup.alpha = 0f;
         }
 
         private void OnShow()
         {
-            // Alpha returns to 1 after a 0.5 second delay. A hide during that delay is overwritten
-            // when it ends.
+            // Alpha returns to 1 after a 0.5 second delay. A hide during that delay cancels it.
             this.coroutineService.StartCoroutine(WaitASec(), this, "");
         }
 
