@@ -110,7 +110,7 @@ namespace Telrotra.Utils.UI
                         // overflow. Group 4 accepts any word, and Boolean.Parse throws unless it
                         // is "true" or "false", in any case.
                         int charCount = Int32.Parse(match.Groups[2].Value);
-                        float scale = Single.Parse(match.Groups[3].Value);
+                        float scale = Single.Parse(match.Groups[3].Value, System.Globalization.CultureInfo.InvariantCulture);
                         bool insertFullBlockChars = Boolean.Parse(match.Groups[4].Value);
 
                         // Figure out where the characters should be contained.
@@ -219,6 +219,12 @@ namespace Telrotra.Utils.UI
             // Exit if we have no tags, but after we have cleared old instances.
             if (tags.Count == 0)
             {
+                foreach (KeyValuePair<string, GameObject> item in this.recycleObjectInstances)
+                {
+                    GameObject oldObject = item.Value;
+                    this.commandQueue.Enqueue(() => { Destroy(oldObject); });
+                }
+                this.recycleObjectInstances.Clear();
                 return;
             }
 
@@ -278,7 +284,7 @@ namespace Telrotra.Utils.UI
                         int vboBeginTagPosition = vboIndex + 4; // At index+4, as it arranges vertices in a clockwise manner.
 
                         // The vbo index end position of the last character contained by the tag's 'charWidth' attribute.
-                        int vboEndTagPosition = vboIndex + tag.Positions.Length * 6 - 5;
+                        int vboEndTagPosition = vboIndex + tag.Positions.Length * 6 - 1;
 
                         // Edge case checks. This seems to fail sometimes for some reason if the tag is at the end of the text while autosizing.
                         bool isVboCountTooSmall = vbo.Count <= vboBeginTagPosition || vbo.Count <= vboEndTagPosition;
