@@ -256,9 +256,11 @@ namespace Telrotra.Utils.Users
 		/// </summary>
 		protected void DispatchLoggedInEvent(bool success, bool wasSilentLogin, RequestError error, IAuthenticationData authData)
 		{
-			// Call only when LoggedInEvent has a subscriber, because it is invoked without a null
-			// check.
-			LoggedInEvent(success, wasSilentLogin, error, authData);
+			// Does nothing when LoggedInEvent has no subscriber.
+			if (LoggedInEvent != null)
+			{
+				LoggedInEvent(success, wasSilentLogin, error, authData);
+			}
 		}
 
 		private void OnLogoutCompleted(bool success, RequestError error)
