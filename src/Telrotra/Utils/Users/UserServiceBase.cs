@@ -22,10 +22,12 @@ namespace Telrotra.Utils.Users
 
     private Dictionary<String, List<GetUserHandler>> getUserCallbacks = new Dictionary<string, List<GetUserHandler>>();
     private bool isGettingUser;
+    private string gettingUserID;
     private List<IUser> cachedUsers;
 
     private List<GetUserListHandler> getPlayingFriendsCallbacks = new List<GetUserListHandler>();
     private bool isGettingPlayingFriends;
+    private bool hasCachedPlayingFriends;
     private List<IUser> cachedPlayingFriends;
 
     public abstract ILoginService LoginService { get; }
@@ -104,6 +106,7 @@ namespace Telrotra.Utils.Users
       if ( !isGettingUser )
       {
         isGettingUser = true;
+        gettingUserID = userID;
         PerformGetUser( userID, OnGetUser );
       }
     }
@@ -154,7 +157,7 @@ namespace Telrotra.Utils.Users
 
     public void GetPlayingFriends( GetUserListHandler callback, bool ignoreCache = false )
     {
-      if ( !ignoreCache && cachedPlayingFriends != null )
+      if ( !ignoreCache && hasCachedPlayingFriends && cachedPlayingFriends != null )
       {
         callback( true, cachedPlayingFriends );
 
@@ -254,15 +257,24 @@ namespace Telrotra.Utils.Users
         CacheUser( user );
       }
 
-      Dictionary<string, List<GetUserHandler>> callbacksDict = new Dictionary<string, List<GetUserHandler>>( getUserCallbacks );
-      getUserCallbacks.Clear();
-
-      foreach ( string userID in callbacksDict.Keys )
+      List<GetUserHandler> callbacksToInvoke = new List<GetUserHandler>();
+      if ( getUserCallbacks.ContainsKey( gettingUserID ) )
       {
-        foreach ( GetUserHandler getUserCallback in callbacksDict[userID] )
-        {
-          getUserCallback( user != null, user );
-        }
+        callbacksToInvoke = getUserCallbacks[gettingUserID];
+        getUserCallbacks.Remove( gettingUserID );
+      }
+
+      foreach ( GetUserHandler getUserCallback in callbacksToInvoke )
+      {
+        getUserCallback( user != null, user );
+      }
+
+      if ( !isGettingUser && getUserCallbacks.Count > 0 )
+      {
+        string nextUserID = new List<string>( getUserCallbacks.Keys )[0];
+        isGettingUser = true;
+        gettingUserID = nextUserID;
+        PerformGetUser( nextUserID, OnGetUser );
       }
     }
 
@@ -282,6 +294,7 @@ namespace Telrotra.Utils.Users
         }
 
         cachedPlayingFriends = updatedCachedUsers;
+        hasCachedPlayingFriends = true;
       }
 
       List<GetUserListHandler> pfCallbacksToInvoke = new List<GetUserListHandler>( getPlayingFriendsCallbacks );
@@ -312,6 +325,7 @@ namespace Telrotra.Utils.Users
             userData.Clear();
             cachedUsers.Clear();
             cachedPlayingFriends.Clear();
+            hasCachedPlayingFriends = false;
           }
         }
 
