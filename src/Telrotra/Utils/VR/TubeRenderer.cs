@@ -74,6 +74,10 @@ namespace Telrotra.Utils.VR
                     Vector3 baseRingDir = new Vector3(0, 0, 0);
                     Vector3 baseRingNormal = segmentDir;
                     Vector3 perpNormal = Vector3.Cross(baseRingNormal, Vector3.up);
+                    if (perpNormal.magnitude < Vector3.kEpsilon)
+                    {
+                        perpNormal = Vector3.Cross(baseRingNormal, Vector3.right);
+                    }
 
                     baseRingDir = perpNormal.normalized;
 
