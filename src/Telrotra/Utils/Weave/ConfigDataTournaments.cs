@@ -75,7 +75,7 @@ namespace Telrotra.Utils.Weave
 
 			// An unknown ID gives a new entry with no image instead of null, so callers always get
 			// an object back.
-			return new TournamentConfigData(tournamentConfigID, null);
+			return new TournamentConfigData(tournamentConfigID, string.Empty, null);
 		}
 	}
 
@@ -106,6 +106,13 @@ namespace Telrotra.Utils.Weave
 
 		public TournamentConfigData(string title, Sprite image)
 		{
+			this.title = title;
+			this.image = image;
+		}
+
+		internal TournamentConfigData(string tournamentConfigID, string title, Sprite image)
+		{
+			this.tournamentConfigID = tournamentConfigID;
 			this.title = title;
 			this.image = image;
 		}
