@@ -89,6 +89,7 @@ namespace Turtles
             OnStop();
             resettables.Clear();
             IsRunning = false;
+            isCountingLevelTime = false;
             narrativeService.SetNarrative(null);
             LevelManagerStoppedRunningEvent?.Invoke();
         }
