@@ -116,6 +116,7 @@ namespace Turtles
             if (currentTopping.Count == 0)
             {
                 Debug.LogWarning("Trying to spawn consumable but there is no selected topping.");
+                return;
             }
 
             // Takes the oldest queued topping and attaches the item to the holder bone.
