@@ -64,7 +64,7 @@ namespace Turtles
             // put back further down, before the lerp reads anything.
             Quaternion originalRotation = nativeRotationObj.rotation;
             Vector3 dirToFocus = focusData.Middle - rootTrans.position;
-            nativeRotationObj.LookAt(dirToFocus, Vector3.up);
+            nativeRotationObj.rotation = Quaternion.LookRotation(dirToFocus, Vector3.up);
             // Removes the fixed offset so the stored lock rotation is in the same frame that
             // InitiateLock uses.
             Quaternion focusedRotation = nativeRotationObj.rotation * Quaternion.Inverse(extraRotationOffset);
@@ -238,11 +238,11 @@ namespace Turtles
             
             private void Initialize(Vector3 center, Vector3 size, Vector3 worldSpacePosition, Quaternion worldSpaceRotation, Vector3 worldSpaceScale, out Vector3[] corners)
             {
-                // The centre is rotated before it is scaled, so the scale acts on world axes here.
-                center = worldSpaceRotation * center;
+                // The centre is scaled before it is rotated, so the scale acts on local axes here.
                 center.x *= worldSpaceScale.x;
                 center.y *= worldSpaceScale.y;
                 center.z *= worldSpaceScale.z;
+                center = worldSpaceRotation * center;
                 Vector3 worldSpaceCenter = center + worldSpacePosition;
 
                 float halfWay = 0.5f;
