@@ -159,9 +159,8 @@ namespace Turtles
             
             CouponData = couponData;
 
-            // couponData.Challenge is read before the null check below, so a null coupon throws
-            // unless challengeOverride is given.
-            challenge = challengeOverride == Challenge.NONE ? couponData.Challenge : challengeOverride;
+            // A null coupon keeps challengeOverride as the challenge.
+            challenge = challengeOverride == Challenge.NONE && couponData != null ? couponData.Challenge : challengeOverride;
 
             if (CouponData != null)
             {
