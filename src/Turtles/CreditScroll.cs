@@ -24,12 +24,16 @@ namespace Turtles
 
 		private bool closed;
 
-		private void Start()
+		private void Awake()
 		{
-			buttonHandler = GetComponent<ButtonEventWithAudioSender>();
 			// The starting height is captured once, so each OnEnable resets the scroll to the same
 			// point.
 			worldYvalue = transform.position.y;
+		}
+
+		private void Start()
+		{
+			buttonHandler = GetComponent<ButtonEventWithAudioSender>();
 		}
 
 		private void OnEnable()
