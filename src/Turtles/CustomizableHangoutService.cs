@@ -107,6 +107,8 @@ namespace Turtles
             }
             else
             {
+                customizable.SwappedMemorabilia -= OnSwappedMemorabiliaEvent;
+                customizable.SwappedMemorabilia += OnSwappedMemorabiliaEvent;
                 return;
             }
 
