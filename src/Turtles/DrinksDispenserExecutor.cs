@@ -146,7 +146,7 @@ namespace Turtles
         /// <summary>
         /// The drink stays in currentlyRefilling until every slot has been visited, so with N slots
         /// the guard lasts about N times 0.13 seconds; stopping the context early leaves it in the
-        /// list.
+        /// list until Reset clears it.
         /// </summary>
         IEnumerator RefillRoutine(Consumable consumable)
         {
@@ -299,6 +299,7 @@ namespace Turtles
             dispenserNUFExecutor.DestroyIndicators();
 
             coroutineService.StopContext(this);
+            currentlyRefilling.Clear();
             animator.AnimatorWrapper.Rebind();
         }
 
