@@ -119,7 +119,28 @@ namespace Turtles
 
         private static void CutString(string input, string divider, out string[] pieces)
         {
-            pieces = input.Split(new [] { divider }, StringSplitOptions.None);
+            var result = new List<string>();
+            var depth = 0;
+            var start = 0;
+            for (int i = 0; i < input.Length; i++)
+            {
+                if (input[i] == '[')
+                {
+                    depth++;
+                }
+                else if (input[i] == ']')
+                {
+                    depth--;
+                }
+                else if (depth == 0 && string.CompareOrdinal(input, i, divider, 0, divider.Length) == 0)
+                {
+                    result.Add(input.Substring(start, i - start));
+                    start = i + divider.Length;
+                    i += divider.Length - 1;
+                }
+            }
+            result.Add(input.Substring(start));
+            pieces = result.ToArray();
         }
     }
 }
