@@ -131,6 +131,7 @@ namespace Turtles
                 // non-zero reading recalibrates to identity yaw and marks the gyro ready.
                 if (newAttitude.x != 0 || newAttitude.y != 0 || newAttitude.z != 0 || newAttitude.w != 0)
                 {
+                    rawGyroRotation.rotation = newAttitude;
                     Recalibrate();
 
                     Initialised = true;
