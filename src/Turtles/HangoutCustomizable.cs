@@ -98,12 +98,13 @@ namespace Turtles
 				return;
 			}
 
-			// A spot with no preset item is deactivated, but setup below still runs and reads
+			// A spot with no preset item is deactivated and skips the setup below, which reads
 			// equipedMemorabilia.Identifier.
 			if (equipedMemorabilia == null)
 			{
 				Debug.LogError("Customizable: " + location + " has no pre-defined memorabilia! Deactivating object...");
 				this.gameObject.SetActive(false);
+				return;
 			}
 
 			hangoutService = GlobalServiceLocator.Instance.Get<CustomizableHangoutService>();
@@ -145,10 +146,10 @@ namespace Turtles
 			keyUI.gameObject.SetActive(true);
 			comingSoon = false;
 
-			RefreshUI();
-			// groupUnlocked is set after RefreshUI, so this refresh still takes the
-			// not-group-unlocked branch; the badges' own listeners refresh them later.
+			// groupUnlocked is set before RefreshUI, so this refresh takes the
+			// group-unlocked branch and refreshes the badges.
 			groupUnlocked = true;
+			RefreshUI();
 		}
 
 		protected void Update()
@@ -198,9 +199,9 @@ namespace Turtles
 
 		public void SetMemorabilia(HangoutMemorabilia memorabilia)
 		{
-			// Same identifier means the item is already equipped, so nothing is destroyed, spawned
-			// or raised.
-			if (equipedMemorabilia != null && memorabilia != null && equipedMemorabilia.Identifier == memorabilia.Identifier)
+			// Same identifier on a scene instance means the item is already equipped, so nothing
+			// is destroyed, spawned or raised.
+			if (equipedMemorabilia != null && memorabilia != null && equipedMemorabilia.gameObject.scene.IsValid() && equipedMemorabilia.Identifier == memorabilia.Identifier)
 			{
 				return;
 			}
@@ -269,9 +270,9 @@ namespace Turtles
 
 		public CameraFocusHelper.FocusTarget GetFocusedTargetData()
 		{
-			// Falls back to the wrapping mesh when no item renderer exists; this needs the
-			// wrapping to still exist, and ToggleWrappingOff destroys it once unlocked.
-			var focusedObject = MeshRenderer != null ? MeshRenderer.gameObject : WrappingMeshRenderer.gameObject;
+			// Falls back to the wrapping mesh when no item renderer exists, and to the item itself
+			// once ToggleWrappingOff has destroyed the wrapping.
+			var focusedObject = MeshRenderer != null ? MeshRenderer.gameObject : WrappingMeshRenderer != null ? WrappingMeshRenderer.gameObject : equipedMemorabilia.gameObject;
 
 			MeshFilter[] meshFilters;
 			SkinnedMeshRenderer[] skinnedMeshRenderers;
@@ -552,7 +553,7 @@ namespace Turtles
 				if (wrappingHolderAnimator.GetCurrentAnimatorStateInfo(animatorLayer).IsName(unwrapStateName))
 				{
 					//check for the condition that the animation is over. 
-					if (memorabiliaHolderAnimator.GetCurrentAnimatorStateInfo(animatorLayer).normalizedTime >= 0.98f)
+					if (wrappingHolderAnimator.GetCurrentAnimatorStateInfo(animatorLayer).normalizedTime >= 0.98f)
 					{
 						unwrapped = true;
 					}
