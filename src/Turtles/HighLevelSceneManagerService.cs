@@ -148,9 +148,13 @@ namespace Turtles
             {
                 foreach (string sceneName in otherScenes)
                 {
-                    // Only checks that each requested scene is in the cache, not the reverse, so a
-                    // cache with extra scenes still passes.
+                    // Checks that each requested scene is in the cache, and below the reverse, so a
+                    // cache with extra scenes fails.
                     cacheChecksOut = cacheChecksOut && (Array.IndexOf(cachedOtherScenes, sceneName) != -1);
+                }
+                foreach (string sceneName in cachedOtherScenes)
+                {
+                    cacheChecksOut = cacheChecksOut && (Array.IndexOf(otherScenes, sceneName) != -1);
                 }
             }
 
