@@ -207,6 +207,13 @@ namespace Turtles {
 
 		private void UpdateAllAnimators() {
 			if (animators.Count == 0) {
+				int oldest = 0;
+				for (int j = 0; j < velocitysets.Count; j++) {
+					if (velocitysets[j].TimeCode <= realtimeSinceStartup - delay) {
+						oldest = j;
+					}
+				}
+				velocitysets.RemoveRange(0, oldest);
 				return;
 			}
 
