@@ -58,6 +58,7 @@ namespace Turtles
 			// reset.
 			coroutineService.StopContext(this);
 			animator.Rebind();
+			interactable = true;
 			
 			// Removing the left over items will create a slight niche bug, but likely not apparent.
 			// If the player clicks on the can when the can is about to close, all the items will disappear.
@@ -91,7 +92,7 @@ namespace Turtles
 			trashingItems = inventoryService.GetAllReservedItems(this);
 			inventoryService.RemoveAllReservedItemsBy(this);
 
-			foreach (var item in trashingItems)
+			foreach (var item in new List<IConsumableItem>(trashingItems))
 			{
 				yield return new WaitForSeconds(delayBetweenItem);
 				// Each closure gets its own copy of the item for its callback.
