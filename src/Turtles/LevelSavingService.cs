@@ -132,16 +132,21 @@ namespace Turtles
 
         public void Set(Guid id, LevelSaveData levelSaveData, bool save = true)
         {
-            // The key is removed, but a loaded entry is still replaced with null; HasLoadedData
-            // later drops it.
+            // The key and any loaded entry are removed.
             if(levelSaveData == null)
             {
                 dataPacket.RemoveKey(id.ToString());
+                SaveData.Remove(id);
             }
 
             if (HasLoadedData(id))
             {
                 SaveData[id] = levelSaveData;
+            }
+            else if (levelSaveData != null)
+            {
+                SaveData.Add(id, levelSaveData);
+                levelSaveData.RequestSaveEvent += OnRequestedSaveEvent;
             }
 
             // Save writes every cached entry back, so any entry still cached is stored again.
@@ -190,6 +195,7 @@ namespace Turtles
         public void Clear()
         {
             dataPacket.Clear();
+            SaveData.Clear();
             Save();
         }
 
