@@ -35,6 +35,7 @@ namespace Turtles
             // skip saving for them.
             if (hardLocked)
             {
+                enabled = false;
                 Destroy(gameObject);
                 return;
             }
