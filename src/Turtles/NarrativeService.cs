@@ -19,6 +19,7 @@ namespace Turtles
         }
 
         private bool isLoading;
+        private System.Action pendingComplete;
         private NarrativeWrapper currentNarrative;
         private CoroutineService coroutineService;
         public NarrativeConfiguration Configuration { get; private set; }
@@ -36,6 +37,7 @@ namespace Turtles
         public void SetNarrative(NarrativeWrapper wrapper)
         {
             currentNarrative = wrapper;
+            pendingComplete = null;
             // A missing wrapper or a missing part counts as already finished, so callers waiting
             // on these flags do not block.
             IsIntroFinished = (wrapper == null || wrapper.GetIntroNarrative == null);
@@ -52,9 +54,11 @@ namespace Turtles
                 {
                     // Stops any scene this service is still running before starting a new one. A
                     // stopped run never reaches Destroy, so its instance stays in the scene.
+                    pendingComplete?.Invoke();
                     coroutineService.StopContext(this);
                     Debug.Log("Starting narrative intro");
-                    coroutineService.StartCoroutine(PlayNarrative(data, () => { IsIntroFinished = true; }), this);
+                    pendingComplete = () => { IsIntroFinished = true; };
+                    coroutineService.StartCoroutine(PlayNarrative(data, pendingComplete), this);
                 }
             }
         }
@@ -66,9 +70,11 @@ namespace Turtles
                 var data = currentNarrative.GetOutroNarrative;
                 if (data != null)
                 {
+                    pendingComplete?.Invoke();
                     coroutineService.StopContext(this);
                     Debug.Log("Starting narrative outro");
-                    coroutineService.StartCoroutine(PlayNarrative(data, () => { IsOutroFinished = true; }), this);
+                    pendingComplete = () => { IsOutroFinished = true; };
+                    coroutineService.StartCoroutine(PlayNarrative(data, pendingComplete), this);
                 }
             }
         }
@@ -124,6 +130,7 @@ namespace Turtles
             // The instance is destroyed before onComplete, so the scene is already gone when its
             // Finished flag turns true.
             GameObject.Destroy(instance);
+            pendingComplete = null;
             onComplete?.Invoke();
         }
     }
