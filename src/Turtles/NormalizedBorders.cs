@@ -59,8 +59,8 @@ namespace Turtles
         {
             this.leftBorder = x;
             this.rightBorder = 1.0f - x;
-            this.topBorder = y;
-            this.bottomBorder = 1.0f - y;
+            this.topBorder = 1.0f - y;
+            this.bottomBorder = y;
         }
     }
 }
