@@ -201,6 +201,7 @@ namespace Turtles.Notifications
             // check if the notification is on-hold
             if (notificationsOnHold.ContainsKey(identifier)) {
                 notificationsOnHold.Remove(identifier);
+                Save();
             }
 
             // check if the scheduled notification exists
@@ -270,6 +271,7 @@ namespace Turtles.Notifications
         public bool CancelAllNotifications() {
             bool success = notificationWrapper.CancelAllNotifications();
             this.scheduledNotifications.Clear();
+            this.notificationsOnHold.Clear();
             dataPacket.Clear(); // Reset entire local cache
 
             // save the now current data
@@ -333,7 +335,7 @@ namespace Turtles.Notifications
             }
 
             // add the notifications to the scheduled notifications, ready to be scheduled
-            foreach (KeyValuePair<string, LocalNotification> kvp in notificationsOnHold) {
+            foreach (KeyValuePair<string, LocalNotification> kvp in notificationsOnHold.ToList()) {
                 ScheduleNotification(kvp.Key, kvp.Value, true);
             }
 
@@ -411,9 +413,6 @@ namespace Turtles.Notifications
             string[] identifiers = new string[dictionary.Count];
             dictionary.Keys.CopyTo(identifiers, 0);
 
-            // Save identifiers to the data-container
-            dataContainer.Set(IDENTIFIERS, identifiers);
-
             // Go over dictionary to save notification data by following identifiers
             foreach (string identifier in identifiers) {
                 LocalNotification notification = dictionary[identifier];
@@ -430,6 +429,9 @@ namespace Turtles.Notifications
                     dictionary.Remove(identifier);
                 }
             }
+
+            // Save identifiers to the data-container
+            dataContainer.Set(IDENTIFIERS, dictionary.Keys.Where(k => dataContainer.ContainsKey(k)).ToArray());
         }
         #endregion
 
