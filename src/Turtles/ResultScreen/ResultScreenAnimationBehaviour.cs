@@ -364,10 +364,13 @@ namespace Turtles.ResultScreen
 
 
             // The final pass at t = 1 guarantees the full score is shown even if the timer ends
-            // between frames. Only one star per call is unlocked, so a star skipped in a single
-            // jump may stay locked.
+            // between frames. Only one star per call is unlocked, so the check is repeated for
+            // every star to unlock any skipped in a single jump.
             displayScore = GetDisplayScore(1, duration);
-            CheckUnlockStar(displayScore, ref currentStar, ref displayedCoins);
+            for (int i = 0; i < starValues.Length; i++)
+            {
+                CheckUnlockStar(displayScore, ref currentStar, ref displayedCoins);
+            }
             scoreLabel.Display(displayScore);  
         }
 
