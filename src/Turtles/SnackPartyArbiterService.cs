@@ -217,7 +217,12 @@ namespace Turtles
                     return ProcessChilling(entity);
                 case RequestType.DesireConsumable:
                 case RequestType.ForcedDesireConsumable:
-                    return ProcessDesiring(entity);
+                    var desired = ProcessDesiring(entity);
+                    if (desired)
+                    {
+                        chillingTurtlesTimestamps.Remove(entity);
+                    }
+                    return desired;
             }
 
             Debug.LogWarning("Arbiter can't yet handle the " + request + " request type.");
