@@ -299,6 +299,7 @@ namespace Turtles
 			levelSavingService.WitnessProgress(id);
 			witnessedCompletedLevels++;
 			SetCompletedLevels(witnessedCompletedLevels);
+			SetVisuals(witnessedCompletedLevels);
 
 			yield return new WaitForSeconds(waitWithCouponTime);
 

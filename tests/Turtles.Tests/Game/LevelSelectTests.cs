@@ -78,7 +78,9 @@ namespace Turtles.Tests.Game
             }
             ShowLevelSelect();
             Engine.Step(8 * 60);
-            Assert.That(GameObject.Find("SnackPartyLevelSelect(Clone)/CompletedLevels/Text").GetComponent<TMP_Text>().text, Is.EqualTo("3/3"), "a trophy flew in for each win");
+            Transform shown = GameObject.Find("SnackPartyLevelSelect(Clone)").transform;
+            Assert.That(shown.Find("CompletedLevels/Text").GetComponent<TMP_Text>().text, Is.EqualTo("3/3"), "a trophy flew in for each win");
+            Assert.That(shown.Find("Timer").gameObject.activeSelf && !shown.Find("CompletedLevels").gameObject.activeSelf, Is.True, "the last trophy turns the counter into the countdown");
             Assert.That(set.Select(id => levels.Get(id).WitnessedProgress), Is.All.True);
             StoreExpiry(System.DateTime.UtcNow.AddSeconds(-1));
             Engine.Reset();
