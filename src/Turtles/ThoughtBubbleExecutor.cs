@@ -110,6 +110,11 @@ namespace Turtles
                 turtleSnackPartyInfo.SnackPartyLevelConfiguration.ShowHangrynessWarning(genericTurtleInfo.turtleName, consumableData, turtleSnackPartyInfo.CurrentPatience) &&
                 !(turtleSnackPartyInfo.CurrentHangryness == Hangryness.Hangry);
 
+            if (thoughtBubble == null)
+            {
+                return;
+            }
+
             thoughtBubble?.SetPatience(turtleSnackPartyInfo.CurrentPatience, timerWarning);
 
 
