@@ -26,13 +26,13 @@ namespace Turtles
 
         private void SartTweenJob(TweenJob job)
         {
-            PreviousTimeStamp = 0;
             if (tweenJob != null)
             {
                 // A running tween is completed first, so its end callbacks still fire before the
                 // new one replaces it.
                 ForceComplete();
             }
+            PreviousTimeStamp = 0;
             tweenJob = job;
         }
 
@@ -54,10 +54,11 @@ namespace Turtles
 
             if (gracefully && !tweenJob.IsDone)
             {
+                float remainingTime = tweenJob.RemaingTime;
                 tweenJob.Complete();
                 // Fires callbacks whose remaining time falls between the final state and the last
                 // frame.
-                CallAllCallbacksBetween(tweenJob.RemaingTime, PreviousTimeStamp);
+                CallAllCallbacksBetween(0, remainingTime);
             }
             tweenJob = null;
         }
