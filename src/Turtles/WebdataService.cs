@@ -142,7 +142,7 @@ namespace Turtles
                 {
                     // On finishing a load with no network, an http page shows the error panel in
                     // place of the browser. loadingData is set in the started callback.
-                    if (Application.internetReachability == NetworkReachability.NotReachable && loadingData.URL.StartsWith("http"))
+                    if (Application.internetReachability == NetworkReachability.NotReachable && loadingData != null && loadingData.URL.StartsWith("http"))
                     {
                         Debug.Log("web msg blocked");
 
@@ -150,7 +150,7 @@ namespace Turtles
                         RequestVisibilityChange(false);
                     }
                     Debug.Log(string.Format("CallOnLoaded[{0}]", msg));
-                    Debug.Log("Loaded " + loadingData.URL);
+                    Debug.Log("Loaded " + loadingData?.URL);
                     // Clearing here marks that no load is in progress.
                     loadingData = null;
 
@@ -311,6 +311,7 @@ namespace Turtles
                 }
                 // Overwrites any earlier copy, so the served file always matches the one in
                 // StreamingAssets.
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dst));
                 System.IO.File.WriteAllBytes(dst, result);
                 var url = "file://" + dst.Replace(" ", "%20");
                 Debug.LogWarning("Trying to open " + url);
