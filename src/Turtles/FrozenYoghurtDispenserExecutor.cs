@@ -206,6 +206,7 @@ namespace Turtles
             base.Reset();
 
             coroutineService.StopContext(this);
+            froyoAtToppings = false;
 
             // Destroy any indicators currently shown
             dispenserNUFExecutor.DestroyIndicators();
