@@ -142,6 +142,7 @@ namespace Turtles
             {
                 GameObject.Destroy(currentSpawnedConsumable.gameObject);
             }
+            currentTopping.Clear();
 
             // Rebinding returns the animator to its default state.
             animator.AnimatorWrapper.Rebind();
