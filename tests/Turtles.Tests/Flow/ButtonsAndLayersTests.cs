@@ -12,7 +12,7 @@ using UnityEngine.UI;
 namespace Turtles.Tests.Flow
 {
     /// <summary>
-    /// Job 2: a pushed child layer blocks the input of the layer under it; the button on its
+    /// A pushed child layer blocks the input of the layer under it; the button on its
     /// screen sends a FlowEvent that a FlowEventRule waits for, and CloseLayerAction closes the
     /// layer and gives the input back.
     /// </summary>

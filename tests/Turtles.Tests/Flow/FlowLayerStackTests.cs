@@ -11,7 +11,7 @@ using UnityEngine;
 namespace Turtles.Tests.Flow
 {
     /// <summary>
-    /// Job 1: a FlowLayerStack runs its flow from the entry point, state by state, and reports
+    /// A FlowLayerStack runs its flow from the entry point, state by state, and reports
     /// every state entered and left on GlobalEvents.
     /// </summary>
     public class FlowLayerStackTests : EngineFixture

@@ -13,7 +13,7 @@ using static Turtles.Tests.Game.AppShellTestData;
 namespace Turtles.Tests.Flow
 {
     /// <summary>
-    /// Job 6: PopupService pushes the popup layer configured for a popup id onto the main stack,
+    /// PopupService pushes the popup layer configured for a popup id onto the main stack,
     /// and LoadingScreenManager shows the loading screen while a state's loading work runs.
     /// </summary>
     public class PopupsAndLoadingScreenTests : EngineFixture

@@ -25,7 +25,7 @@ namespace Turtles.Tests.Flow
     }
 
     /// <summary>
-    /// Job 3: scoped services run while the flow states asking for them run.
+    /// Scoped services run while the flow states asking for them run.
     /// </summary>
     public class ScopedServicesTests : EngineFixture
     {

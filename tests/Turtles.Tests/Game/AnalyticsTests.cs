@@ -8,7 +8,7 @@ using static Turtles.Tests.Game.AppShellTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 20: Adobe analytics. The first scene's InitializingApplication starts lifecycle
+    /// Adobe analytics. The first scene's InitializingApplication starts lifecycle
     /// collection, opts in and tracks the session start, pauses collection while the app is in
     /// the background; a flow state's analytics action tracks that state.
     /// </summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 26: anim actions. An animation's spawn event names a library entry, whose prefab is
+    /// Anim actions. An animation's spawn event names a library entry, whose prefab is
     /// spawned on the entry's bone of the animated object (or at its pose, in the world) with the
     /// entry's offset, and goes once its checks are done.
     /// </summary>

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 23: audio. An AudioEvent on GlobalEvents plays its action's sound on a free channel of
+    /// Audio. An AudioEvent on GlobalEvents plays its action's sound on a free channel of
     /// the 2D or 3D pool, a 3D one at the object it is paired with, and the paired object's later
     /// pause, unpause and stop reach that sound only.
     /// </summary>

@@ -14,7 +14,7 @@ using static Turtles.Tests.Game.CouponTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 9: the rewards website in the in-app browser. Redeeming a coupon opens the browser
+    /// The rewards website in the in-app browser. Redeeming a coupon opens the browser
     /// screen on the web view; its privacy button shows the local privacy page there, back and
     /// forward follow the view's history, and quitting clears the view and returns to the
     /// stickers. Opening and closing are reported to analytics.

@@ -13,7 +13,7 @@ using static Turtles.Tests.Game.CouponTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 7: coupon codes. The sticker that fills a sheet asks the web API for its code, and a
+    /// Coupon codes. The sticker that fills a sheet asks the web API for its code, and a
     /// flow state retries every five seconds, while no award is shown, for full sheets still
     /// without one. The web API's credentials come from the hidden API_DATA, which is not
     /// shipped: the service resolves to null, so each request stops where it would be sent.

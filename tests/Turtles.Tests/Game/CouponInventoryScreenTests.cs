@@ -13,7 +13,7 @@ using static Turtles.Tests.Game.CouponTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 8: the sticker inventory. The stickers button shows it, with the snack party's levels
+    /// The sticker inventory. The stickers button shows it, with the snack party's levels
     /// left for its texts; each card follows the device's connection through the web API
     /// service, which the hidden API_DATA keeps from starting here, so the first card built
     /// stops there and the list goes no further.

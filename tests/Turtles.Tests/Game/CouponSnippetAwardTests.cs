@@ -15,7 +15,7 @@ using static Turtles.Tests.Game.CouponTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 6: stickers. Winning a challenge set grants stickers, more the longer since the last
+    /// Stickers. Winning a challenge set grants stickers, more the longer since the last
     /// reward; the award pop-up shows them and they are stuck into random empty cells of the
     /// 4x4 coupon sheet, where they fly to and reveal their cells; then the award ends with the
     /// sheet's close button.

@@ -12,7 +12,7 @@ using static Turtles.Tests.Game.AppShellTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 19: the credits. The settings screen's credits button opens them; they scroll up and,
+    /// The credits. The settings screen's credits button opens them; they scroll up and,
     /// after their time, close by their button's flow event, raised once.
     /// </summary>
     internal class CreditScrollTests : EngineFixture

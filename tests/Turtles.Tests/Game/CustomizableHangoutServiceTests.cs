@@ -11,7 +11,7 @@ using UnityEngine.UI;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 11: hangout customisation. A first run starts with every spot locked, and a spot
+    /// Hangout customisation. A first run starts with every spot locked, and a spot
     /// unlocked with a key stays unlocked on the device. In the shop a key unwraps the tapped spot
     /// and coins buy and equip its items.
     /// </summary>

@@ -9,7 +9,7 @@ using static Turtles.Tests.Game.AppShellTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 27: debug tools. The debug level list shows every level of the database and makes the
+    /// Debug tools. The debug level list shows every level of the database and makes the
     /// one clicked the snack party's level; a debug-log action reports its state's steps; with
     /// playtest off (nothing turns it on) the playtest-only screens are not spawned, while their
     /// state still starts; and the debug menu's buttons do what they are named for.

@@ -9,7 +9,7 @@ using UnityEngine;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 0: the start. The Player's first scene holds the game's root objects: InitializingApplication starts
+    /// The start. The Player's first scene holds the game's root objects: InitializingApplication starts
     /// the analytics session, and the FlowLayerStack reaches the locator, which starts every bootstrap service.
     /// </summary>
     internal class FirstSceneTests : EngineFixture

@@ -10,7 +10,7 @@ using UnityEngine;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 10: the hangout hub. Entering it spawns the player actor with its camera executors at
+    /// The hangout hub. Entering it spawns the player actor with its camera executors at
     /// the scene's spawnpoint and turns the spots' badges to it; the camera brings the spots in
     /// view forward, and a popup state locks the camera for its scope.
     /// </summary>

@@ -11,7 +11,7 @@ using static Turtles.Tests.Game.SnackPartyTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 3: level select for the current set. The screen lists the set's levels with their
+    /// Level select for the current set. The screen lists the set's levels with their
     /// stars, "new" and lock state, flies a trophy into the counter for each win not yet witnessed,
     /// and shows a countdown once every win is witnessed; picking a level sets the party's level
     /// and the flow goes on to play it.

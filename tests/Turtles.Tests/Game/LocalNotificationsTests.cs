@@ -14,7 +14,7 @@ using static Turtles.Tests.Game.SnackPartyTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 16: local notifications. Winning a challenge set schedules a reminder for when the next
+    /// Local notifications. Winning a challenge set schedules a reminder for when the next
     /// set comes and one a day later, which the next start schedules again; the in-game prompt
     /// asks for permission once.
     /// </summary>

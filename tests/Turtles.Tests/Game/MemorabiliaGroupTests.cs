@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 12: timed "coming soon" memorabilia groups. A group's spots stay coming soon, with a
+    /// Timed "coming soon" memorabilia groups. A group's spots stay coming soon, with a
     /// reminder scheduled for when they open, until its countdown has run out, also while the app
     /// was closed.
     /// </summary>

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 15: narrative scenes. A level's intro plays as a comic screen when its party starts, and
+    /// Narrative scenes. A level's intro plays as a comic screen when its party starts, and
     /// the flow waits on it until the player continues.
     /// </summary>
     internal class NarrativeTests : EngineFixture

@@ -13,7 +13,7 @@ using UnityEngine;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 14: the new-user flow. A first launch goes into the guided first party with the first
+    /// The new-user flow. A first launch goes into the guided first party with the first
     /// tutorial level; its first win leads to level select, whose animations lead to the hangout,
     /// where the tutorial opens LOCATION_06 until it is unlocked. Completed steps are kept, and the
     /// tutorial's screen lookups find the screens that are there.

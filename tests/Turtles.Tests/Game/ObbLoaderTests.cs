@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 25: the boot scene's OBB loader. It puts its background up and asks the loader service
+    /// The boot scene's OBB loader. It puts its background up and asks the loader service
     /// for the expansion file; off Android the service neither fetches nor calls back, so the
     /// background stays, the next scene is not loaded, and the web view is not made by itself.
     /// </summary>

@@ -10,7 +10,7 @@ using static Turtles.Tests.Game.SnackPartyTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 22: pause. While a pausable state runs, the PausedEvent of the party HUD's Android back
+    /// Pause. While a pausable state runs, the PausedEvent of the party HUD's Android back
     /// key and the app losing focus stop game time, NotPausedEvent lets it run again, and leaving
     /// the state lifts any pause. The pause overlay's flow is loaded by GUID, and flow graphs are
     /// not shipped: pushing it stops there (its GUID resolves to nothing), and no layer opens.

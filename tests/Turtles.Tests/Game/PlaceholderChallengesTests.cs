@@ -9,7 +9,7 @@ using UnityEngine;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 13: the Sewer Assault and AR challenges are placeholders. Their buttons' events lead a
+    /// The Sewer Assault and AR challenges are placeholders. Their buttons' events lead a
     /// flow to a state running their level manager, which only keeps the 60-second clock: no
     /// player actor, no narrative and no challenge progress.
     /// </summary>

@@ -11,7 +11,7 @@ using static Turtles.Tests.Game.AppShellTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 17: the legal screen. Its pages are copied from StreamingAssets to the persistent
+    /// The legal screen. Its pages are copied from StreamingAssets to the persistent
     /// folder and opened in the web view as file:// URLs, one per tab; accepting leaves the screen
     /// and clears the web view.
     /// </summary>

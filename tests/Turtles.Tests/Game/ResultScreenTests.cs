@@ -12,7 +12,7 @@ using static Turtles.Tests.Game.SnackPartyTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 2: the result screen. When the party's outro ends, the screen pays and saves the coins,
+    /// The result screen. When the party's outro ends, the screen pays and saves the coins,
     /// the first-win key and the new high score at once, then rolls the score up, lights the stars
     /// and shows the rewards and the win buttons; the coins and the key then fly to the wallet.
     /// </summary>

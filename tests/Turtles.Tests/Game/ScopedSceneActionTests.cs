@@ -12,7 +12,7 @@ using static Turtles.Tests.Game.AppShellTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 24: scene streaming. Moving to a state with other scenes shows the loading screen while
+    /// Scene streaming. Moving to a state with other scenes shows the loading screen while
     /// the scenes no state needs are unloaded and the new ones loaded additively; the lighting
     /// scene becomes the active one, and MainScene is kept.
     /// </summary>

@@ -11,7 +11,7 @@ using static Turtles.Tests.Game.AppShellTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 18: the settings screen. Sound starts on; the toggle mutes the master volume at once,
+    /// The settings screen. Sound starts on; the toggle mutes the master volume at once,
     /// with its click sound, and the choice is kept for the next start, whose screen shows it.
     /// </summary>
     internal class SettingsScreenTests : EngineFixture

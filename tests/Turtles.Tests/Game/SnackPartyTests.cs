@@ -14,7 +14,7 @@ using static Turtles.Tests.Game.SnackPartyTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 1: the snack party. The round runs the picked level: its station and turtle are
+    /// The snack party. The round runs the picked level: its station and turtle are
     /// spawned, the arbiter gives the turtle a wish the station can make, the clock runs down and
     /// ticks near the end, and time-up closes the round with its stars.
     /// </summary>

@@ -11,7 +11,7 @@ using static Turtles.Tests.Game.SnackPartyTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 4: timed challenges. The hub's snack party entrance shows the current level set and
+    /// Timed challenges. The hub's snack party entrance shows the current level set and
     /// takes the flow to the challenge; winning the set starts its timer, and at expiry a new set
     /// is drawn once the sticker reward is claimed.
     /// </summary>

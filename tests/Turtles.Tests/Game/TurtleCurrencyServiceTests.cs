@@ -6,7 +6,7 @@ using Telrotra.Utils.Services;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 5: the coin and key wallet. Rewards and spending reach the HUD's change events with the
+    /// The coin and key wallet. Rewards and spending reach the HUD's change events with the
     /// new total, and the wallet is kept on the device.
     /// </summary>
     internal class TurtleCurrencyServiceTests : EngineFixture

@@ -8,7 +8,7 @@ using static Turtles.Tests.Game.AppShellTestData;
 namespace Turtles.Tests.Game
 {
     /// <summary>
-    /// Job 21: Upsight. The service starts the SDK at bootstrap; a state records the app start
+    /// Upsight. The service starts the SDK at bootstrap; a state records the app start
     /// after its delay and a resume each time the app comes back; the "more" button records its
     /// milestone. Each milestone prepares the billboard of the same scope.
     /// </summary>

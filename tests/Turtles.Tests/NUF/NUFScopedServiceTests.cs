@@ -52,7 +52,7 @@ namespace Turtles.Tests.NUF
     }
 
     /// <summary>
-    /// Job 4: the new-user flow starts its startable states and keeps their completion.
+    /// The new-user flow starts its startable states and keeps their completion.
     /// </summary>
     public class NUFScopedServiceTests : EngineFixture
     {

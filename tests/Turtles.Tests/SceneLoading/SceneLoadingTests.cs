@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 namespace Turtles.Tests.SceneLoading
 {
     /// <summary>
-    /// Job 5: the flow loads and unloads named scenes through SceneLoadService, and its rules see
+    /// The flow loads and unloads named scenes through SceneLoadService, and its rules see
     /// them loading, loaded and unloaded.
     /// </summary>
     public class SceneLoadingTests : EngineFixture
