@@ -116,8 +116,8 @@ namespace Turtles
             this.customizableHangoutService = customizableHangoutService;
             this.coroutineService = coroutineService;
 
-            // The subscription is made at injection but removed on scope stop, so it ends with the
-            // first stop.
+            // The subscription is made at injection, which runs each time the state is entered,
+            // and removed on scope stop.
             customizableHangoutService.SwappedMemorabilia += OnSwappedMemorabiliaEvent;
         }
 
