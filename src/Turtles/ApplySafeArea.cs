@@ -42,7 +42,7 @@ namespace Turtles
 			anchorMin.y /= Screen.height * 2f; // we want half here
 
 			anchorMax.x /= Screen.width;
-			var p = anchorMax.y / (float)Screen.height;
+			var p = anchorMax.y / Screen.height;
 			var diff = 1.0f - p;
 			// Pushes the top back up by a third of the top inset; an edge at 0.9 becomes about
 			// 0.933.

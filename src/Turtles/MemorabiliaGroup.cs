@@ -46,7 +46,7 @@ namespace Turtles
             // below only if time is still left.
             turtlesNotifications.CancelNotification(Challenge.MEMORABILIA, msgPairIndex.ToString());
 
-            currentLeftDuration = (float)LoadTime();
+            currentLeftDuration = LoadTime();
             // Clamping keeps a shortened duration from leaving an old, longer saved countdown in
             // place.
             if (currentLeftDuration > originalUnlockDuration)

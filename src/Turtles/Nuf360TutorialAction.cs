@@ -39,7 +39,7 @@ namespace Turtles
 			int num = Mathf.RoundToInt(Quaternion.Angle(this.playerCameraService.CameraRotation, this.initialRotation)) % 180;
 			// Keeps the largest angle seen, so the player may turn back once the threshold was
 			// reached.
-			this.biggestAngle = Mathf.Max(this.biggestAngle, (float)num);
+			this.biggestAngle = Mathf.Max(this.biggestAngle, num);
 			// Both the minimum time and a turn beyond the required angle are needed; while both
 			// hold, NextEvent fires every update.
 			if (this.t.expired && this.biggestAngle > this.minimalRequiredAngle)

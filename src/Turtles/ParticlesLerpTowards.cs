@@ -41,7 +41,7 @@ namespace Turtles
         public int TotalParticleCount { get => totalParticleCount; }
         public int TriggeredParticleCount { get => triggeredParticles.Count; }
 
-        public float NormalisedProgress { get => (float)triggeredParticles.Count / (float)totalParticleCount; }
+        public float NormalisedProgress { get => (float)triggeredParticles.Count / totalParticleCount; }
 
         public bool AllParticlesHaveArrived { get => triggeredParticles.Count == totalParticleCount; }
 

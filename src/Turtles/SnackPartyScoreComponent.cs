@@ -187,9 +187,9 @@ namespace Turtles
 			// its placed position.
 			float xMultiplier = Mathf.Abs(starContainer.rect.width / snackPartyService.Level.ThreeStarsScore);
 
-			firstStar.Transform.anchoredPosition = new Vector2((float)snackPartyService.Level.OneStarScore * xMultiplier, firstStar.Transform.anchoredPosition.y);
+			firstStar.Transform.anchoredPosition = new Vector2(snackPartyService.Level.OneStarScore * xMultiplier, firstStar.Transform.anchoredPosition.y);
 
-			secondStar.Transform.anchoredPosition = new Vector2((float)snackPartyService.Level.TwoStarsScore * xMultiplier, secondStar.Transform.anchoredPosition.y);
+			secondStar.Transform.anchoredPosition = new Vector2(snackPartyService.Level.TwoStarsScore * xMultiplier, secondStar.Transform.anchoredPosition.y);
 
 			InitializedStarPositions = true;
 		}
@@ -286,7 +286,7 @@ namespace Turtles
 			{
 				// The fill is a fraction of the three-star score and is not clamped, so Unity's
 				// 0..1 fillAmount clamp caps higher scores.
-				bar.fillAmount = (float)score / (float)snackPartyService.Level.ThreeStarsScore;
+				bar.fillAmount = (float)score / snackPartyService.Level.ThreeStarsScore;
 			}
 			currentFillbarScore = score;
 		}

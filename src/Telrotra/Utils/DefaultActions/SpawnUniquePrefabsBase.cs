@@ -214,7 +214,7 @@ namespace Telrotra.Utils.DefaultActions
             Camera[] camerasInInstance = spawnedInstance.GetComponentsInChildren<Camera>(true);
             for (int i=0; i< camerasInInstance.Length; ++i)
             {
-                camerasInInstance[i].depth = (float)camDepth;
+                camerasInInstance[i].depth = camDepth;
             }
             passedPrefab.SetActive(isActive);
             spawnedInstance.SetActive(isActive);

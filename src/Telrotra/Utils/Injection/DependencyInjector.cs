@@ -275,7 +275,7 @@ namespace Telrotra.Utils.Injection {
 			HashSet<object> disposed = new HashSet<object>(ReferenceEqualityComparer.Instance);
 			foreach (InstanceResolver resolver in bindings) {
 				IDisposable disposable = resolver.CreatedInstance ? resolver.Instance as IDisposable : null;
-				if (disposable == null || disposable == (object)this || IsNull(disposable) || !disposed.Add(disposable)) {
+				if (disposable == null || disposable == this || IsNull(disposable) || !disposed.Add(disposable)) {
 					continue;
 				}
 				try {

@@ -72,7 +72,7 @@ namespace Telrotra.Utils.Misc
 				Rect texRect = new Rect(0, 0, Screen.width, Screen.height);
 
 				// Example: textureSize 32 on a 1920 by 1080 screen gives 32 by 18.
-				Vector2 effectSize = new Vector2(textureSize, ((float)Screen.height/(float)Screen.width) * textureSize);
+				Vector2 effectSize = new Vector2(textureSize, ((float)Screen.height/Screen.width) * textureSize);
 				blitMat.SetFloat("_TextureWidth", effectSize.x);
 				blitMat.SetFloat("_TextureHeight", effectSize.y);
 				bloomMat.SetFloat("_TextureWidth", effectSize.x);

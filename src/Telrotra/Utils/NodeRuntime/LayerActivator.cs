@@ -235,7 +235,7 @@ namespace Telrotra.Utils.NodeRuntime
             if (interactionModule != null) interactionModule.DisableInput();
 
             // Start state machine layer 
-            var newInterfaceInjector = ((IInjectorModule)InterfaceInjector).Clone() as IInterfaceInjector;
+            var newInterfaceInjector = InterfaceInjector.Clone() as IInterfaceInjector;
             if (dependencyInjector != null)
             {
                 newInterfaceInjector.RemoveModule(newInterfaceInjector.GetModule<IDependencyInjector>());
@@ -282,7 +282,7 @@ namespace Telrotra.Utils.NodeRuntime
 
         public IDependencyInjector CloneDependencyInjector()
         {
-            IInterfaceInjector clone = ((IInjectorModule)InterfaceInjector).Clone() as IInterfaceInjector;
+            IInterfaceInjector clone = InterfaceInjector.Clone() as IInterfaceInjector;
             return clone.GetModule<IDependencyInjector>();
         }
 
@@ -382,7 +382,7 @@ namespace Telrotra.Utils.NodeRuntime
             var newStateActions = new List<StateAction>(state.GetOrCreateActions(overrideActionData));
             foreach (var action in newStateActions)
             {
-                ((IInjectorModule)InterfaceInjector).Inject(action);
+                InterfaceInjector.Inject(action);
                 action.ProcessWillStart();
                 // Only actions of the incoming state can drive the loading screen.
                 if (typeof(ILoadingScreenInteractor).IsAssignableFrom(action.GetType()))
@@ -596,7 +596,7 @@ namespace Telrotra.Utils.NodeRuntime
         {
             foreach (var action in actions)
             {
-                ((IInjectorModule)InterfaceInjector).Remove(action);
+                InterfaceInjector.Remove(action);
             }
         }
 
@@ -604,7 +604,7 @@ namespace Telrotra.Utils.NodeRuntime
         {
             for (int i = 0; i < rules.Count; i++)
             {
-                ((IInjectorModule)InterfaceInjector).Remove(rules[i]);
+                InterfaceInjector.Remove(rules[i]);
                 rules[i].OnDeactivate();
             }
             // Clearing linkedState means CheckValidLink finds nothing until ActivateLinks runs
@@ -661,7 +661,7 @@ namespace Telrotra.Utils.NodeRuntime
                         var rule = SerializedClassHelper.FindOverride(overrideRuleData, ruleData).Instantiate();
                         if (rule != null)
                         {
-	                        ((IInjectorModule)InterfaceInjector).Inject(rule);
+	                        InterfaceInjector.Inject(rule);
                             rule.OnActivate();
                             currentRuleTable[link].Add(rule);
                             currentRules.Add(rule);

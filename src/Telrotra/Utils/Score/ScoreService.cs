@@ -217,7 +217,7 @@ namespace Telrotra.Utils.Score
                 // running total on incremental boards, with rank -1. Success is true, and the
                 // SCORE_STORED_LOCALLY code marks that nothing was sent.
                 UserScore retScore = new UserScore(server.UserService.GetCachedCurrentUser(), localScores.GetInt(leaderboardID, -1), -1);
-                ScoreSubmittedEvent (leaderboardID, (int)localScores.GetInt (leaderboardID, -1), retScore);
+                ScoreSubmittedEvent (leaderboardID, localScores.GetInt (leaderboardID, -1), retScore);
                 onCompleteCallback(true, new Error(SCORE_STORED_LOCALLY, SCORE_STORED_LOCALLY_MESSAGE), retScore);
                 return;
             }
@@ -302,7 +302,7 @@ namespace Telrotra.Utils.Score
             }
             
             // Check if we have default scores that should be ported over.
-            var defaultScores = (DataContainer)_localScores.GetDataContainer("default", null, false);
+            var defaultScores = _localScores.GetDataContainer("default", null, false);
             if (defaultScores != null)
             {
                 _localScores.Set(authenticationData.User.ID, defaultScores);

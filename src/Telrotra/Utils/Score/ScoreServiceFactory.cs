@@ -15,8 +15,8 @@ namespace Telrotra.Utils.Score
             var localDataManager = serviceLocator.Get<LocalDataManager> ();
             // Local scores are a child container of the "scoreData" packet, with an empty
             // container as the default. ScoreService saves the whole packet to persist them.
-            DataPacket scoreData = (DataPacket)localDataManager.GetDataPacket("scoreData", true);
-            IDataContainer localScores = (DataContainer)scoreData.GetDataContainer("localScores", new DataContainer (), true);
+            DataPacket scoreData = localDataManager.GetDataPacket("scoreData", true);
+            IDataContainer localScores = scoreData.GetDataContainer("localScores", new DataContainer (), true);
             IScoreServer scoreServer = serviceLocator.Get<IScoreServer> ();
             LeaderboardConfigurationService leaderboardConfigData = serviceLocator.Get<LeaderboardConfigurationService> ();
 

@@ -104,11 +104,11 @@ namespace Telrotra.Utils.VR
                             // back to the first.
                             int idx = (i * edges + j) * 6;
                             newTriangles[idx] = previousRingIndices[j];
-                            newTriangles[idx + 1] = previousRingIndices[(j + 1) % (int)(edges)];
+                            newTriangles[idx + 1] = previousRingIndices[(j + 1) % edges];
                             newTriangles[idx + 2] = currentRingIndices[j];
                             newTriangles[idx + 3] = newTriangles[idx + 2];
                             newTriangles[idx + 4] = newTriangles[idx + 1];
-                            newTriangles[idx + 5] = currentRingIndices[(j + 1) % (int)(edges)];
+                            newTriangles[idx + 5] = currentRingIndices[(j + 1) % edges];
                         }
                     }
                 }
