@@ -42,8 +42,7 @@ namespace Telrotra.Utils.Actors
             // Preparing and spawning are split so a caller can add or override bindings on the
             // injector before anything is resolved.
             IDependencyInjector localInjector = GetPreparedInjector(name, startPosition, startRotation);
-            Actor actor = SpawnActorFromPreparedInjector(localInjector);
-            return actor;
+            return SpawnActorFromPreparedInjector(localInjector);
         }
 
         /// <summary>

@@ -72,8 +72,7 @@ namespace Telrotra.Utils.Score
                 // If no data container was found for the user, return the default one.
                 if (scoresForUser == null)
                 {
-                    IDataContainer scoresForDefault = _localScores.GetDataContainer("default", new DataContainer (), true);
-                    return scoresForDefault;
+                    return _localScores.GetDataContainer("default", new DataContainer (), true);
                 }
                 return scoresForUser;
             }

@@ -191,8 +191,7 @@ namespace Telrotra.Utils.Services {
 			// Construct is looked up by name so that the injector can fill its parameters. A
 			// factory needs exactly one public method with that name.
 			MethodInfo constructMethod = factory.GetType().GetMethod("Construct");
-			var service = (IService)injector.InvokeMethod(constructMethod, factory);
-			return service;
+			return (IService)injector.InvokeMethod(constructMethod, factory);
 		}
 
 		private IService ConstructFromScriptableObject(IDependencyInjector injector, Type type) {

@@ -33,8 +33,7 @@ namespace Telrotra.Utils.Services {
 		}
 
 		protected override IService ConstructFromFactory(Internal.IServiceFactory factory, Injection.IDependencyInjector injector) {
-			var service = base.ConstructFromFactory(factory, injector);
-			return service;
+			return base.ConstructFromFactory(factory, injector);
 		}
 
 		static void BootstrapServices(BaseServiceLocator instance) {
