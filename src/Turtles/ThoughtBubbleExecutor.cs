@@ -115,7 +115,7 @@ namespace Turtles
                 return;
             }
 
-            thoughtBubble?.SetPatience(turtleSnackPartyInfo.CurrentPatience, timerWarning);
+            thoughtBubble.SetPatience(turtleSnackPartyInfo.CurrentPatience, timerWarning);
 
 
             // Only edges of the warning state send sound events, so the loop is not restarted each
