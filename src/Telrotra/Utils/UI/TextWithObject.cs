@@ -219,12 +219,7 @@ namespace Telrotra.Utils.UI
             // Exit if we have no tags, but after we have cleared old instances.
             if (tags.Count == 0)
             {
-                foreach (KeyValuePair<string, GameObject> item in this.recycleObjectInstances)
-                {
-                    GameObject oldObject = item.Value;
-                    this.commandQueue.Enqueue(() => { Destroy(oldObject); });
-                }
-                this.recycleObjectInstances.Clear();
+                DestroyRecycledObjects();
                 return;
             }
 
@@ -323,9 +318,14 @@ namespace Telrotra.Utils.UI
             }
 
             // We remove any objects which were left in previous instances if they haven't already been removed by text being replaced.
+            DestroyRecycledObjects();
+        }
+
+        private void DestroyRecycledObjects()
+        {
             foreach (KeyValuePair<string, GameObject> item in recycleObjectInstances)
             {
-                // Queued after the creations, so destruction runs later in the same Update.
+                // Queued after any creations, so destruction runs later in the same Update.
                 this.commandQueue.Enqueue(() => { Destroy(item.Value); });
             }
             recycleObjectInstances.Clear();
