@@ -207,13 +207,7 @@ namespace Turtles {
 
 		private void UpdateAllAnimators() {
 			if (animators.Count == 0) {
-				int oldest = 0;
-				for (int j = 0; j < velocitysets.Count; j++) {
-					if (velocitysets[j].TimeCode <= realtimeSinceStartup - delay) {
-						oldest = j;
-					}
-				}
-				velocitysets.RemoveRange(0, oldest);
+				velocitysets.RemoveRange(0, DelayedSampleIndex());
 				return;
 			}
 
@@ -223,15 +217,7 @@ namespace Turtles {
 				} else {
 
 
-					int closest = 0;
-            
-          for (int j = 0; j < velocitysets.Count; j++) {
-						// Picks the newest sample at least delay seconds old; if none is old
-						// enough, index 0 is used.
-						if (velocitysets[j].TimeCode <= realtimeSinceStartup - delay && velocitysets[j].TimeCode >= velocitysets[closest].TimeCode) {
-							closest = j;
-						}
-					}
+					int closest = DelayedSampleIndex();
 
 					Vector3 velocity = velocitysets[closest].Velocity;
 
@@ -243,6 +229,20 @@ namespace Turtles {
 					SetAcceleration(animators[i], velocity, accelerating);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Picks the newest sample at least delay seconds old; if none is old enough, index 0 is
+		/// used.
+		/// </summary>
+		private int DelayedSampleIndex() {
+			int closest = 0;
+			for (int j = 0; j < velocitysets.Count; j++) {
+				if (velocitysets[j].TimeCode <= realtimeSinceStartup - delay && velocitysets[j].TimeCode >= velocitysets[closest].TimeCode) {
+					closest = j;
+				}
+			}
+			return closest;
 		}
 
 		private void ResetAnimator(Animator animator) {
