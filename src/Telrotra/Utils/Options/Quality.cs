@@ -17,10 +17,18 @@ namespace Telrotra.Utils.Options
 
 		public Quality(IDataContainer data, LocalDataManager localDataManager) : base(data, localDataManager) { }
 
+		/// <summary>
+		/// The saved level's index, or the current level with nothing saved.
+		/// </summary>
+		private int StoredLevel()
+		{
+			return Exists ? names.IndexOf(data.GetString(Identifier)) : QualitySettings.GetQualityLevel();
+		}
+
 		private string LoadLevel()
 		{
 			// With nothing saved, the current level is used, and no switch happens.
-			var loadedValue = Exists ? names.IndexOf(data.GetString(Identifier)) : QualitySettings.GetQualityLevel();
+			var loadedValue = StoredLevel();
 			if (loadedValue != QualitySettings.GetQualityLevel())
 			{
 				// The true flag applies the expensive changes during load.
@@ -52,8 +60,7 @@ namespace Telrotra.Utils.Options
 
 		public void ApplyExpensive()
 		{
-			var loadedValue = Exists ? names.IndexOf(data.GetString(Identifier)) : QualitySettings.GetQualityLevel();
-			QualitySettings.SetQualityLevel(loadedValue, true);
+			QualitySettings.SetQualityLevel(StoredLevel(), true);
 		}
 	}
 }
