@@ -96,14 +96,6 @@ namespace Turtles
             // coupon that is receiving new snippets.
             couponData = couponsService.SelectedCoupon == null ? couponsService.CouponWithSnippetsAvailable : couponsService.SelectedCoupon;
             couponsService.CouponAwardFlowHelper.ChangedCurrentStateEvent += OnChangedCurrentStateEvent;
-            // If the flow is already at PuzzleAnimatingCoupon, which happens when the screen is
-            // recreated mid-flow, the state event will not fire again, so the reveal is started
-            // directly here.
-            if (couponsService.CouponAwardFlowHelper.CurrentState ==
-                CouponAwardFlowHelper.CouponAwardFlowStates.PuzzleAnimatingCoupon)
-            {
-                RewardSnippets();
-            }
         }
 
         private void OnDestroy()
@@ -176,6 +168,15 @@ namespace Turtles
                 }
 
                 pizzaPointCodeField.text = couponSnipppetSettings.GetColoredCouponCode(couponData.CouponCode);
+            }
+
+            // If the flow is already at PuzzleAnimatingCoupon, which happens when the screen is
+            // recreated mid-flow, the state event will not fire again, so the reveal is started
+            // here, once the picks and elements above exist.
+            if (couponsService.CouponAwardFlowHelper.CurrentState ==
+                CouponAwardFlowHelper.CouponAwardFlowStates.PuzzleAnimatingCoupon)
+            {
+                RewardSnippets();
             }
         }
 

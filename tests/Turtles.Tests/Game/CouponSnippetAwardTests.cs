@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using com.adobe.mobile;
 using NUnit.Framework;
+using Telrotra.Utils.DefaultRules;
 using Telrotra.Utils.Events;
+using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.Flow;
 using Telrotra.Utils.Services;
 using Turtles.Tests.Flow;
@@ -59,6 +61,41 @@ namespace Turtles.Tests.Game
 
             DisposeLocator();
             Assert.That(ChallengeCoupon.UnlockedSnippetsAmount, Is.EqualTo(4));
+        }
+
+        /// <summary>
+        /// A reward flow that shows the sheet in a state of its own, once the pop-up has moved
+        /// the award on to the sheet.
+        /// </summary>
+        private class ShowAwardThenSheetAction : ShowBuiltCouponRewardAction
+        {
+            protected override StateMachineData RewardFlow()
+            {
+                return FlowTestData.Flow("CouponSnippetRewardFlow")
+                    .State("Award", Spawn(AwardScreenGuid))
+                    .State("Sheet", Spawn(PuzzleScreenGuid))
+                    .Link("Award", "Sheet", FlowTestData.Rule<DelayRule>("{\"minDelay\":1,\"maxDelay\":1}"))
+                    .Build();
+            }
+        }
+
+        [Test]
+        public void ASheetShownAfterTheAwardHasReachedIt_StillStickersItsCells()
+        {
+            CouponPacket.Set(CouponsService.LAST_SNIPPET_REWARD, DateTime.UtcNow.AddHours(-5).ToBinary().ToString());
+            GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(new CompletedLevelsEvent(false));
+            DisposeLocator();
+
+            StartMainFlow(FlowTestData.Flow("CoreFlow").State("Hub", FlowTestData.Action<ShowAwardThenSheetAction>("{}")).Build());
+            Engine.Step(120);
+            Assert.That(Coupons.CouponAwardFlowHelper.CurrentState, Is.EqualTo(CouponAwardFlowHelper.CouponAwardFlowStates.PuzzleAnimatingCoupon));
+            Assert.That(GameObject.Find("CouponSnippetAwardScreen(Clone)"), Is.Null);
+            Assert.That(UnityEngine.Object.FindObjectsOfType<ParticlesLerpTowards>().Length, Is.EqualTo(4));
+
+            Engine.Step(6 * 60);
+            Transform grid = GameObject.Find("CouponSnippetPuzzleScreen(Clone)/Grid").transform;
+            Assert.That(Enumerable.Range(0, 16).Count(i => grid.GetChild(i).GetComponent<Animator>().GetBool(Animator.StringToHash("revealed"))), Is.EqualTo(4));
+            Assert.That(Find<CouponSnippetPuzzleScreen>("CouponSnippetPuzzleScreen(Clone)").CompletedAnimation, Is.True);
         }
 
         [Test]

@@ -31,10 +31,15 @@ namespace Turtles.Tests.Game
                 var rewardStateMachine = (StateMachine)field.GetValue(this);
                 // Read once, so the empty GUID counts as loaded and the flow set here is kept.
                 _ = rewardStateMachine.StateMachineData;
-                rewardStateMachine.StateMachineData = FlowTestData.Flow("CouponSnippetRewardFlow")
+                rewardStateMachine.StateMachineData = RewardFlow();
+                base.OnScopeWillStart();
+            }
+
+            protected virtual StateMachineData RewardFlow()
+            {
+                return FlowTestData.Flow("CouponSnippetRewardFlow")
                     .State("Reward", Spawn(AwardScreenGuid, PuzzleScreenGuid))
                     .Build();
-                base.OnScopeWillStart();
             }
         }
 
