@@ -65,7 +65,8 @@ namespace Turtles.Tests.Actors
             // before it runs.
             JsonUtility.FromJsonOverwrite("{\"constructors\":[" +
                 Template(typeof(SphereColliderComponentConstructor), "{\"RelativeTo\":1,\"parent\":\"Arm/Hand\",\"identifier\":\"HAND\",\"properties\":{\"IsTrigger\":true,\"Radius\":0.25}}") + "," +
-                Template(typeof(GameObjectConstructor), "{\"name\":\"Hand\",\"RelativeTo\":1,\"parent\":\"Arm\"}") +
+                Template(typeof(GameObjectConstructor), "{\"name\":\"Hand\",\"RelativeTo\":1,\"parent\":\"Arm\"}") + "," +
+                Template(typeof(CapsuleColliderComponentToBoneConstructor), "{\"bone\":\"Hand\",\"identifier\":\"HAND_BONE\",\"properties\":{\"Height\":0.5}}") +
                 "],\"executors\":[" + Template(typeof(HealthExecutor), "{\"maxHealth\":30}") + "],\"infos\":[]}", definition);
 
             var configuration = ScriptableObject.CreateInstance<BuiltConfiguration>();
@@ -97,6 +98,8 @@ namespace Turtles.Tests.Actors
             Assert.IsNotNull(hand);
             Assert.AreSame(hand.GetComponent<SphereCollider>(), injector.Get<SphereCollider>("HAND"));
             Assert.AreEqual(0.25f, hand.GetComponent<SphereCollider>().radius);
+            Assert.AreSame(hand.GetComponent<CapsuleCollider>(), injector.Get<CapsuleCollider>("HAND_BONE"));
+            Assert.AreEqual(0.5f, hand.GetComponent<CapsuleCollider>().height);
             CollectionAssert.Contains(GlobalServiceLocator.Instance.Get<EntityDatabase>(), actor);
             Assert.IsTrue(actor.HasTag("HERO_TAG"));
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Telrotra.Utils.Attributes;
 using Telrotra.Utils.Bones;
 using Telrotra.Utils.Injection;
@@ -8,7 +9,7 @@ namespace Telrotra.Utils.Actors
 {
     /// <summary>
     /// Adds one T to the bone named by the serialized bone string, resolved through the injected
-    /// BoneTypeLookup.
+    /// BoneTypeLookup, and binds it to identifier.
     /// </summary>
     public abstract class ComponentToBoneConstructor<T> : Constructor where T : Component
     {
@@ -19,6 +20,9 @@ namespace Telrotra.Utils.Actors
         [SerializeField]
         [ConstantTag(typeof(string), typeof(ActorInjectorIdentifierConstants))]
         protected string identifier;
+
+        public override List<KeyValuePair<Type, string>> Bindings =>
+            new List<KeyValuePair<Type, string>> { new KeyValuePair<Type, string>(typeof(T), identifier) };
 
         protected override void Construct(IDependencyInjector dependencyInjector) =>
             AddComponent(dependencyInjector);
@@ -31,6 +35,7 @@ namespace Telrotra.Utils.Actors
             // Injection runs after AddComponent, so Awake on the new component sees no injected
             // fields yet.
             dependencyInjector.Inject(component);
+            dependencyInjector.Bind<T>(identifier).ToInstance((T) component);
             return component;
         }
 
