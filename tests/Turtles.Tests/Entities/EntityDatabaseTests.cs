@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using NUnit.Framework;
 using Telrotra.Utils.Actors;
 using Telrotra.Utils.Entities;
@@ -59,6 +60,31 @@ namespace Turtles.Tests.Entities
             Entity(database, "late flying enemy", "ENEMY", "FLYING");
             Assert.AreEqual(0, flyingEnemies.Count);
             Assert.AreEqual(1, added.Count);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static WeakReference DisposedTaggedProvider(IEntity expectedTarget)
+        {
+            TargetProvider provider = JsonUtility.FromJson<TargetProviderTemplate>("{\"type\":\"" + typeof(TaggedEntityTargetProvider).FullName +
+                "\",\"identifier\":\"Enemy\",\"data\":\"{\\\"tags\\\":[\\\"ENEMY\\\"]}\"}").Instantiate();
+            Assert.AreSame(expectedTarget, provider.Target);
+            provider.Dispose();
+            return new WeakReference(provider);
+        }
+
+        [Test]
+        public void ATaggedTargetProvider_TargetsATaggedEntity_AndLetsGoOfTheDatabaseWhenDisposed()
+        {
+            Engine.Start();
+            EntityDatabase database = GlobalServiceLocator.Instance.Get<EntityDatabase>();
+            Entity(database, "crate", "PROP");
+            Actor walker = Entity(database, "walker", "ENEMY");
+
+            WeakReference provider = DisposedTaggedProvider(walker);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.IsFalse(provider.IsAlive);
         }
     }
 }

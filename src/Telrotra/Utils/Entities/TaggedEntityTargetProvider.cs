@@ -31,6 +31,15 @@ namespace Telrotra.Utils.Entities
         }
 
         /// <summary>
+        /// The base runs Initialize if it has not run, so the filter always exists to be released.
+        /// </summary>
+        public override void Dispose()
+        {
+            base.Dispose();
+            anyTagFilter.Dispose();
+        }
+
+        /// <summary>
         /// When the current target leaves, fall back to the first remaining matching entity that is
         /// IPositioned, or to null if none is left.
         /// </summary>
