@@ -31,13 +31,13 @@ namespace Telrotra.Utils.InputHandling
 
         public void Update()
         {
-            // The edge flags are cleared on every call, including a second call in the same frame
-            // that skips the refresh below.
-            OnButtonDown = false;
-            OnButtonUp = false;
-
+            // The edge flags are cleared only with the refresh, so a second call in the same
+            // frame keeps them.
             if (Time.frameCount > lastUpdatedFrame)
             {
+                OnButtonDown = false;
+                OnButtonUp = false;
+
                 bool down = false;
                 bool up = false;
                 for (int i = 0; i < buttons.Length; i++)

@@ -30,15 +30,13 @@ namespace Telrotra.Utils.InputHandling
 
         public void Update()
         {
-            // Cleared on every call, so the edge flags last only until the next Update, even
-            // within one frame.
-            OnButtonDown = false;
-            OnButtonUp = false;
-
             // Aggregation runs at most once per frame; with both arrays empty the state never
-            // changes.
+            // changes. The edge flags are cleared only here, so they last the whole frame.
             if (Time.frameCount > lastUpdatedFrame)
             {
+                OnButtonDown = false;
+                OnButtonUp = false;
+
                 bool isAnyButtonDown = false;
                 bool isAnyButtonUp = false;
 
