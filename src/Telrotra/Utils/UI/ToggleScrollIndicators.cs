@@ -72,8 +72,9 @@ namespace Telrotra.Utils.UI
         }
 
         /// <summary>
-        /// LEFT and UP hide only at exactly 0, and RIGHT and DOWN only at exactly 1. A position
-        /// that stops just short keeps them shown. Targets must be assigned.
+        /// LEFT hides only at exactly 0 and RIGHT only at exactly 1. Vertically 1 is the top, so UP
+        /// hides only at exactly 1 and DOWN only at exactly 0. A position that stops just short
+        /// keeps them shown. Targets must be assigned.
         /// </summary>
         private void SetIndicator(ScrollIndicator scrollIndicator, Vector2 scrollPosition)
         {
@@ -87,11 +88,11 @@ namespace Telrotra.Utils.UI
             }
             else if (scrollIndicator.Direction == Direction.UP)
             {
-                scrollIndicator.TargetGameObject.SetActive(scrollPosition.y > 0);
+                scrollIndicator.TargetGameObject.SetActive(scrollPosition.y < 1);
             }
             else if (scrollIndicator.Direction == Direction.DOWN)
             {
-                scrollIndicator.TargetGameObject.SetActive(scrollPosition.y < 1);
+                scrollIndicator.TargetGameObject.SetActive(scrollPosition.y > 0);
             }
         }
     }
