@@ -5,8 +5,8 @@ using com.adobe.mobile;
 using NUnit.Framework;
 using Telrotra.Utils.DefaultRules;
 using Telrotra.Utils.Events;
-using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.Flow;
+using Telrotra.Utils.NodeCore;
 using Telrotra.Utils.Services;
 using Turtles.Tests.Flow;
 using UnityEngine;
@@ -24,14 +24,27 @@ namespace Turtles.Tests.Game
     /// </summary>
     internal class CouponSnippetAwardTests : EngineFixture
     {
-        [Test]
-        public void StickersLeftFromAnEarlierSession_AreStuckOnTheSheet_AndClosingEndsTheAward()
+        /// <summary>
+        /// An earlier session won a set five hours after the last reward, and was left before
+        /// the stickers were shown.
+        /// </summary>
+        private static void WinASetFiveHoursAfterTheLastReward_AndLeave()
         {
-            // An earlier session won a set five hours after the last reward, and was left before
-            // the stickers were shown.
             CouponPacket.Set(CouponsService.LAST_SNIPPET_REWARD, DateTime.UtcNow.AddHours(-5).ToBinary().ToString());
             GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(new CompletedLevelsEvent(false));
             DisposeLocator();
+        }
+
+        private static int RevealedCells()
+        {
+            Transform grid = GameObject.Find("CouponSnippetPuzzleScreen(Clone)/Grid").transform;
+            return Enumerable.Range(0, 16).Count(i => grid.GetChild(i).GetComponent<Animator>().GetBool(Animator.StringToHash("revealed")));
+        }
+
+        [Test]
+        public void StickersLeftFromAnEarlierSession_AreStuckOnTheSheet_AndClosingEndsTheAward()
+        {
+            WinASetFiveHoursAfterTheLastReward_AndLeave();
 
             int before = ADBMobile.Calls.Count;
             StartMainFlow(FlowTestData.Flow("CoreFlow").State("Hub", FlowTestData.Action<ShowBuiltCouponRewardAction>("{}")).Build());
@@ -48,8 +61,7 @@ namespace Turtles.Tests.Game
 
             Engine.Step(6 * 60);
             Assert.That(UnityEngine.Object.FindObjectsOfType<ParticlesLerpTowards>(), Is.Empty, "the stickers have landed");
-            Transform grid = GameObject.Find("CouponSnippetPuzzleScreen(Clone)/Grid").transform;
-            Assert.That(Enumerable.Range(0, 16).Count(i => grid.GetChild(i).GetComponent<Animator>().GetBool(Animator.StringToHash("revealed"))), Is.EqualTo(4));
+            Assert.That(RevealedCells(), Is.EqualTo(4));
             Assert.That(Find<CouponSnippetPuzzleScreen>("CouponSnippetPuzzleScreen(Clone)").CompletedAnimation, Is.True);
 
             Click(Find<Button>("CouponSnippetPuzzleScreen(Clone)/CloseButton"));
@@ -82,9 +94,7 @@ namespace Turtles.Tests.Game
         [Test]
         public void ASheetShownAfterTheAwardHasReachedIt_StillStickersItsCells()
         {
-            CouponPacket.Set(CouponsService.LAST_SNIPPET_REWARD, DateTime.UtcNow.AddHours(-5).ToBinary().ToString());
-            GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(new CompletedLevelsEvent(false));
-            DisposeLocator();
+            WinASetFiveHoursAfterTheLastReward_AndLeave();
 
             StartMainFlow(FlowTestData.Flow("CoreFlow").State("Hub", FlowTestData.Action<ShowAwardThenSheetAction>("{}")).Build());
             Engine.Step(120);
@@ -93,8 +103,7 @@ namespace Turtles.Tests.Game
             Assert.That(UnityEngine.Object.FindObjectsOfType<ParticlesLerpTowards>().Length, Is.EqualTo(4));
 
             Engine.Step(6 * 60);
-            Transform grid = GameObject.Find("CouponSnippetPuzzleScreen(Clone)/Grid").transform;
-            Assert.That(Enumerable.Range(0, 16).Count(i => grid.GetChild(i).GetComponent<Animator>().GetBool(Animator.StringToHash("revealed"))), Is.EqualTo(4));
+            Assert.That(RevealedCells(), Is.EqualTo(4));
             Assert.That(Find<CouponSnippetPuzzleScreen>("CouponSnippetPuzzleScreen(Clone)").CompletedAnimation, Is.True);
         }
 
